@@ -1,0 +1,99 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Path = System.IO.Path;
+
+[Serializable]
+public class ComputerAidedDesignConfiguration
+{
+    public string ImageFolderPath;
+    public string InformationScreenTitle;
+    public string InformationScreenText;
+    public float RecordBufferLengthInSeconds;
+    public float FixationRadiusInPixels;
+    public float GazePointRecordFrequency;
+}
+
+public class ComputerAidedDesignConfigurationUI : MonoBehaviour
+{
+    [SerializeField] private InputField _imageFolderPathInput;
+    [SerializeField] private Text _errorMsg;
+    [SerializeField] private InputField _informationTitle;
+    [SerializeField] private InputField _informationText;
+    [SerializeField] private Slider _recordBufferLengthSlider;
+    [SerializeField] private Text _recordBufferLengthValue;
+    [SerializeField] private Slider _fixationRadiusInPixelsSlider;
+    [SerializeField] private Text _fixationRadiusInPixelsValue;
+    [SerializeField] private Slider _gazePointRecordFrequencySlider;
+    [SerializeField] private Text _gazePointRecordFrequencyValue;
+
+    void Start()
+    {
+        ComputerAidedDesignConfiguration config = ConfigurationManager.Instance.LoadedConfig.ComputerAidedDesignConfiguration;
+        if (!string.IsNullOrEmpty(config.ImageFolderPath))
+        {
+            _imageFolderPathInput.text = Path.Combine(Application.streamingAssetsPath, config.ImageFolderPath);
+        }
+        _informationTitle.text = config.InformationScreenTitle;
+        _informationText.text = config.InformationScreenText;
+        _recordBufferLengthSlider.value = config.RecordBufferLengthInSeconds; _recordBufferLengthValue.text = config.RecordBufferLengthInSeconds.ToString() + "s";
+        _fixationRadiusInPixelsSlider.value = config.FixationRadiusInPixels; _fixationRadiusInPixelsValue.text = config.FixationRadiusInPixels.ToString() + "px";
+        _gazePointRecordFrequencySlider.value = config.GazePointRecordFrequency; _gazePointRecordFrequencyValue.text = config.GazePointRecordFrequency.ToString() + "Hz";
+    }
+
+    public void BrowseForImageFolder()
+    {
+        SimpleFileBrowser.FileBrowser.ShowLoadDialog(OnFolderSelected, OnCancel, true, Application.streamingAssetsPath, "Select Image Folder", "Select");
+    }
+    private void OnCancel() {}
+    private void OnFolderSelected(string path)
+    {
+        _imageFolderPathInput.text = path;
+    }
+
+    public void OnImageFolderPathChanged(string path)
+    {
+        _errorMsg.enabled =  !path.Contains(Application.streamingAssetsPath);
+        if (!path.Contains(Application.streamingAssetsPath))
+        {
+            return;
+        }
+        path = path.Replace(Application.streamingAssetsPath + "/", "");
+        path = path.Replace(Application.streamingAssetsPath + "\\", "");
+        ConfigurationManager.Instance.LoadedConfig.ComputerAidedDesignConfiguration.ImageFolderPath = path;
+        ConfigurationManager.Instance.Save();
+    }
+
+    public void OnInformationTitleChanged(string s)
+    {
+        ConfigurationManager.Instance.LoadedConfig.ComputerAidedDesignConfiguration.InformationScreenTitle = s;
+        ConfigurationManager.Instance.Save();
+    }
+
+    public void OnInformationTextChanged(string s)
+    {
+        ConfigurationManager.Instance.LoadedConfig.ComputerAidedDesignConfiguration.InformationScreenText = s;
+        ConfigurationManager.Instance.Save();
+    }
+
+    public void OnRecordBufferLengthSliderChanged(float value)
+    {
+        _recordBufferLengthValue.text = value.ToString() + "s";
+        ConfigurationManager.Instance.LoadedConfig.ComputerAidedDesignConfiguration.RecordBufferLengthInSeconds = value;
+        ConfigurationManager.Instance.Save();
+    }
+
+    public void OnFixationRadiusInPixelsSliderChanged(float value)
+    {
+        _fixationRadiusInPixelsValue.text = value.ToString() + "px";
+        ConfigurationManager.Instance.LoadedConfig.ComputerAidedDesignConfiguration.FixationRadiusInPixels = value;
+        ConfigurationManager.Instance.Save();
+    }
+    public void OnGazePointRecordFrequencySliderChanged(float value)
+    {
+        _gazePointRecordFrequencyValue.text = value.ToString() + "Hz";
+        ConfigurationManager.Instance.LoadedConfig.ComputerAidedDesignConfiguration.GazePointRecordFrequency = value;
+        ConfigurationManager.Instance.Save();
+    }
+}

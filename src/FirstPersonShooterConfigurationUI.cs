@@ -1,0 +1,88 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using SimpleFileBrowser;
+
+public class FirstPersonShooterConfigurationUI : MonoBehaviour
+{
+    [SerializeField]
+    private InputField _imageFolderPathInput;
+
+    [SerializeField]
+    private Text _errorMsg;
+
+    [SerializeField]
+    private InputField _informationTitle;
+
+    [SerializeField]
+    private InputField _informationText;
+
+    [SerializeField]
+    private Slider _durationSlider;
+
+    [SerializeField]
+    private Text _durationValue;
+
+    private void Start()
+    {
+        FirstPersonShooterConfiguration configuration = ConfigurationManager.Instance.LoadedConfig.FirstPersonShooterConfiguration;
+
+        if (!string.IsNullOrEmpty(configuration.ImageFolderPath))
+        {
+            _imageFolderPathInput.text = Path.Combine(Application.streamingAssetsPath, configuration.ImageFolderPath);
+        }
+        _informationTitle.text = configuration.InformationScreenTitle;
+        _informationText.text = configuration.InformationScreenText;
+        _durationSlider.value = configuration.InformationScreenDuration;
+    }
+
+    public void BrowseForImageFolder()
+    {
+        FileBrowser.ShowLoadDialog(OnFolderSelected, OnCancel, true, Application.streamingAssetsPath, "Select Image Folder", "Select");
+    }
+
+    void OnCancel()
+    {
+        // no-op
+    }
+
+    private void OnFolderSelected(string path)
+    {
+        _imageFolderPathInput.text = path;
+    }
+
+    public void OnImageFolderPathChanged(string path)
+    {
+        _errorMsg.enabled = !path.Contains(Application.streamingAssetsPath);
+
+        if (!path.Contains(Application.streamingAssetsPath))
+        {
+            return;
+        }
+
+        path = path.Replace(Application.streamingAssetsPath + "/", "");
+        path = path.Replace(Application.streamingAssetsPath + "\\", "");
+
+        ConfigurationManager.Instance.LoadedConfig.FirstPersonShooterConfiguration.ImageFolderPath = path;
+        ConfigurationManager.Instance.Save();
+    }
+
+    public void OnInformationTitleChanged(string s)
+    {
+        ConfigurationManager.Instance.LoadedConfig.FirstPersonShooterConfiguration.InformationScreenTitle = s;
+        ConfigurationManager.Instance.Save();
+    }
+
+    public void OnInformationTextChanged(string s)
+    {
+        ConfigurationManager.Instance.LoadedConfig.FirstPersonShooterConfiguration.InformationScreenText = s;
+        ConfigurationManager.Instance.Save();
+    }
+
+    public void OnDurationSliderChanged(float value)
+    {
+        _durationValue.text = value.ToString() + "s";
+        ConfigurationManager.Instance.LoadedConfig.FirstPersonShooterConfiguration.InformationScreenDuration = value;
+        ConfigurationManager.Instance.Save();
+    }
+}

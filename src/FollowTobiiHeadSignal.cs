@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class FollowTobiiHeadSignal : MonoBehaviour
+{
+    public bool followTobiiHead = true;
+    public bool followTobiiHeadRotation = false;
+}
