@@ -1,0 +1,192 @@
+// Stand-in for UnityEngine.RectTransform and Canvas: anchors, pivot, size and the rect computed
+// from the parent's rect; a root canvas in screen space covers the screen. Nothing is drawn.
+namespace UnityEngine
+{
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+    public class RectTransform : Transform
+    {
+        public enum Axis { Horizontal, Vertical }
+        public enum Edge { Left, Right, Top, Bottom }
+
+        Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
+        Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
+        Vector2 m_AnchoredPosition;
+        Vector2 m_SizeDelta = new Vector2(100f, 100f);
+        Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
+
+        public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
+        public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
+        public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
+
+        public Vector2 anchoredPosition
+        {
+            get { SyncRoot(); return m_AnchoredPosition; }
+            set => m_AnchoredPosition = value;
+        }
+
+        public Vector3 anchoredPosition3D
+        {
+            get => new Vector3(anchoredPosition.x, anchoredPosition.y, m_LocalPosition.z);
+            set { m_AnchoredPosition = value; m_LocalPosition.z = value.z; }
+        }
+
+        public Vector2 sizeDelta
+        {
+            get { SyncRoot(); return m_SizeDelta; }
+            set => m_SizeDelta = value;
+        }
+
+        // A root canvas that renders in screen space has the screen's size, its centre at the middle.
+        bool IsScreenRoot
+        {
+            get
+            {
+                if (parent != null || gameObject == null) return false;
+                Canvas c = gameObject.GetComponent<Canvas>();
+                return c != null && c.renderMode != RenderMode.WorldSpace;
+            }
+        }
+
+        void SyncRoot()
+        {
+            if (!IsScreenRoot) return;
+            m_SizeDelta = new Vector2(Screen.width, Screen.height);
+            m_AnchoredPosition = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        }
+
+        Rect ParentRect => parent is RectTransform p ? p.rect : new Rect(0f, 0f, 0f, 0f);
+
+        public Rect rect
+        {
+            get
+            {
+                Rect pr = ParentRect;
+                Vector2 size = sizeDelta + Vector2.Scale(anchorMax - anchorMin, pr.size);
+                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
+            }
+        }
+
+        Vector2 AnchorReference
+        {
+            get
+            {
+                Rect pr = ParentRect;
+                Vector2 anchor = anchorMin + Vector2.Scale(anchorMax - anchorMin, pivot);
+                return pr.min + Vector2.Scale(anchor, pr.size);
+            }
+        }
+
+        public override Vector3 localPosition
+        {
+            get
+            {
+                Vector2 p = AnchorReference + anchoredPosition;
+                return new Vector3(p.x, p.y, m_LocalPosition.z);
+            }
+            set
+            {
+                m_AnchoredPosition = (Vector2)value - AnchorReference;
+                m_LocalPosition = new Vector3(0f, 0f, value.z);
+                hasChanged = true;
+            }
+        }
+
+        public Vector2 offsetMin
+        {
+            get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
+            set
+            {
+                Vector2 offset = value - offsetMin;
+                sizeDelta -= offset;
+                anchoredPosition += Vector2.Scale(offset, Vector2.one - pivot);
+            }
+        }
+
+        public Vector2 offsetMax
+        {
+            get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
+            set
+            {
+                Vector2 offset = value - offsetMax;
+                sizeDelta += offset;
+                anchoredPosition += Vector2.Scale(offset, pivot);
+            }
+        }
+
+        internal override void CopyLocal(Transform other)
+        {
+            base.CopyLocal(other);
+            if (other is RectTransform r)
+            {
+                m_AnchorMin = r.m_AnchorMin;
+                m_AnchorMax = r.m_AnchorMax;
+                m_AnchoredPosition = r.m_AnchoredPosition;
+                m_SizeDelta = r.m_SizeDelta;
+                m_Pivot = r.m_Pivot;
+            }
+        }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            int i = (int)axis;
+            Vector2 d = sizeDelta;
+            d[i] = size - ParentRect.size[i] * (anchorMax[i] - anchorMin[i]);
+            sizeDelta = d;
+        }
+
+        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
+        {
+            int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
+            bool end = edge == Edge.Top || edge == Edge.Right;
+            Vector2 min = anchorMin, max = anchorMax, d = sizeDelta, p = anchoredPosition;
+            min[axis] = max[axis] = end ? 1f : 0f;
+            d[axis] = size;
+            p[axis] = end ? -inset - size * (1f - pivot[axis]) : inset + size * pivot[axis];
+            anchorMin = min;
+            anchorMax = max;
+            sizeDelta = d;
+            anchoredPosition = p;
+        }
+
+        public void GetLocalCorners(Vector3[] corners)
+        {
+            Rect r = rect;
+            corners[0] = new Vector3(r.xMin, r.yMin, 0f);
+            corners[1] = new Vector3(r.xMin, r.yMax, 0f);
+            corners[2] = new Vector3(r.xMax, r.yMax, 0f);
+            corners[3] = new Vector3(r.xMax, r.yMin, 0f);
+        }
+
+        public void GetWorldCorners(Vector3[] corners)
+        {
+            GetLocalCorners(corners);
+            for (int i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
+        }
+
+        public void ForceUpdateRectTransforms() { }
+    }
+
+    public sealed class Canvas : Behaviour
+    {
+        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
+        public Camera worldCamera { get; set; }
+        public float planeDistance { get; set; } = 100f;
+        public int sortingOrder { get; set; }
+        public bool overrideSorting { get; set; }
+        public bool pixelPerfect { get; set; }
+        public float scaleFactor { get; set; } = 1f;
+        public string sortingLayerName { get; set; } = "Default";
+        public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
+        public Canvas rootCanvas => isRootCanvas ? this : transform.parent.GetComponentInParent<Canvas>().rootCanvas;
+        public static void ForceUpdateCanvases() { }
+    }
+
+    public sealed class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+        public bool ignoreParentGroups { get; set; }
+    }
+}

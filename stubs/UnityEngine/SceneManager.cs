@@ -1,0 +1,286 @@
+// Stand-in for UnityEngine.SceneManagement: the build's scene list, loading (single and additive,
+// sync and async, done at the start of the next frame), the active scene and sceneLoaded.
+// Engine scenes are not written: a scene's content is a plain text list kept with the player
+// (see LoadBuildList), and its components are built from it as Unity would deserialize them.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.Events;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene
+    {
+        internal int handle;
+
+        public string name => SceneManager.Loaded(handle)?.name ?? "";
+        public int buildIndex => SceneManager.Loaded(handle)?.buildIndex ?? -1;
+        public string path => name.Length == 0 ? "" : "Assets/Scenes/" + name + ".unity";
+        public bool isLoaded => SceneManager.Loaded(handle) != null;
+        public bool IsValid() => handle != 0;
+        public int rootCount => GetRootGameObjects().Length;
+
+        public GameObject[] GetRootGameObjects()
+        {
+            int h = handle;
+            return EngineLoop.AllGameObjects().Where(g => g.transform.parent == null && !g.keptOnLoad && g.sceneHandle == h).ToArray();
+        }
+
+        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
+        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
+        public override bool Equals(object obj) => obj is Scene s && s.handle == handle;
+        public override int GetHashCode() => handle;
+    }
+
+    public static class SceneUtility
+    {
+        public static string GetScenePathByBuildIndex(int buildIndex) =>
+            buildIndex >= 0 && buildIndex < SceneManager.build.Count ? "Assets/Scenes/" + SceneManager.build[buildIndex].name + ".unity" : "";
+
+        public static int GetBuildIndexByScenePath(string scenePath) =>
+            SceneManager.build.FindIndex(s => s.name == Path.GetFileNameWithoutExtension(scenePath));
+    }
+
+    public static class SceneManager
+    {
+        /// <summary>One object of a scene or prefab: its name, its component types and its children.</summary>
+        public sealed class ObjectSpec
+        {
+            public string name;
+            public List<string> types = new List<string>();
+            public List<ObjectSpec> children = new List<ObjectSpec>();
+        }
+
+        public sealed class SceneSpec
+        {
+            public string name;
+            public List<ObjectSpec> roots = new List<ObjectSpec>();
+        }
+
+        internal sealed class LoadedScene
+        {
+            internal int handle, buildIndex;
+            internal string name;
+        }
+
+        internal static readonly List<SceneSpec> build = new List<SceneSpec>();
+        static readonly Dictionary<string, ObjectSpec> prefabs = new Dictionary<string, ObjectSpec>();
+        static readonly List<LoadedScene> loaded = new List<LoadedScene>();
+        static readonly List<(int index, LoadSceneMode mode, AsyncOperation op)> pending = new List<(int, LoadSceneMode, AsyncOperation)>();
+        static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+        static int nextHandle = 1;
+        static LoadedScene active;
+
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static event UnityAction<Scene> sceneUnloaded;
+        public static event UnityAction<Scene, Scene> activeSceneChanged;
+
+        public static int sceneCountInBuildSettings => build.Count;
+        public static int sceneCount => loaded.Count;
+
+        internal static int ActiveHandle => active?.handle ?? 0;
+        internal static LoadedScene Loaded(int handle) => loaded.Find(s => s.handle == handle);
+        internal static Scene SceneByHandle(int handle) => new Scene { handle = Loaded(handle) != null ? handle : 0 };
+
+        /// <summary>
+        /// Reads the build's scene list. A line "scene NAME" starts a scene, "prefab TYPE.FIELD" the
+        /// prefab that a script's field refers to; the lines below it are objects, two spaces deeper
+        /// for each level of children: "[Name:] Type1, Type2". A line starting with # is a comment.
+        /// </summary>
+        public static void LoadBuildList(string text)
+        {
+            build.Clear();
+            prefabs.Clear();
+            var stack = new List<ObjectSpec>();
+            List<ObjectSpec> roots = null;
+            foreach (string raw in text.Split('\n'))
+            {
+                string line = raw.TrimEnd('\r');
+                string trimmed = line.Trim();
+                if (trimmed.Length == 0 || trimmed.StartsWith("#")) continue;
+                if (line.StartsWith("scene "))
+                {
+                    var scene = new SceneSpec { name = line.Substring(6).Trim() };
+                    build.Add(scene);
+                    roots = scene.roots;
+                    stack.Clear();
+                    continue;
+                }
+                if (line.StartsWith("prefab "))
+                {
+                    var holder = new ObjectSpec();
+                    prefabs[line.Substring(7).Trim()] = holder;
+                    roots = holder.children;
+                    stack.Clear();
+                    continue;
+                }
+                int level = (line.Length - line.TrimStart(' ').Length) / 2 - 1;
+                var spec = new ObjectSpec();
+                int colon = trimmed.IndexOf(':');
+                string list = trimmed;
+                if (colon >= 0)
+                {
+                    spec.name = trimmed.Substring(0, colon).Trim();
+                    list = trimmed.Substring(colon + 1);
+                }
+                spec.types.AddRange(list.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0));
+                spec.name = spec.name ?? (spec.types.Count > 0 ? spec.types[0] : "GameObject");
+                while (stack.Count > level) stack.RemoveAt(stack.Count - 1);
+                (stack.Count == 0 ? roots : stack[stack.Count - 1].children).Add(spec);
+                stack.Add(spec);
+            }
+        }
+
+        public static Scene GetActiveScene() => new Scene { handle = ActiveHandle };
+        public static Scene GetSceneAt(int index) => new Scene { handle = loaded[index].handle };
+        public static Scene GetSceneByName(string name) => new Scene { handle = loaded.Find(s => s.name == name)?.handle ?? 0 };
+        public static Scene GetSceneByBuildIndex(int index) => new Scene { handle = loaded.Find(s => s.buildIndex == index)?.handle ?? 0 };
+
+        public static bool SetActiveScene(Scene scene)
+        {
+            LoadedScene s = Loaded(scene.handle);
+            if (s == null) return false;
+            Scene old = GetActiveScene();
+            active = s;
+            activeSceneChanged?.Invoke(old, scene);
+            return true;
+        }
+
+        public static void LoadScene(string name) => LoadScene(name, LoadSceneMode.Single);
+        public static void LoadScene(int index) => LoadScene(index, LoadSceneMode.Single);
+        public static void LoadScene(string name, LoadSceneMode mode) => Queue(IndexOf(name), mode);
+        public static void LoadScene(int index, LoadSceneMode mode) => Queue(index, mode);
+        public static AsyncOperation LoadSceneAsync(string name) => Queue(IndexOf(name), LoadSceneMode.Single);
+        public static AsyncOperation LoadSceneAsync(int index) => Queue(index, LoadSceneMode.Single);
+        public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode) => Queue(IndexOf(name), mode);
+        public static AsyncOperation LoadSceneAsync(int index, LoadSceneMode mode) => Queue(index, mode);
+
+        public static AsyncOperation UnloadSceneAsync(string name)
+        {
+            LoadedScene s = loaded.Find(l => l.name == name);
+            var op = new AsyncOperation();
+            if (s != null) Unload(s);
+            op.Complete();
+            return op;
+        }
+
+        static int IndexOf(string name) => build.FindIndex(s => s.name == name || "Assets/Scenes/" + s.name + ".unity" == name);
+
+        static AsyncOperation Queue(int index, LoadSceneMode mode)
+        {
+            if (index < 0 || index >= build.Count)
+            {
+                Debug.LogError("Scene with build index " + index + " couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+                return null;
+            }
+            var op = new AsyncOperation();
+            pending.Add((index, mode, op));
+            return op;
+        }
+
+        internal static void ProcessPendingLoads()
+        {
+            while (pending.Count > 0)
+            {
+                var p = pending[0];
+                if (!p.op.allowSceneActivation) return;
+                pending.RemoveAt(0);
+                Load(p.index, p.mode);
+                p.op.Complete();
+            }
+        }
+
+        /// <summary>Loads a scene of the build list at once (the player's first scene, the tests).</summary>
+        public static Scene LoadNow(string name)
+        {
+            int index = IndexOf(name);
+            if (index < 0) throw new ArgumentException("No scene named " + name + " in the build list");
+            return Load(index, LoadSceneMode.Single);
+        }
+
+        static void Unload(LoadedScene s)
+        {
+            foreach (GameObject go in new Scene { handle = s.handle }.GetRootGameObjects()) EngineLoop.DestroyObject(go, true);
+            loaded.Remove(s);
+            sceneUnloaded?.Invoke(new Scene { handle = s.handle });
+        }
+
+        static Scene Load(int index, LoadSceneMode mode)
+        {
+            if (mode == LoadSceneMode.Single)
+                foreach (LoadedScene s in loaded.ToList()) Unload(s);
+            var scene = new LoadedScene { handle = nextHandle++, buildIndex = index, name = build[index].name };
+            loaded.Add(scene);
+            if (mode == LoadSceneMode.Single || active == null) active = scene;
+            Time.levelLoadTime = Time.time;
+            LoadedScene previous = active;
+            active = scene;
+            var made = new List<GameObject>();
+            var listed = new List<Component>();
+            foreach (ObjectSpec spec in build[index].roots) made.Add(Build(spec, null, listed, false));
+            listed.AddRange(EngineLoop.AllGameObjects().Where(g => g.transform.root.gameObject.keptOnLoad).SelectMany(g => g.components));
+            foreach (Component c in listed.ToList())
+                if (c.gameObject.sceneHandle == scene.handle && !(c is Transform)) SerializedFields.FillReferences(c, listed, 0);
+            foreach (GameObject go in made) EngineLoop.Awaken(go);
+            if (mode == LoadSceneMode.Additive) active = previous;
+            var result = new Scene { handle = scene.handle };
+            sceneLoaded?.Invoke(result, mode);
+            return result;
+        }
+
+        static GameObject Build(ObjectSpec spec, Transform parent, List<Component> listed, bool asset)
+        {
+            var go = new GameObject(spec.name, parent is RectTransform || spec.types.Contains("RectTransform"));
+            if (asset) go.isAsset = true;
+            else EngineLoop.Register(go);
+            if (parent != null) go.transform.SetParentLocal(parent);
+            foreach (string typeName in spec.types)
+            {
+                Component c = go.AddComponentDeferred(Resolve(typeName));
+                if (!(c is Transform)) SerializedFields.InitializeFields(c, false);
+                listed.Add(c);
+            }
+            foreach (ObjectSpec child in spec.children) Build(child, go.transform, listed, asset);
+            return go;
+        }
+
+        internal static ObjectSpec PrefabSpec(FieldInfo f) =>
+            prefabs.TryGetValue(f.DeclaringType.Name + "." + f.Name, out ObjectSpec spec) ? spec : null;
+
+        /// <summary>Builds the prefab asset for a script's field: not in any scene, only Instantiate brings it in.</summary>
+        internal static GameObject BuildPrefab(FieldInfo f, bool rect)
+        {
+            ObjectSpec holder = PrefabSpec(f);
+            if (holder == null || holder.children.Count == 0)
+                return new GameObject(f.Name, rect) { isAsset = true };
+            var listed = new List<Component>();
+            GameObject root = Build(holder.children[0], null, listed, true);
+            if (rect && !(root.transform is RectTransform)) root.ReplaceTransform(new RectTransform());
+            foreach (Component c in listed.ToList())
+                if (!(c is Transform)) SerializedFields.FillReferences(c, listed, 1);
+            return root;
+        }
+
+        /// <summary>Finds a component type by its name in the loaded assemblies.</summary>
+        public static Type Resolve(string name)
+        {
+            if (types.TryGetValue(name, out Type found)) return found;
+            found = AppDomain.CurrentDomain.GetAssemblies()
+                .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
+                .FirstOrDefault(t => (t.FullName == name || t.Name == name) && typeof(Component).IsAssignableFrom(t));
+            if (found == null) throw new ArgumentException("Unknown component type in the scene list: " + name);
+            return types[name] = found;
+        }
+
+        internal static void Reset()
+        {
+            loaded.Clear();
+            pending.Clear();
+            active = null;
+        }
+    }
+}

@@ -1,0 +1,242 @@
+// Stand-in for UnityEngine.Transform: the parent chain, local and world position, rotation and
+// scale, sibling order and child lookup.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space { World, Self }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal readonly List<Transform> children = new List<Transform>();
+        Transform parentTransform;
+        protected Vector3 m_LocalPosition;
+        Quaternion m_LocalRotation = Quaternion.identity;
+        Vector3 m_LocalScale = Vector3.one;
+
+        public bool hasChanged { get; set; }
+
+        public virtual Vector3 localPosition
+        {
+            get => m_LocalPosition;
+            set { m_LocalPosition = value; hasChanged = true; }
+        }
+
+        public Quaternion localRotation
+        {
+            get => m_LocalRotation;
+            set { m_LocalRotation = value; hasChanged = true; }
+        }
+
+        public Vector3 localScale
+        {
+            get => m_LocalScale;
+            set { m_LocalScale = value; hasChanged = true; }
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get => localRotation.eulerAngles;
+            set => localRotation = Quaternion.Euler(value);
+        }
+
+        public Vector3 position
+        {
+            get => parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition);
+            set => localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
+        }
+
+        public Quaternion rotation
+        {
+            get => parentTransform == null ? localRotation : parentTransform.rotation * localRotation;
+            set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
+        }
+
+        public Vector3 eulerAngles
+        {
+            get => rotation.eulerAngles;
+            set => rotation = Quaternion.Euler(value);
+        }
+
+        public Vector3 lossyScale
+        {
+            get
+            {
+                Vector3 s = localScale;
+                for (Transform p = parentTransform; p != null; p = p.parentTransform) s = Vector3.Scale(s, p.localScale);
+                return s;
+            }
+        }
+
+        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
+        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
+
+        public Matrix4x4 localToWorldMatrix
+        {
+            get
+            {
+                Matrix4x4 local = Matrix4x4.TRS(localPosition, localRotation, localScale);
+                return parentTransform == null ? local : parentTransform.localToWorldMatrix * local;
+            }
+        }
+
+        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
+
+        public Transform parent
+        {
+            get => parentTransform;
+            set => SetParent(value, true);
+        }
+
+        public Transform root => parentTransform == null ? this : parentTransform.root;
+        public int childCount => children.Count;
+
+        public void SetParent(Transform p) => SetParent(p, true);
+
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == this) return;
+            Vector3 pos = position;
+            Quaternion rot = rotation;
+            Vector3 scale = lossyScale;
+            bool wasActive = gameObject.activeInHierarchy;
+            SetParentLocal(p);
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+                Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+                localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+            }
+            bool nowActive = gameObject.activeInHierarchy;
+            if (wasActive != nowActive) EngineLoop.ActiveChanged(gameObject, nowActive);
+        }
+
+        static float Div(float a, float b) => b == 0f ? a : a / b;
+
+        internal void SetParentLocal(Transform p)
+        {
+            parentTransform?.children.Remove(this);
+            parentTransform = p;
+            p?.children.Add(this);
+            if (p != null) gameObject.keptOnLoad = false;
+            hasChanged = true;
+        }
+
+        internal virtual void CopyLocal(Transform other)
+        {
+            m_LocalPosition = other.m_LocalPosition;
+            m_LocalRotation = other.m_LocalRotation;
+            m_LocalScale = other.m_LocalScale;
+        }
+
+        public Transform GetChild(int index) => children[index];
+
+        public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
+
+        public void SetSiblingIndex(int index)
+        {
+            if (parentTransform == null) return;
+            List<Transform> list = parentTransform.children;
+            list.Remove(this);
+            list.Insert(Mathf.Clamp(index, 0, list.Count), this);
+        }
+
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+
+        public bool IsChildOf(Transform p)
+        {
+            for (Transform t = this; t != null; t = t.parentTransform)
+                if (t == p) return true;
+            return false;
+        }
+
+        public void DetachChildren()
+        {
+            foreach (Transform child in children.ToArray()) child.SetParent(null);
+        }
+
+        public Transform Find(string path)
+        {
+            Transform current = this;
+            foreach (string part in path.Split('/'))
+            {
+                current = current.children.Find(c => c.name == part);
+                if (current == null) return null;
+            }
+            return current;
+        }
+
+        public Transform FindChild(string path) => Find(path);
+
+        internal static string PathOf(Transform t) => t.parentTransform == null ? t.name : PathOf(t.parentTransform) + "/" + t.name;
+
+        public Vector3 TransformPoint(Vector3 p) => rotation * Vector3.Scale(lossyScale, p) + position;
+        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
+        public Vector3 TransformDirection(Vector3 d) => rotation * d;
+        public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
+
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 local = Quaternion.Inverse(rotation) * (p - position);
+            Vector3 s = lossyScale;
+            return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
+        }
+
+        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+
+        public Vector3 InverseTransformVector(Vector3 v)
+        {
+            Vector3 local = Quaternion.Inverse(rotation) * v;
+            Vector3 s = lossyScale;
+            return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
+        }
+
+        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
+
+        public void Translate(Vector3 translation, Space relativeTo) =>
+            position += relativeTo == Space.World ? translation : TransformDirection(translation);
+
+        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
+
+        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
+
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation = localRotation * q;
+            else rotation = q * rotation;
+        }
+
+        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
+
+        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
+
+        public void Rotate(Vector3 axis, float angle, Space relativeTo)
+        {
+            if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+        }
+
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+
+        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
+        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
+
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            Vector3 dir = worldPosition - position;
+            if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir, worldUp);
+        }
+
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+    }
+}
