@@ -1,0 +1,168 @@
+// Stand-in for UnityEngine.AnimationCurve and UnityEngine.Keyframe (Unity's formulas, no engine):
+// cubic Hermite segments between keys sorted by time, held at the end values outside the keys.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Keyframe
+    {
+        float m_Time;
+        float m_Value;
+        float m_InTangent;
+        float m_OutTangent;
+
+        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
+
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        {
+            m_Time = time;
+            m_Value = value;
+            m_InTangent = inTangent;
+            m_OutTangent = outTangent;
+        }
+
+        public float time { get => m_Time; set => m_Time = value; }
+        public float value { get => m_Value; set => m_Value = value; }
+        public float inTangent { get => m_InTangent; set => m_InTangent = value; }
+        public float outTangent { get => m_OutTangent; set => m_OutTangent = value; }
+    }
+
+    [Serializable]
+    public class AnimationCurve : IEquatable<AnimationCurve>
+    {
+        List<Keyframe> m_Curve = new List<Keyframe>();
+
+        public AnimationCurve() { }
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+        public Keyframe[] keys
+        {
+            get => m_Curve.ToArray();
+            set
+            {
+                m_Curve = new List<Keyframe>(value ?? Array.Empty<Keyframe>());
+                Sort();
+            }
+        }
+
+        public Keyframe this[int index] => m_Curve[index];
+        public int length => m_Curve.Count;
+
+        void Sort()
+        {
+            // Stable, so keys at equal times keep their given order.
+            List<Keyframe> sorted = new List<Keyframe>(m_Curve.Count);
+            foreach (Keyframe key in m_Curve)
+            {
+                int i = sorted.Count;
+                while (i > 0 && sorted[i - 1].time > key.time) i--;
+                sorted.Insert(i, key);
+            }
+            m_Curve = sorted;
+        }
+
+        // Returns the new key's index, or -1 when a key already sits at that time.
+        public int AddKey(Keyframe key)
+        {
+            int i = 0;
+            while (i < m_Curve.Count && m_Curve[i].time < key.time) i++;
+            if (i < m_Curve.Count && m_Curve[i].time == key.time) return -1;
+            m_Curve.Insert(i, key);
+            return i;
+        }
+
+        // A key added by time and value gets smooth tangents: the mean of the slopes to its neighbours.
+        public int AddKey(float time, float value)
+        {
+            int index = AddKey(new Keyframe(time, value));
+            if (index >= 0 && m_Curve.Count > 1)
+            {
+                float slope;
+                if (index == 0) slope = Slope(0, 1);
+                else if (index == m_Curve.Count - 1) slope = Slope(index - 1, index);
+                else slope = 0.5f * Slope(index - 1, index) + 0.5f * Slope(index, index + 1);
+                m_Curve[index] = new Keyframe(time, value, slope, slope);
+            }
+            return index;
+        }
+
+        float Slope(int from, int to)
+        {
+            float dx = m_Curve[to].time - m_Curve[from].time;
+            return dx != 0f ? (m_Curve[to].value - m_Curve[from].value) / dx : 0f;
+        }
+
+        public int MoveKey(int index, Keyframe key)
+        {
+            m_Curve.RemoveAt(index);
+            int i = 0;
+            while (i < m_Curve.Count && m_Curve[i].time <= key.time) i++;
+            m_Curve.Insert(i, key);
+            return i;
+        }
+
+        public void RemoveKey(int index) => m_Curve.RemoveAt(index);
+
+        public void ClearKeys() => m_Curve.Clear();
+
+        public float Evaluate(float time)
+        {
+            int count = m_Curve.Count;
+            if (count == 0) return 0f;
+            if (time <= m_Curve[0].time || count == 1) return m_Curve[0].value;
+            if (time >= m_Curve[count - 1].time) return m_Curve[count - 1].value;
+
+            int rhs = 1;
+            while (m_Curve[rhs].time <= time) rhs++;
+            Keyframe a = m_Curve[rhs - 1], b = m_Curve[rhs];
+
+            float dx = b.time - a.time;
+            float t = 0f, m0 = 0f, m1 = 0f;
+            if (dx != 0f)
+            {
+                t = (time - a.time) / dx;
+                m0 = a.outTangent * dx;
+                m1 = b.inTangent * dx;
+            }
+            // An infinite tangent makes the segment a step that holds the left key's value.
+            if (float.IsInfinity(m0) || float.IsNaN(m0) || float.IsInfinity(m1) || float.IsNaN(m1)) return a.value;
+
+            float t2 = t * t, t3 = t2 * t;
+            float h00 = 2f * t3 - 3f * t2 + 1f;
+            float h10 = t3 - 2f * t2 + t;
+            float h01 = -2f * t3 + 3f * t2;
+            float h11 = t3 - t2;
+            return h00 * a.value + h10 * m0 + h11 * m1 + h01 * b.value;
+        }
+
+        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
+            float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
+        }
+
+        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
+        }
+
+        public override bool Equals(object o) => o is AnimationCurve other && Equals(other);
+
+        public bool Equals(AnimationCurve other)
+        {
+            if (other is null) return false;
+            if (ReferenceEquals(this, other)) return true;
+            if (other.m_Curve.Count != m_Curve.Count) return false;
+            for (int i = 0; i < m_Curve.Count; i++) if (!m_Curve[i].Equals(other.m_Curve[i])) return false;
+            return true;
+        }
+
+        public override int GetHashCode() => m_Curve.Count;
+    }
+}
