@@ -8,8 +8,8 @@ namespace UnityEngine
     [Serializable]
     public struct Bounds : IEquatable<Bounds>, IFormattable
     {
-        Vector3 m_Center;
-        Vector3 m_Extent;
+        [SerializeField] Vector3 m_Center;
+        [SerializeField] Vector3 m_Extent;
 
         public Bounds(Vector3 center, Vector3 size)
         {

@@ -188,25 +188,8 @@ namespace UnityEngine
             return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, deltaTime);
         }
 
-        // The overloads without a deltaTime use Time.deltaTime, as Unity's do. Time belongs to the
-        // frame loop, so it is looked up by name here and the math types build on their own.
-        static Func<float> deltaTimeReader;
-
-        internal static float FrameDeltaTime()
-        {
-            if (deltaTimeReader == null)
-            {
-                Type time = typeof(Mathf).Assembly.GetType("UnityEngine.Time");
-                const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
-                PropertyInfo property = time?.GetProperty("deltaTime", flags);
-                FieldInfo field = time?.GetField("deltaTime", flags);
-                if (property?.PropertyType == typeof(float)) deltaTimeReader = (Func<float>)property.GetMethod.CreateDelegate(typeof(Func<float>));
-                else if (property != null) deltaTimeReader = () => Convert.ToSingle(property.GetValue(null));
-                else if (field != null) deltaTimeReader = () => Convert.ToSingle(field.GetValue(null));
-                else throw new InvalidOperationException("UnityEngine.Time.deltaTime is not available");
-            }
-            return deltaTimeReader();
-        }
+        // The overloads without a deltaTime use Time.deltaTime, as Unity's do.
+        internal static float FrameDeltaTime() => Time.deltaTime;
 
         // Ken Perlin's improved gradient noise in the z = 0 plane, mapped from -1..1 to 0..1.
         public static float PerlinNoise(float x, float y)
