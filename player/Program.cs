@@ -57,7 +57,7 @@ public static class Program
         Application.streamingAssetsPath = Path.Combine(home, "StreamingAssets");
         Application.persistentDataPath = Path.Combine(home, "PersistentData");
         Application.dataPath = home;
-        Resources.path = Path.Combine(home, "Resources");
+        // RESOURCES-PATH
         int product = Array.IndexOf(args, "--product");
         if (product >= 0 && product + 1 < args.Length) Application.productName = args[product + 1];
         Directory.CreateDirectory(Application.streamingAssetsPath);
@@ -70,7 +70,7 @@ public static class Program
 
     static void RunStartupMethods()
     {
-        foreach (Type type in typeof(ConfigurationManager).Assembly.GetTypes())
+        foreach (Type type in typeof(Singleton<>).Assembly.GetTypes())
             foreach (MethodInfo m in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 if (m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>() != null) m.Invoke(null, null);
     }

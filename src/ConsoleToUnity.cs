@@ -16,12 +16,9 @@ public static class ConsoleToUnity
             Console.SetOut(new UnityLogTextWriter(LogType.Log));
             Console.SetError(new UnityLogTextWriter(LogType.Error));
 
-            // Hook System.Diagnostics.Trace/Debug
+            // Hook System.Diagnostics.Trace/Debug (on .NET, Debug writes to Trace.Listeners)
             Trace.Listeners.Clear();
             Trace.Listeners.Add(new UnityTraceListener());
-
-            System.Diagnostics.Debug.Listeners.Clear();
-            System.Diagnostics.Debug.Listeners.Add(new UnityTraceListener());
 
             UnityEngine.Debug.Log("[ConsoleToUnity] Console/Trace redirected to Unity Console.");
         }

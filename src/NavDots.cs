@@ -126,8 +126,8 @@ public class NavDots : MonoBehaviour
                 sceneTitleText.text = ConfigurationManager.Instance.LoadedConfig.HeadConfiguration.InformationScreenTitle;
                 break;
             case "Stereo Display":
-                sceneDescriptionText.text = ConfigurationManager.Instance.LoadedConfig.StereoDisplayConfiguration.InformationScreenText;
-                sceneTitleText.text = ConfigurationManager.Instance.LoadedConfig.StereoDisplayConfiguration.InformationScreenTitle;
+                sceneDescriptionText.text = ConfigurationManager.Instance.LoadedConfig.SimulatedRealityConfiguration.InformationScreenText;
+                sceneTitleText.text = ConfigurationManager.Instance.LoadedConfig.SimulatedRealityConfiguration.InformationScreenTitle;
                 break;
             case "Extended View":
                 sceneDescriptionText.text = ConfigurationManager.Instance.LoadedConfig.ExtendedViewConfiguration.InformationScreenText;

@@ -50,12 +50,12 @@ public class OneEuroFilter
         float elapsed = timestamp - lastTimestamp;
         if (elapsed <= 0) return xPrev;
 
-        float cutoff = MinCutoff + Beta * value.magnitude;
-        float alphaC = Alpha(cutoff);
         float alphaD = Alpha(DCutOff);
 
         Vector3 dx = (value - xPrev) / elapsed;
         Vector3 edx = LowPassFilter(dx, dxPrev, alphaD);
+        float cutoff = MinCutoff + Beta * edx.magnitude;
+        float alphaC = Alpha(cutoff);
         Vector3 ex = LowPassFilter(value, xPrev, alphaC);
 
         xPrev = ex;

@@ -19,7 +19,7 @@ public class StereoDisplayHandler : MonoBehaviour
     public bool useGazeOrigin;
     public bool useOneEuroFilter;
 
-    private StereoDisplayConfiguration _config;
+    private SimulatedRealityConfiguration _config;
 
     StreamEngineDevice streamEngineDevice;
     private Vector3 smoothedHeadPos;
@@ -37,7 +37,7 @@ public class StereoDisplayHandler : MonoBehaviour
             yield return null;
         }
 
-        _config = ConfigurationManager.Instance.LoadedConfig.StereoDisplayConfiguration;
+        _config = ConfigurationManager.Instance.LoadedConfig.SimulatedRealityConfiguration;
         model1.gameObject.SetActive(_config.ShowModel1);
         model2.gameObject.SetActive(_config.ShowModel2);
         if (_config.SideBySide)

@@ -16,7 +16,7 @@ namespace Tobii
         /// The object that last received GazeFocusChanged(true); null while gaze rests on nothing
         /// focusable.
         /// </summary>
-        private IGazeFocusable lastObjectGazedAt;
+        private G2OM.IGazeFocusable lastObjectGazedAt;
         private float maxDistance = 100f;
 
         private void Update()
@@ -26,7 +26,7 @@ namespace Tobii
 
             if (Physics.Raycast(Camera.main.ScreenPointToRay(p), out RaycastHit hit, maxDistance))
             {
-                var obj = hit.transform.GetComponent<IGazeFocusable>();
+                var obj = hit.transform.GetComponent<G2OM.IGazeFocusable>();
                 if (obj != null)
                 {
                     // Repeated hits on the same object send nothing, so each object gets one true
