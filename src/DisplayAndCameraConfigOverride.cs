@@ -73,3 +73,60 @@ public class CornerPosition
     public float y_mm;
     public float z_mm;
 }
+
+/// <summary>
+/// The schema of StreamingAssets/display_and_camera_config_override.json: the camera's field of view
+/// and aspect ratio, and the display's corners in mm in the tracker's coordinate system.
+/// </summary>
+[System.Serializable]
+public class DisplayAndCameraConfigOverride
+{
+    public float camera_fov;
+    public float camera_aspect_ratio_width;
+    public float camera_aspect_ratio_height;
+    public CornerXYZ top_left_mm_xyz;
+    public CornerXYZ top_right_mm_xyz;
+    public CornerXYZ bottom_left_mm_xyz;
+
+    /// <summary>
+    /// Starts from the detected values: the Nexus webcam settings and a camera at the top centre of
+    /// the display, or a 40 degree 1:1 camera at the bottom centre, on a display of the detected size.
+    /// </summary>
+    public DisplayAndCameraConfigOverride(bool isNexus)
+    {
+        ConfigConfiguration config = Singleton<ConfigurationManager>.Instance.LoadedConfig.ConfigConfiguration;
+        camera_fov = isNexus ? config.NexusWebCamFov : 40f;
+        string[] ratio = isNexus ? config.NexusWebCamAspectRatio.Split(':') : new[] { "1", "1" };
+        camera_aspect_ratio_width = float.Parse(ratio[0], System.Globalization.CultureInfo.InvariantCulture);
+        camera_aspect_ratio_height = float.Parse(ratio[1], System.Globalization.CultureInfo.InvariantCulture);
+
+        UnityEngine.Vector2 sizeMm = Singleton<StreamEngineDevice>.Instance.GetDisplaySizeInCMFromDPI() * 10f;
+        float top = isNexus ? 0f : sizeMm.y;
+        top_left_mm_xyz = new CornerXYZ(-sizeMm.x / 2f, top, 0f);
+        top_right_mm_xyz = new CornerXYZ(sizeMm.x / 2f, top, 0f);
+        bottom_left_mm_xyz = new CornerXYZ(-sizeMm.x / 2f, top - sizeMm.y, 0f);
+    }
+}
+
+/// <summary>
+/// A point in mm (x to the right, y up, z towards the user).
+/// </summary>
+[System.Serializable]
+public class CornerXYZ
+{
+    public float x;
+    public float y;
+    public float z;
+
+    public CornerXYZ(float x, float y, float z)
+    {
+        this.x = x;
+        this.y = y;
+        this.z = z;
+    }
+
+    public UnityEngine.Vector3 ToUnityVector3()
+    {
+        return new UnityEngine.Vector3(x, y, z);
+    }
+}
