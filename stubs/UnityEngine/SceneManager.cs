@@ -265,6 +265,17 @@ namespace UnityEngine.SceneManagement
             return root;
         }
 
+        /// <summary>Builds the prefab asset listed as "prefab Resources/NAME" for Resources.Load; null when none is listed.</summary>
+        internal static GameObject BuildResourcePrefab(string key)
+        {
+            if (!prefabs.TryGetValue(key, out ObjectSpec holder) || holder.children.Count == 0) return null;
+            var listed = new List<Component>();
+            GameObject root = Build(holder.children[0], null, listed, true);
+            foreach (Component c in listed.ToList())
+                if (!(c is Transform)) SerializedFields.FillReferences(c, listed, 1);
+            return root;
+        }
+
         /// <summary>Finds a component type by its name in the loaded assemblies.</summary>
         public static Type Resolve(string name)
         {
