@@ -57,7 +57,7 @@ public static class Program
         Application.streamingAssetsPath = Path.Combine(home, "StreamingAssets");
         Application.persistentDataPath = Path.Combine(home, "PersistentData");
         Application.dataPath = home;
-        // RESOURCES-PATH
+        Resources.path = Path.Combine(home, "Resources");
         int product = Array.IndexOf(args, "--product");
         if (product >= 0 && product + 1 < args.Length) Application.productName = args[product + 1];
         Directory.CreateDirectory(Application.streamingAssetsPath);

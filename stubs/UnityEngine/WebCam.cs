@@ -13,6 +13,9 @@ namespace UnityEngine
     {
         public WebCamTexture() { }
 
+        public override int width => 16;
+        public override int height => 16;
+
         public static WebCamDevice[] devices => new WebCamDevice[0];
 
         public bool isPlaying { get; private set; }
