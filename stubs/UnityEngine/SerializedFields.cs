@@ -144,7 +144,8 @@ namespace UnityEngine
                     g != go && string.Equals(g.name, f.Name, StringComparison.OrdinalIgnoreCase));
                 if (named != null && (t == typeof(GameObject) || named.GetComponent(t) != null))
                     return t == typeof(GameObject) ? named : (Object)named.GetComponent(t);
-                if (typeof(Component).IsAssignableFrom(t) && t != typeof(Transform) && t != typeof(RectTransform) && !isPrefab)
+                if (typeof(Component).IsAssignableFrom(t) && t != typeof(Transform) && t != typeof(RectTransform) && !isPrefab
+                    && owner.GetType().Assembly != typeof(SerializedFields).Assembly)
                 {
                     Component existing = listed.FirstOrDefault(c => t.IsInstanceOfType(c) && c != owner && !c.destroyed);
                     if (existing != null) return existing;
