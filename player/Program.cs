@@ -22,8 +22,8 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        string home = AppContext.BaseDirectory;
-        Setup(home, args);
+        int homeArg = Array.IndexOf(args, "--home");
+        Setup(homeArg >= 0 && homeArg + 1 < args.Length ? args[homeArg + 1] : AppContext.BaseDirectory, args);
         var lines = new BlockingCollection<string>();
         new Thread(() =>
         {
@@ -51,18 +51,22 @@ public static class Program
         return 0;
     }
 
-    /// <summary>Sets the folders, product name and scene list, and loads the first scene.</summary>
+    /// <summary>
+    /// Sets the folders (StreamingAssets and PersistentData in the home folder; Resources and the
+    /// scene list beside the player), the product name and scene list, and loads the first scene.
+    /// </summary>
     public static void Setup(string home, string[] args)
     {
+        string player = AppContext.BaseDirectory;
         Application.streamingAssetsPath = Path.Combine(home, "StreamingAssets");
         Application.persistentDataPath = Path.Combine(home, "PersistentData");
         Application.dataPath = home;
-        Resources.path = Path.Combine(home, "Resources");
+        Resources.path = Path.Combine(player, "Resources");
         int product = Array.IndexOf(args, "--product");
         if (product >= 0 && product + 1 < args.Length) Application.productName = args[product + 1];
         Directory.CreateDirectory(Application.streamingAssetsPath);
         Directory.CreateDirectory(Application.persistentDataPath);
-        SceneManager.LoadBuildList(File.ReadAllText(Path.Combine(home, "scenes.txt")));
+        SceneManager.LoadBuildList(File.ReadAllText(Path.Combine(player, "scenes.txt")));
         SceneManager.sceneLoaded += (scene, mode) => Debug.Log("player: scene loaded: " + scene.name);
         RunStartupMethods();
         SceneManager.LoadNow(SceneUtility.GetScenePathByBuildIndex(0));

@@ -495,6 +495,8 @@ public class StreamEngineDevice : Singleton<StreamEngineDevice>
             OnTobiiGazeOrigin = new MyCustomGOEvent();
         if (OnTobiiHeadPose == null)
             OnTobiiHeadPose = new MyCustomHPEvent();
+        if (OnTobiiEyePosition == null)
+            OnTobiiEyePosition = new MyCustomEPEvent();
         if (OnTobiiPrimaryCameraImage == null)
             OnTobiiPrimaryCameraImage = new MyCustomCameraImageEvent();
         if (OnTobiiEyeOpenness == null)

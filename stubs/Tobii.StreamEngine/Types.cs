@@ -38,13 +38,6 @@ namespace Tobii.StreamEngine
         TOBII_USER_PRESENCE_STATUS_PRESENT,
     }
 
-    public enum tobii_presence_status_t
-    {
-        TOBII_PRESENCE_STATUS_UNKNOWN,
-        TOBII_PRESENCE_STATUS_AWAY,
-        TOBII_PRESENCE_STATUS_PRESENT,
-    }
-
     public enum tobii_enabled_eye_t { TOBII_ENABLED_EYE_LEFT, TOBII_ENABLED_EYE_RIGHT, TOBII_ENABLED_EYE_BOTH }
 
     public enum tobii_license_validation_result_t
@@ -141,12 +134,6 @@ namespace Tobii.StreamEngine
         public tobii_validity_t rotation_z_validity;
         /// <summary>Radians.</summary>
         public TobiiVector3 rotation_xyz;
-    }
-
-    public struct tobii_presence_t
-    {
-        public long timestamp_us;
-        public tobii_presence_status_t status;
     }
 
     public struct tobii_user_position_guide_t

@@ -10,6 +10,39 @@ using System.Reflection;
 
 namespace UnityEngine
 {
+    /// <summary>The main thread's SynchronizationContext, as Unity's: work posted to it runs at the next frame.</summary>
+    internal sealed class MainThreadContext : System.Threading.SynchronizationContext
+    {
+        static readonly MainThreadContext instance = new MainThreadContext();
+        readonly System.Collections.Concurrent.ConcurrentQueue<(System.Threading.SendOrPostCallback, object)> posted =
+            new System.Collections.Concurrent.ConcurrentQueue<(System.Threading.SendOrPostCallback, object)>();
+
+        internal static void Install()
+        {
+            if (Current != instance) SetSynchronizationContext(instance);
+        }
+
+        public override void Post(System.Threading.SendOrPostCallback d, object state) => posted.Enqueue((d, state));
+
+        public override void Send(System.Threading.SendOrPostCallback d, object state) => d(state);
+
+        internal static void RunPosted()
+        {
+            int count = instance.posted.Count;
+            while (count-- > 0 && instance.posted.TryDequeue(out var work))
+            {
+                try
+                {
+                    work.Item1(work.Item2);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
+    }
+
     public static class EngineLoop
     {
         internal sealed class Invocation
@@ -41,6 +74,8 @@ namespace UnityEngine
         public static void RunFrame(float deltaTime)
         {
             Time.Advance(deltaTime);
+            MainThreadContext.Install();
+            MainThreadContext.RunPosted();
             SceneManagement.SceneManager.ProcessPendingLoads();
             RunStarts();
             RunFixedUpdates(deltaTime);
@@ -364,7 +399,9 @@ namespace UnityEngine
         {
             if (go.destroyed) return;
             foreach (Transform child in go.transform.children.ToList()) DestroyObject(child.gameObject, callbacks);
-            foreach (Component c in go.components.ToList()) DestroyComponent(c, callbacks);
+            foreach (Component c in go.components.ToList())
+                if (!(c is Transform)) DestroyComponent(c, callbacks);
+            go.transform.destroyed = true;
             go.destroyed = true;
             go.transform.SetParentLocal(null);
             objects.Remove(go);

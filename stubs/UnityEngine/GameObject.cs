@@ -7,6 +7,8 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
     public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     public sealed class GameObject : Object
@@ -178,10 +180,31 @@ namespace UnityEngine
                     yield return g;
         }
 
-        public void SendMessage(string methodName, object value = null)
+        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
-            foreach (Component c in components.ToList())
-                if (c is MonoBehaviour m) EngineLoop.CallMessage(m, methodName, value == null ? Array.Empty<object>() : new[] { value });
+            if (!Send(methodName, value) && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            bool received = false;
+            foreach (GameObject go in Descendants(false).ToList()) received |= go.Send(methodName, parameter);
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+        }
+
+        bool Send(string methodName, object value)
+        {
+            if (!activeInHierarchy) return false;
+            bool received = false;
+            foreach (MonoBehaviour m in components.OfType<MonoBehaviour>().ToList())
+            {
+                if (EngineLoop.FindMethod(m.GetType(), methodName) == null) continue;
+                received = true;
+                EngineLoop.CallMessage(m, methodName, value == null ? Array.Empty<object>() : new[] { value });
+            }
+            return received;
         }
 
         public static GameObject Find(string name)

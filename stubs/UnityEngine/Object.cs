@@ -109,6 +109,7 @@ namespace UnityEngine
         static GameObject CopyHierarchy(GameObject original, Dictionary<Object, Object> map)
         {
             var clone = new GameObject(original.name, original.transform is RectTransform);
+            EngineLoop.Register(clone);
             clone.selfActive = original.activeSelf;
             clone.tag = original.tag;
             clone.layer = original.layer;

@@ -167,6 +167,7 @@ namespace UnityEngine
         public void ForceUpdateRectTransforms() { }
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;

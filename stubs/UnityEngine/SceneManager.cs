@@ -53,12 +53,14 @@ namespace UnityEngine.SceneManagement
             public string name;
             public List<string> types = new List<string>();
             public List<ObjectSpec> children = new List<ObjectSpec>();
+            public List<(string member, string value)> settings = new List<(string, string)>();
         }
 
         public sealed class SceneSpec
         {
             public string name;
             public List<ObjectSpec> roots = new List<ObjectSpec>();
+            public List<(string source, string target)> listeners = new List<(string, string)>();
         }
 
         internal sealed class LoadedScene
@@ -89,7 +91,10 @@ namespace UnityEngine.SceneManagement
         /// <summary>
         /// Reads the build's scene list. A line "scene NAME" starts a scene, "prefab TYPE.FIELD" the
         /// prefab that a script's field refers to; the lines below it are objects, two spaces deeper
-        /// for each level of children: "[Name:] Type1, Type2". A line starting with # is a comment.
+        /// for each level of children: "[Name:] Type1, Type2". Under an object, ".member = value" sets a
+        /// serialized field or property of its first component that has it (or the object's tag, layer
+        /// or active flag); in a scene, "on Type.event: Type.method" is a listener set in the editor.
+        /// A line starting with # is a comment.
         /// </summary>
         public static void LoadBuildList(string text)
         {
@@ -97,6 +102,7 @@ namespace UnityEngine.SceneManagement
             prefabs.Clear();
             var stack = new List<ObjectSpec>();
             List<ObjectSpec> roots = null;
+            SceneSpec current = null;
             foreach (string raw in text.Split('\n'))
             {
                 string line = raw.TrimEnd('\r');
@@ -106,6 +112,7 @@ namespace UnityEngine.SceneManagement
                 {
                     var scene = new SceneSpec { name = line.Substring(6).Trim() };
                     build.Add(scene);
+                    current = scene;
                     roots = scene.roots;
                     stack.Clear();
                     continue;
@@ -116,6 +123,19 @@ namespace UnityEngine.SceneManagement
                     prefabs[line.Substring(7).Trim()] = holder;
                     roots = holder.children;
                     stack.Clear();
+                    current = null;
+                    continue;
+                }
+                if (trimmed.StartsWith("."))
+                {
+                    int eq = trimmed.IndexOf('=');
+                    stack[stack.Count - 1].settings.Add((trimmed.Substring(1, eq - 1).Trim(), trimmed.Substring(eq + 1).Trim()));
+                    continue;
+                }
+                if (trimmed.StartsWith("on "))
+                {
+                    string[] parts = trimmed.Substring(3).Split(':');
+                    current.listeners.Add((parts[0].Trim(), parts[1].Trim()));
                     continue;
                 }
                 int level = (line.Length - line.TrimStart(' ').Length) / 2 - 1;
@@ -211,6 +231,7 @@ namespace UnityEngine.SceneManagement
 
         static Scene Load(int index, LoadSceneMode mode)
         {
+            MainThreadContext.Install();
             if (mode == LoadSceneMode.Single)
                 foreach (LoadedScene s in loaded.ToList()) Unload(s);
             var scene = new LoadedScene { handle = nextHandle++, buildIndex = index, name = build[index].name };
@@ -225,6 +246,7 @@ namespace UnityEngine.SceneManagement
             listed.AddRange(EngineLoop.AllGameObjects().Where(g => g.transform.root.gameObject.keptOnLoad).SelectMany(g => g.components));
             foreach (Component c in listed.ToList())
                 if (c.gameObject.sceneHandle == scene.handle && !(c is Transform)) SerializedFields.FillReferences(c, listed, 0);
+            foreach (var (source, target) in build[index].listeners) AddListener(source, target, listed);
             foreach (GameObject go in made) EngineLoop.Awaken(go);
             if (mode == LoadSceneMode.Additive) active = previous;
             var result = new Scene { handle = scene.handle };
@@ -244,8 +266,68 @@ namespace UnityEngine.SceneManagement
                 if (!(c is Transform)) SerializedFields.InitializeFields(c, false);
                 listed.Add(c);
             }
+            foreach (var (member, value) in spec.settings) Set(go, member, value);
             foreach (ObjectSpec child in spec.children) Build(child, go.transform, listed, asset);
             return go;
+        }
+
+        static void Set(GameObject go, string member, string value)
+        {
+            switch (member)
+            {
+                case "active": go.selfActive = bool.Parse(value); return;
+                case "tag": go.tag = value; return;
+                case "layer": go.layer = int.Parse(value); return;
+            }
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            foreach (Component c in go.components)
+            {
+                for (Type t = c.GetType(); t != null; t = t.BaseType)
+                {
+                    FieldInfo f = t.GetField(member, flags | BindingFlags.DeclaredOnly);
+                    if (f != null) { f.SetValue(c, Parse(value, f.FieldType)); return; }
+                    PropertyInfo p = t.GetProperty(member, flags | BindingFlags.DeclaredOnly);
+                    if (p != null && p.CanWrite) { p.SetValue(c, Parse(value, p.PropertyType)); return; }
+                }
+            }
+            throw new ArgumentException("No member " + member + " on " + go.name + " in the scene list");
+        }
+
+        static object Parse(string value, Type type)
+        {
+            var invariant = System.Globalization.CultureInfo.InvariantCulture;
+            if (type == typeof(string)) return value;
+            if (type.IsEnum) return Enum.Parse(type, value);
+            if (type.IsPrimitive) return Convert.ChangeType(value, type, invariant);
+            float[] n() => value.Trim('(', ')').Split(',').Select(x => float.Parse(x, invariant)).ToArray();
+            if (type == typeof(Vector2)) { float[] v = n(); return new Vector2(v[0], v[1]); }
+            if (type == typeof(Vector3)) { float[] v = n(); return new Vector3(v[0], v[1], v[2]); }
+            if (type == typeof(Color)) { float[] v = n(); return new Color(v[0], v[1], v[2], v.Length > 3 ? v[3] : 1f); }
+            Type item = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+            if (item != null)
+            {
+                var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(item));
+                foreach (string part in value.Split('|')) list.Add(Parse(part.Trim(), item));
+                if (!type.IsArray) return list;
+                Array array = Array.CreateInstance(item, list.Count);
+                list.CopyTo(array, 0);
+                return array;
+            }
+            return Activator.CreateInstance(type, value);
+        }
+
+        // Adds a listener that the editor would have set: "Type.event" calls "Type.method".
+        static void AddListener(string source, string target, List<Component> listed)
+        {
+            Component Find(string typeName) => listed.First(c => c.GetType().Name == typeName);
+            string[] s = source.Split('.'), t = target.Split('.');
+            Component from = Find(s[0]), to = Find(t[0]);
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            object evt = from.GetType().GetField(s[1], flags)?.GetValue(from) ?? from.GetType().GetProperty(s[1], flags).GetValue(from);
+            MethodInfo add = evt.GetType().GetMethod("AddListener");
+            Type action = add.GetParameters()[0].ParameterType;
+            MethodInfo method = to.GetType().GetMethod(t[1], flags, null, action.GetMethod("Invoke").GetParameters().Select(p => p.ParameterType).ToArray(), null);
+            add.Invoke(evt, new object[] { Delegate.CreateDelegate(action, to, method) });
         }
 
         internal static ObjectSpec PrefabSpec(FieldInfo f) =>
