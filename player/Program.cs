@@ -1,7 +1,7 @@
 // The start: does the Unity player's part for the scripts in src/. It sets the player's folders and
-// product name, reads the build's scene list (scenes.txt beside it), calls the start-up methods,
-// loads the first scene and runs frames at 60 per second until Application.Quit, applying one line
-// of standard input before each frame (see the README for the commands).
+// product name, reads the build's scene list (scenes/*.txt beside it, in name order), calls the
+// start-up methods, loads the first scene and runs frames at 60 per second until Application.Quit,
+// applying one line of standard input before each frame (see the README for the commands).
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -66,7 +66,7 @@ public static class Program
         if (product >= 0 && product + 1 < args.Length) Application.productName = args[product + 1];
         Directory.CreateDirectory(Application.streamingAssetsPath);
         Directory.CreateDirectory(Application.persistentDataPath);
-        SceneManager.LoadBuildList(File.ReadAllText(Path.Combine(player, "scenes.txt")));
+        SceneManager.LoadBuildList(string.Concat(Directory.GetFiles(Path.Combine(player, "scenes"), "*.txt").OrderBy(f => f, StringComparer.Ordinal).Select(f => File.ReadAllText(f) + "\n")));
         SceneManager.sceneLoaded += (scene, mode) => Debug.Log("player: scene loaded: " + scene.name);
         RunStartupMethods();
         SceneManager.LoadNow(SceneUtility.GetScenePathByBuildIndex(0));
@@ -82,7 +82,8 @@ public static class Program
     /// <summary>Applies one input line; returns the seconds to run before the next line.</summary>
     public static float Apply(string line)
     {
-        string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        string[] w = System.Text.RegularExpressions.Regex.Matches(line, "\"([^\"]*)\"|(\\S+)")
+            .Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).ToArray();
         if (w.Length == 0 || w[0].StartsWith("#")) return 0f;
         try
         {
@@ -112,6 +113,12 @@ public static class Program
                     break;
                 case "send":
                     Send(w[1], w[2], string.Join(" ", w.Skip(3)));
+                    break;
+                case "say":
+                    Microsoft.CognitiveServices.Speech.SpeechInput.Say(string.Join(" ", w.Skip(1)));
+                    break;
+                case "pick":
+                    SimpleFileBrowser.FileBrowser.Answer(w[1] == "cancel" ? null : string.Join(" ", w.Skip(1)));
                     break;
                 case "wait":
                     return Number(w[1]);
