@@ -266,6 +266,7 @@ namespace UnityEngine.SceneManagement
                 if (!(c is Transform)) SerializedFields.InitializeFields(c, false);
                 listed.Add(c);
             }
+            if (!listed.Contains(go.transform)) listed.Add(go.transform);
             foreach (var (member, value) in spec.settings) Set(go, member, value);
             foreach (ObjectSpec child in spec.children) Build(child, go.transform, listed, asset);
             return go;

@@ -1,0 +1,137 @@
+using System.IO;
+using System.Linq;
+using TMPro;
+using Tobii.StreamEngine;
+using TobiiLicenseManagement;
+using UnityEngine;
+using Xunit;
+
+public class TrackerTests
+{
+    static StreamEngineDevice Connect(System.Action<string> prepare = null)
+    {
+        Harness.Start(prepare);
+        StreamEngineDevice device = StreamEngineDevice.Instance;
+        Harness.Until(() => device.IsConnected);
+        return device;
+    }
+
+    [Fact]
+    public void TheConnectedDeviceReportsTheVisitorsGazeHeadAndPresence()
+    {
+        StreamEngineDevice device = Connect();
+        Tobii_GazePoint raised = default;
+        Tobii_GazeData data = default;
+        device.OnTobiiGazePoint.AddListener(p => raised = p);
+        device.OnTobiiGazeData.AddListener(d => data = d);
+        SimulatedVisitor.GazeX = 0.25f;
+        SimulatedVisitor.GazeY = 0.75f;
+        SimulatedVisitor.HeadX = 10f;
+        SimulatedVisitor.HeadY = 20f;
+        SimulatedVisitor.HeadZ = 650f;
+        Harness.Frames(3);
+
+        Assert.True(device.GazePoint.IsValid);
+        Assert.Equal(0.25f, device.GazePoint.Point.x, 3);
+        Assert.Equal(0.75f, device.GazePoint.Point.y, 3);
+        Assert.Equal(device.GazePoint.Point, raised.Point);
+        Assert.Equal(0.25f, device.ResponsiveGazePoint.Point.x, 3);
+        Assert.True(data.IsValid);
+        Assert.Equal(0.25f, data.Point.x, 3);
+        Assert.Equal(650f, device.HeadPose.Position.z, 1);
+        Assert.Equal(10f, device.GazeOrigin.Center.x, 1);
+        Assert.Equal(tobii_presence_status_t.TOBII_PRESENCE_STATUS_PRESENT, device.PresenceStatus.status);
+
+        SimulatedVisitor.Present = false;
+        Harness.Frames(3);
+        Assert.False(device.GazePoint.IsValid);
+        Assert.Equal(tobii_presence_status_t.TOBII_PRESENCE_STATUS_AWAY, device.PresenceStatus.status);
+    }
+
+    [Fact]
+    public void TheMouseSubstituteTakesTheGazeFromTheMouse()
+    {
+        StreamEngineDevice device = Connect();
+        device.UseMouseSubstitute = true;
+        Input.SetMousePosition(new Vector3(Screen.width * 0.25f, Screen.height * 0.25f, 0f));
+        Harness.Frames(2);
+
+        Assert.Equal(0.25f, device.GazePoint.Point.x, 3);
+        Assert.Equal(0.75f, device.GazePoint.Point.y, 3);
+    }
+
+    [Fact]
+    public void WithoutADeviceTheNoSensorPopupShows()
+    {
+        Harness.Start(_ => SimulatedVisitor.DeviceListed = false);
+        Harness.Run(2f);
+
+        StreamEngineDevice device = StreamEngineDevice.Instance;
+        Assert.False(device.IsConnected);
+        Assert.NotNull(device.GetComponentInChildren<DefaultWarningPopupHandler>());
+        Assert.Contains(device.GetComponentsInChildren<TMP_Text>(), t => t.text == "No Compatible Device Found!");
+    }
+
+    [Fact]
+    public void WithoutALicenceTheDeviceConnectsAndTheDetailsWindowShowsNothingFound()
+    {
+        StreamEngineDevice device = Connect();
+
+        Assert.Equal(0, device.tobiiLicenseReader.daysLeft);
+        Assert.Null(device.tobiiLicenseReader.text_ValidTo);
+
+        Harness.Input("key LeftControl+Y");
+        Harness.Frames(1);
+        LicenseDetailsWindowHandler window = device.GetComponentInChildren<LicenseDetailsWindowHandler>();
+        Assert.NotNull(window);
+        Assert.Contains(window.GetComponentsInChildren<TMP_Text>(), t => t.text == device.tobiiLicenseReader.text_LicenseFilename);
+    }
+
+    [Fact]
+    public void DisplaySettingsAreWrittenToAFileAndReadBack()
+    {
+        StreamEngineDevice device = Connect(home => File.WriteAllText(Path.Combine(home, "StreamingAssets", "config.json"),
+            "{\"SceneOrder\":[\"Config Scene\"],\"DisplaySetupConfiguration\":{\"SaveDSDataToJSON\":true}}"));
+        string file = Path.Combine(Harness.StreamingAssets, "DisplaySettings.json");
+        Harness.Until(() => File.Exists(file));
+
+        File.WriteAllText(file, "{\"top_left_mm_xyz\":{\"x\":-250,\"y\":300,\"z\":10},\"top_right_mm_xyz\":{\"x\":250,\"y\":300,\"z\":10},\"bottom_left_mm_xyz\":{\"x\":-250,\"y\":20,\"z\":0}}");
+        device.SetDisplaySettingsFromJSON(new Tobii.ReferenceBool(false), file);
+        Harness.Until(() => { device.GetTrackerDisplaySettings(out Vector3 tl, out _, out _); return Mathf.Approximately(tl.y, 0.3f); });
+
+        device.GetTrackerDisplaySettings(out Vector3 topLeft, out Vector3 topRight, out Vector3 bottomLeft);
+        Assert.Equal(new Vector3(0.25f, 0.3f, 0.01f), topLeft);
+        Assert.Equal(new Vector3(-0.25f, 0.3f, 0.01f), topRight);
+        Assert.Equal(new Vector3(0.25f, 0.02f, 0f), bottomLeft);
+
+        device.SetDisplaySettingsFromJSON(new Tobii.ReferenceBool(false), Path.Combine(Harness.Home, "missing.json"));
+        Harness.Frames(2);
+        device.GetTrackerDisplaySettings(out Vector3 unchanged, out _, out _);
+        Assert.Equal(topLeft, unchanged);
+    }
+
+    [Fact]
+    public void TheOnePointOffsetAndTheNoiseMoveOnlyTheResponsiveGazePoint()
+    {
+        StreamEngineDevice device = Connect();
+        Harness.Frames(2);
+
+        device.SetOnePointCalibrationOffset(new Vector2(0.45f, 0.5f));
+        Harness.Frames(2);
+        Assert.Equal(0.45f, device.ResponsiveGazePoint.Point.x, 3);
+        Assert.Equal(0.5f, device.GazePoint.Point.x, 3);
+
+        device.SetOnePointCalibrationOffset(new Vector2(0.95f, 0.95f));
+        Harness.Frames(2);
+        Assert.Equal(0.45f, device.ResponsiveGazePoint.Point.x, 3);
+
+        device.SetPercentileNoise(99f);
+        float spread = 0f;
+        for (int i = 0; i < 10; i++)
+        {
+            Harness.Frames(1);
+            spread = Mathf.Max(spread, Mathf.Abs(device.ResponsiveGazePoint.Point.y - 0.5f));
+        }
+        Assert.True(spread > 0.01f);
+    }
+}
