@@ -38,21 +38,44 @@ namespace UnityEngine
         }
 
         // A root canvas that renders in screen space has the screen's size, its centre at the middle.
-        bool IsScreenRoot
-        {
-            get
-            {
-                if (parent != null || gameObject == null) return false;
-                Canvas c = gameObject.GetComponent<Canvas>();
-                return c != null && c.renderMode != RenderMode.WorldSpace;
-            }
-        }
+        bool IsScreenRoot => ScreenCanvas != null;
 
         void SyncRoot()
         {
             if (!IsScreenRoot) return;
             m_SizeDelta = new Vector2(Screen.width, Screen.height);
             m_AnchoredPosition = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        }
+
+        // A root canvas (no canvas above it) that renders in screen space covers the screen: without a
+        // camera one unit is one pixel with the origin at the bottom left; with one it stands in front
+        // of that camera at its plane distance, scaled so that one unit is one pixel there.
+        Canvas ScreenCanvas
+        {
+            get
+            {
+                if (gameObject == null) return null;
+                Canvas c = gameObject.GetComponent<Canvas>();
+                if (c == null || c.renderMode == RenderMode.WorldSpace) return null;
+                return parent == null || parent.GetComponentInParent<Canvas>() == null ? c : null;
+            }
+        }
+
+        internal override bool DrivenPose(out Vector3 pos, out Quaternion rot, out Vector3 scale)
+        {
+            Canvas canvas = ScreenCanvas;
+            pos = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+            rot = Quaternion.identity;
+            scale = Vector3.one;
+            if (canvas == null) return false;
+            Camera cam = canvas.renderMode == RenderMode.ScreenSpaceCamera ? canvas.worldCamera : null;
+            if (cam == null) return true;
+            float s = cam.orthographic ? 2f * cam.orthographicSize / Screen.height
+                : 2f * canvas.planeDistance * Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad) / Screen.height;
+            pos = cam.transform.position + cam.transform.forward * canvas.planeDistance;
+            rot = cam.transform.rotation;
+            scale = new Vector3(s, s, s);
+            return true;
         }
 
         Rect ParentRect => parent is RectTransform p ? p.rect : new Rect(0f, 0f, 0f, 0f);

@@ -243,6 +243,7 @@ namespace UnityEngine.SceneManagement
             var made = new List<GameObject>();
             var listed = new List<Component>();
             foreach (ObjectSpec spec in build[index].roots) made.Add(Build(spec, null, listed, false));
+            ApplyDeferred(listed);
             listed.AddRange(EngineLoop.AllGameObjects().Where(g => g.transform.root.gameObject.keptOnLoad).SelectMany(g => g.components));
             foreach (Component c in listed.ToList())
                 if (c.gameObject.sceneHandle == scene.handle && !(c is Transform)) SerializedFields.FillReferences(c, listed, 0);
@@ -267,12 +268,25 @@ namespace UnityEngine.SceneManagement
                 listed.Add(c);
             }
             if (!listed.Contains(go.transform)) listed.Add(go.transform);
-            foreach (var (member, value) in spec.settings) Set(go, member, value);
+            foreach (var (member, value) in spec.settings)
+            {
+                if (value.StartsWith("@")) deferred.Add((go, member, value.Substring(1)));
+                else Set(go, member, value, null);
+            }
             foreach (ObjectSpec child in spec.children) Build(child, go.transform, listed, asset);
             return go;
         }
 
-        static void Set(GameObject go, string member, string value)
+        static readonly List<(GameObject go, string member, string target)> deferred = new List<(GameObject, string, string)>();
+
+        // ".member = @Name" refers to the listed object of that name, set once every object is built.
+        static void ApplyDeferred(List<Component> listed)
+        {
+            foreach (var (go, member, target) in deferred) Set(go, member, null, listed.Select(c => c.gameObject).First(g => g.name == target));
+            deferred.Clear();
+        }
+
+        static void Set(GameObject go, string member, string value, GameObject reference)
         {
             switch (member)
             {
@@ -286,13 +300,15 @@ namespace UnityEngine.SceneManagement
                 for (Type t = c.GetType(); t != null; t = t.BaseType)
                 {
                     FieldInfo f = t.GetField(member, flags | BindingFlags.DeclaredOnly);
-                    if (f != null) { f.SetValue(c, Parse(value, f.FieldType)); return; }
+                    if (f != null) { f.SetValue(c, reference != null ? Refer(reference, f.FieldType) : Parse(value, f.FieldType)); return; }
                     PropertyInfo p = t.GetProperty(member, flags | BindingFlags.DeclaredOnly);
-                    if (p != null && p.CanWrite) { p.SetValue(c, Parse(value, p.PropertyType)); return; }
+                    if (p != null && p.CanWrite) { p.SetValue(c, reference != null ? Refer(reference, p.PropertyType) : Parse(value, p.PropertyType)); return; }
                 }
             }
             throw new ArgumentException("No member " + member + " on " + go.name + " in the scene list");
         }
+
+        static object Refer(GameObject target, Type type) => type == typeof(GameObject) ? target : (object)target.GetComponent(type);
 
         static object Parse(string value, Type type)
         {
@@ -342,6 +358,7 @@ namespace UnityEngine.SceneManagement
                 return new GameObject(f.Name, rect) { isAsset = true };
             var listed = new List<Component>();
             GameObject root = Build(holder.children[0], null, listed, true);
+            ApplyDeferred(listed);
             if (rect && !(root.transform is RectTransform)) root.ReplaceTransform(new RectTransform());
             foreach (Component c in listed.ToList())
                 if (!(c is Transform)) SerializedFields.FillReferences(c, listed, 1);
@@ -354,6 +371,7 @@ namespace UnityEngine.SceneManagement
             if (!prefabs.TryGetValue(key, out ObjectSpec holder) || holder.children.Count == 0) return null;
             var listed = new List<Component>();
             GameObject root = Build(holder.children[0], null, listed, true);
+            ApplyDeferred(listed);
             foreach (Component c in listed.ToList())
                 if (!(c is Transform)) SerializedFields.FillReferences(c, listed, 1);
             return root;

@@ -41,15 +41,36 @@ namespace UnityEngine
             set => localRotation = Quaternion.Euler(value);
         }
 
+        // A root canvas in screen space has its world pose driven by the screen (and its camera).
+        internal virtual bool DrivenPose(out Vector3 pos, out Quaternion rot, out Vector3 scale)
+        {
+            pos = default;
+            rot = default;
+            scale = default;
+            return false;
+        }
+
         public Vector3 position
         {
-            get => parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition);
-            set => localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
+            get
+            {
+                if (DrivenPose(out Vector3 p, out _, out _)) return p;
+                return parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition);
+            }
+            set
+            {
+                if (!DrivenPose(out _, out _, out _))
+                    localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
+            }
         }
 
         public Quaternion rotation
         {
-            get => parentTransform == null ? localRotation : parentTransform.rotation * localRotation;
+            get
+            {
+                if (DrivenPose(out _, out Quaternion r, out _)) return r;
+                return parentTransform == null ? localRotation : parentTransform.rotation * localRotation;
+            }
             set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
 
@@ -63,8 +84,9 @@ namespace UnityEngine
         {
             get
             {
+                if (DrivenPose(out _, out _, out Vector3 driven)) return driven;
                 Vector3 s = localScale;
-                for (Transform p = parentTransform; p != null; p = p.parentTransform) s = Vector3.Scale(s, p.localScale);
+                return parentTransform == null ? s : Vector3.Scale(s, parentTransform.lossyScale);
                 return s;
             }
         }
@@ -77,6 +99,7 @@ namespace UnityEngine
         {
             get
             {
+                if (DrivenPose(out Vector3 p, out Quaternion r, out Vector3 sc)) return Matrix4x4.TRS(p, r, sc);
                 Matrix4x4 local = Matrix4x4.TRS(localPosition, localRotation, localScale);
                 return parentTransform == null ? local : parentTransform.localToWorldMatrix * local;
             }

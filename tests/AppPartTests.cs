@@ -1,0 +1,129 @@
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class AppPartTests
+{
+    static void StartWith(string sceneOrder)
+    {
+        Harness.Start(home => File.WriteAllText(Path.Combine(home, "StreamingAssets", "config.json"),
+            "{\"SceneOrder\":" + sceneOrder + "}"));
+        Harness.Until(() => StreamEngineDevice.Instance.IsConnected);
+        Harness.Frames(2);
+    }
+
+    [Fact]
+    public void EscapeRecordsTheQuitUploadsTheStatisticsAndQuits()
+    {
+        StartWith("[\"Config Scene\"]");
+        Harness.Input("key Escape");
+        Harness.Frames(1);
+
+        Assert.True(EngineLoop.HasQuit);
+        string log = File.ReadAllText(Path.Combine(Application.persistentDataPath, "statistics.log"));
+        Assert.Contains("startup.done", log);
+        Assert.Contains("quitting.app", log);
+    }
+
+    [Fact]
+    public void TheConfigShortcutReloadsTheConfigSceneAndHoldsTheArrows()
+    {
+        StartWith("[\"Config Scene\",\"Quit\"]");
+        int loads = 0;
+        SceneManager.sceneLoaded += (s, m) => loads++;
+
+        Harness.Input("key LeftControl+K");
+        Harness.Frames(2);
+        Assert.Equal(1, loads);
+        Assert.Equal("Config Scene", SceneManager.GetActiveScene().name);
+        Assert.Single(Object.FindObjectsOfType<SceneHandler>());
+
+        Harness.Input("key RightArrow");
+        Harness.Run(0.5f);
+        Assert.False(EngineLoop.HasQuit);
+    }
+
+    [Fact]
+    public void InCalibrateOnlyModeTheConfigShortcutIsIgnored()
+    {
+        StartWith("[\"Config Scene\",\"Quit\"]");
+        ConfigurationManager.Instance.bIsCalibrateOnly = true;
+        int loads = 0;
+        SceneManager.sceneLoaded += (s, m) => loads++;
+
+        Harness.Input("key LeftControl+K");
+        Harness.Frames(2);
+        Assert.Equal(0, loads);
+    }
+
+    [Fact]
+    public void OperatorShortcutsToggleTheBubblesAndWipeThePlayerPrefs()
+    {
+        StartWith("[\"Config Scene\"]");
+        SceneHandler handler = SceneHandler.Instance;
+        bool blue = handler.gazeBubbleHandlerBlue.bEnabled, green = handler.gazeBubbleHandlerGreen.bEnabled;
+        PlayerPrefs.SetInt("SomeSetting", 3);
+
+        Harness.Input("key LeftControl+G");
+        Harness.Input("key RightControl+Q");
+        Harness.Input("key LeftControl+U");
+
+        Assert.Equal(!blue, handler.gazeBubbleHandlerBlue.bEnabled);
+        Assert.Equal(!green, handler.gazeBubbleHandlerGreen.bEnabled);
+        Assert.False(PlayerPrefs.HasKey("SomeSetting"));
+    }
+
+    [Fact]
+    public void GazeFocusesTheMenuButtonSpaceOpensItsMenuAndATileTakesFocusAndLosesIt()
+    {
+        StartWith("[\"Config Scene\"]");
+        GazeAwareFrameworkMenuBtn button = Object.FindObjectsOfType<GazeAwareFrameworkMenuBtn>().Single(b => b.name == "sceneMenuButton");
+        Vector3 restScale = button.transform.localScale;
+
+        // The button sits 80 px from the bottom left corner of the screen.
+        Harness.Input("gaze 0.0417 0.926");
+        Harness.Run(0.6f);
+        Assert.True(button.transform.localScale.x > restScale.x * 1.5f);
+        Harness.Input("key Space");
+        Assert.True(button.toggleOpen);
+        Harness.Run(0.5f);
+
+        // The Intro tile of the opened menu sits 200 px left of the centre.
+        Transform tile = GameObject.Find("IntroTile").transform;
+        Harness.Input("gaze 0.3958 0.5");
+        Harness.Run(0.5f);
+        Assert.Equal(1.1f, tile.localScale.x, 2);
+
+        Harness.Input("gaze 0.9 0.5");
+        Harness.Run(0.5f);
+        Assert.Equal(1f, tile.localScale.x, 2);
+    }
+
+    [Fact]
+    public void TheCommandLineFlagsApplyUnderTheirProductName()
+    {
+        string home = Path.Combine(Path.GetTempPath(), "player-flags-" + System.Guid.NewGuid().ToString("N"));
+        var start = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            WorkingDirectory = System.AppContext.BaseDirectory,
+        };
+        foreach (string arg in new[] { Path.Combine(System.AppContext.BaseDirectory, "Player.dll"), "--home", home, "--product", "Tobii Nexus Config", "-calibrate", "-darktheme" })
+            start.ArgumentList.Add(arg);
+        using Process player = Process.Start(start);
+        player.StandardInput.WriteLine("quit");
+        player.StandardInput.Close();
+        string output = player.StandardOutput.ReadToEnd();
+        player.WaitForExit();
+
+        Assert.Contains("flag -calibrate found.", output);
+        Assert.Contains("flag -darktheme found.", output);
+        Configuration config = JsonUtility.FromJson<Configuration>(File.ReadAllText(Path.Combine(home, "StreamingAssets", "config_calibrate_only.json")));
+        Assert.NotEmpty(config.SceneOrder);
+        Assert.False(File.Exists(Path.Combine(home, "StreamingAssets", "config.json")));
+    }
+}
