@@ -29,7 +29,7 @@ namespace UnityEngine
 
         public static T Load<T>(string name) where T : Object => (T)Load(name, typeof(T));
 
-        static Object Load(string name, Type type)
+        public static Object Load(string name, Type type)
         {
             foreach (string file in Files(name))
             {

@@ -93,7 +93,8 @@ namespace UnityEngine.SceneManagement
         /// prefab that a script's field refers to; the lines below it are objects, two spaces deeper
         /// for each level of children: "[Name:] Type1, Type2". Under an object, ".member = value" sets a
         /// serialized field or property of its first component that has it (or the object's tag, layer
-        /// or active flag); in a scene, "on Type.event: Type.method" is a listener set in the editor.
+        /// or active flag; "@Name" is the listed object of that name, "res:PATH" an asset that
+        /// Resources.Load finds, lists are "a|b|c"); in a scene, "on Type.event: Type.method" is a listener set in the editor.
         /// A line starting with # is a comment.
         /// </summary>
         public static void LoadBuildList(string text)
@@ -314,6 +315,7 @@ namespace UnityEngine.SceneManagement
         {
             var invariant = System.Globalization.CultureInfo.InvariantCulture;
             if (type == typeof(string)) return value;
+            if (value.StartsWith("res:") && typeof(Object).IsAssignableFrom(type)) return Resources.Load(value.Substring(4), type);
             if (type.IsEnum) return Enum.Parse(type, value);
             if (type.IsPrimitive) return Convert.ChangeType(value, type, invariant);
             float[] n() => value.Trim('(', ')').Split(',').Select(x => float.Parse(x, invariant)).ToArray();
