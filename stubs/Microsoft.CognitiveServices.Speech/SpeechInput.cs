@@ -8,6 +8,9 @@ namespace Microsoft.CognitiveServices.Speech
     {
         static readonly List<Action<string>> listeners = new List<Action<string>>();
 
+        // Windows' online speech recognition privacy setting; while it is off, dictation fails to start.
+        public static bool PrivacyPolicyAccepted { get; set; } = true;
+
         // The words go to each listening recognizer, which raises its events on the calling thread
         // (Azure recognizers) or on the engine's next frame (dictation).
         public static void Say(string words)

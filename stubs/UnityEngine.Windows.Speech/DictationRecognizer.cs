@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Windows.Speech.DictationRecognizer (Windows dictation): it hears the words given to SpeechInput.Say and raises its events on the engine's main thread, a frame later.
+// Stand-in for UnityEngine.Windows.Speech.DictationRecognizer (Windows dictation): it hears the words given to SpeechInput.Say and raises its events on the engine's main thread, a frame later; while SpeechInput.PrivacyPolicyAccepted is off, Start fails with the privacy policy error.
 using System;
 using System.Collections.Concurrent;
 using Microsoft.CognitiveServices.Speech;
@@ -42,6 +42,16 @@ namespace UnityEngine.Windows.Speech
         public void Start()
         {
             if (disposed || Status == SpeechSystemStatus.Running) return;
+            if (!SpeechInput.PrivacyPolicyAccepted)
+            {
+                Status = SpeechSystemStatus.Failed;
+                FramePump.Until(() =>
+                {
+                    DictationError?.Invoke("Speech privacy policy was not accepted prior to attempting a speech recognition.", unchecked((int)0x80045509));
+                    return true;
+                });
+                return;
+            }
             Status = SpeechSystemStatus.Running;
             startedAt = Time.realtimeSinceStartup;
             lastHeardAt = -1f;
