@@ -20,6 +20,9 @@ public static class Program
 {
     const float FrameTime = 1f / 60f;
 
+    // The image analysis service's stand-in on this machine, started when a scene needs it.
+    static readonly VisionServiceStandIn vision = new VisionServiceStandIn();
+
     public static int Main(string[] args)
     {
         int homeArg = Array.IndexOf(args, "--home");
@@ -68,6 +71,12 @@ public static class Program
         Directory.CreateDirectory(Application.persistentDataPath);
         SceneManager.LoadBuildList(string.Concat(Directory.GetFiles(Path.Combine(player, "scenes"), "*.txt").OrderBy(f => f, StringComparer.Ordinal).Select(f => File.ReadAllText(f) + "\n")));
         SceneManager.sceneLoaded += (scene, mode) => Debug.Log("player: scene loaded: " + scene.name);
+        SceneManager.sceneLoaded += (scene, mode) =>
+        {
+            // ImageAnalyser's endpoint keeps its path and query; its host becomes the local stand-in.
+            foreach (ImageAnalyser analyser in Object.FindObjectsOfType<ImageAnalyser>(true))
+                analyser.cognitiveServicesEndpoint = new Uri(new Uri(vision.Start()), new Uri(analyser.cognitiveServicesEndpoint).PathAndQuery).ToString();
+        };
         RunStartupMethods();
         SceneManager.LoadNow(SceneUtility.GetScenePathByBuildIndex(0));
     }

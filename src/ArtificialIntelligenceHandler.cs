@@ -57,8 +57,8 @@ public class ArtificialIntelligenceHandler : MonoBehaviour
     public GameObject blRectTransRawImagePrefab; // red outline image azure gaze button prefab
 
     /// <summary>
-    /// Set by a region when gaze enters it; -1 means no region has been looked at yet, and the
-    /// value is kept across pictures.
+    /// Set by a region when gaze enters it; -1 means no region of the current picture has been
+    /// looked at yet.
     /// </summary>
     private int lastAzureRegionButtonIndexLookedAt = -1;
 
@@ -285,6 +285,7 @@ public class ArtificialIntelligenceHandler : MonoBehaviour
         // Stored before the overlays are built; SetGazeAreasOnSameScaleImage then changes the same
         // box objects in place.
         latestAnalysis = analysis;
+        lastAzureRegionButtonIndexLookedAt = -1;
         
         // Overlays are placed in texture pixel units as children of the image, so the
         // ScaleRawImage call below scales them along with it.
