@@ -93,7 +93,7 @@ namespace UnityEngine.SceneManagement
         /// prefab that a script's field refers to; the lines below it are objects, two spaces deeper
         /// for each level of children: "[Name:] Type1, Type2". Under an object, ".member = value" sets a
         /// serialized field or property of its first component that has it (or the object's tag, layer
-        /// or active flag; "@Name" is the listed object of that name, "res:PATH" an asset that
+        /// or active flag; "@Name" is the listed object of that name (arrays: "@A|@B"), "res:PATH" an asset that
         /// Resources.Load finds, lists are "a|b|c"); in a scene, "on Type.event: Type.method" is a listener set in the editor.
         /// A line starting with # is a comment.
         /// </summary>
@@ -283,11 +283,12 @@ namespace UnityEngine.SceneManagement
         // ".member = @Name" refers to the listed object of that name, set once every object is built.
         static void ApplyDeferred(List<Component> listed)
         {
-            foreach (var (go, member, target) in deferred) Set(go, member, null, listed.Select(c => c.gameObject).First(g => g.name == target));
+            foreach (var (go, member, target) in deferred)
+                Set(go, member, null, target.Split('|').Select(n => listed.Select(c => c.gameObject).First(g => g.name == n.Trim().TrimStart('@'))).ToArray());
             deferred.Clear();
         }
 
-        static void Set(GameObject go, string member, string value, GameObject reference)
+        static void Set(GameObject go, string member, string value, GameObject[] reference)
         {
             switch (member)
             {
@@ -309,7 +310,14 @@ namespace UnityEngine.SceneManagement
             throw new ArgumentException("No member " + member + " on " + go.name + " in the scene list");
         }
 
-        static object Refer(GameObject target, Type type) => type == typeof(GameObject) ? target : (object)target.GetComponent(type);
+        static object Refer(GameObject[] targets, Type type)
+        {
+            object One(GameObject target, Type t) => t == typeof(GameObject) ? target : (object)target.GetComponent(t);
+            if (!type.IsArray) return One(targets[0], type);
+            Array array = Array.CreateInstance(type.GetElementType(), targets.Length);
+            for (int i = 0; i < targets.Length; i++) array.SetValue(One(targets[i], type.GetElementType()), i);
+            return array;
+        }
 
         static object Parse(string value, Type type)
         {
