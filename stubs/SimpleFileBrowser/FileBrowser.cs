@@ -98,7 +98,7 @@ namespace SimpleFileBrowser
             {
                 OnCancel cancel = onCancel;
                 Close();
-                cancel?.Invoke();
+                Run(() => cancel?.Invoke());
                 return true;
             }
             string path = Path.GetFullPath(Path.Combine(currentPath, pathOrNull));
@@ -110,8 +110,21 @@ namespace SimpleFileBrowser
             }
             OnSuccess success = onSuccess;
             Close();
-            success?.Invoke(path);
+            Run(() => success?.Invoke(path));
             return true;
+        }
+
+        // The callbacks run from the dialog's button, where Unity logs an exception and runs on.
+        static void Run(Action callback)
+        {
+            try
+            {
+                callback();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
         static string CheckLoad(string path)

@@ -54,6 +54,7 @@ namespace UnityEngine.SceneManagement
             public List<string> types = new List<string>();
             public List<ObjectSpec> children = new List<ObjectSpec>();
             public List<(string member, string value)> settings = new List<(string, string)>();
+            public List<(string source, string target)> listeners = new List<(string, string)>();
         }
 
         public sealed class SceneSpec
@@ -74,6 +75,7 @@ namespace UnityEngine.SceneManagement
         static readonly List<LoadedScene> loaded = new List<LoadedScene>();
         static readonly List<(int index, LoadSceneMode mode, AsyncOperation op)> pending = new List<(int, LoadSceneMode, AsyncOperation)>();
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+        static readonly List<(GameObject scope, string source, string target)> scopedListeners = new List<(GameObject, string, string)>();
         static int nextHandle = 1;
         static LoadedScene active;
 
@@ -93,7 +95,9 @@ namespace UnityEngine.SceneManagement
         /// prefab that a script's field refers to; the lines below it are objects, two spaces deeper
         /// for each level of children: "[Name:] Type1, Type2". Under an object, ".member = value" sets a
         /// serialized field or property of its first component that has it (or the object's tag, layer
-        /// or active flag); in a scene, "on Type.event: Type.method" is a listener set in the editor.
+        /// or active flag); in a scene, "on Type.event: Type.method" is a listener set in the editor. An "on" line
+        /// indented under an object looks first in that object's hierarchy, where a name may also be an object's name
+        /// (for example a child made for a script's field).
         /// A line starting with # is a comment.
         /// </summary>
         public static void LoadBuildList(string text)
@@ -135,7 +139,8 @@ namespace UnityEngine.SceneManagement
                 if (trimmed.StartsWith("on "))
                 {
                     string[] parts = trimmed.Substring(3).Split(':');
-                    current.listeners.Add((parts[0].Trim(), parts[1].Trim()));
+                    int onLevel = (line.Length - line.TrimStart(' ').Length) / 2 - 1;
+                    (onLevel > 0 && onLevel <= stack.Count ? stack[onLevel - 1].listeners : current.listeners).Add((parts[0].Trim(), parts[1].Trim()));
                     continue;
                 }
                 int level = (line.Length - line.TrimStart(' ').Length) / 2 - 1;
@@ -242,11 +247,13 @@ namespace UnityEngine.SceneManagement
             active = scene;
             var made = new List<GameObject>();
             var listed = new List<Component>();
+            scopedListeners.Clear();
             foreach (ObjectSpec spec in build[index].roots) made.Add(Build(spec, null, listed, false));
             listed.AddRange(EngineLoop.AllGameObjects().Where(g => g.transform.root.gameObject.keptOnLoad).SelectMany(g => g.components));
             foreach (Component c in listed.ToList())
                 if (c.gameObject.sceneHandle == scene.handle && !(c is Transform)) SerializedFields.FillReferences(c, listed, 0);
-            foreach (var (source, target) in build[index].listeners) AddListener(source, target, listed);
+            foreach (var (source, target) in build[index].listeners) AddListener(source, target, listed, null);
+            foreach (var (scope, source, target) in scopedListeners) AddListener(source, target, listed, scope);
             foreach (GameObject go in made) EngineLoop.Awaken(go);
             if (mode == LoadSceneMode.Additive) active = previous;
             var result = new Scene { handle = scene.handle };
@@ -267,6 +274,7 @@ namespace UnityEngine.SceneManagement
                 listed.Add(c);
             }
             foreach (var (member, value) in spec.settings) Set(go, member, value);
+            if (!asset) foreach (var (source, target) in spec.listeners) scopedListeners.Add((go, source, target));
             foreach (ObjectSpec child in spec.children) Build(child, go.transform, listed, asset);
             return go;
         }
@@ -284,7 +292,16 @@ namespace UnityEngine.SceneManagement
             {
                 for (Type t = c.GetType(); t != null; t = t.BaseType)
                 {
-                    FieldInfo f = t.GetField(member, flags | BindingFlags.DeclaredOnly);
+                    string[] path = member.Split('.');
+                    FieldInfo f = t.GetField(path[0], flags | BindingFlags.DeclaredOnly);
+                    if (f != null && path.Length == 2)
+                    {
+                        // A field of a serialized data class held by the component, as the inspector shows it.
+                        object holder = f.GetValue(c);
+                        FieldInfo inner = holder.GetType().GetField(path[1], flags);
+                        inner.SetValue(holder, Parse(value, inner.FieldType));
+                        return;
+                    }
                     if (f != null) { f.SetValue(c, Parse(value, f.FieldType)); return; }
                     PropertyInfo p = t.GetProperty(member, flags | BindingFlags.DeclaredOnly);
                     if (p != null && p.CanWrite) { p.SetValue(c, Parse(value, p.PropertyType)); return; }
@@ -317,12 +334,15 @@ namespace UnityEngine.SceneManagement
         }
 
         // Adds a listener that the editor would have set: "Type.event" calls "Type.method".
-        static void AddListener(string source, string target, List<Component> listed)
+        static void AddListener(string source, string target, List<Component> listed, GameObject scope)
         {
-            Component Find(string typeName) => listed.First(c => c.GetType().Name == typeName);
-            string[] s = source.Split('.'), t = target.Split('.');
-            Component from = Find(s[0]), to = Find(t[0]);
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            Component Find(string name, string member) =>
+                scope?.GetComponentsInChildren<Component>(true).FirstOrDefault(c => (c.GetType().Name == name || c.gameObject.name == name)
+                    && (c.GetType().GetField(member, flags) != null || c.GetType().GetProperty(member, flags) != null || c.GetType().GetMethods(flags).Any(m => m.Name == member)))
+                ?? listed.First(c => c.GetType().Name == name);
+            string[] s = source.Split('.'), t = target.Split('.');
+            Component from = Find(s[0], s[1]), to = Find(t[0], t[1]);
             object evt = from.GetType().GetField(s[1], flags)?.GetValue(from) ?? from.GetType().GetProperty(s[1], flags).GetValue(from);
             MethodInfo add = evt.GetType().GetMethod("AddListener");
             Type action = add.GetParameters()[0].ParameterType;

@@ -2,7 +2,7 @@
 // [SerializeField]): Unity gives them empty lists, arrays and strings instead of null, copies them on
 // Instantiate, and a scene sets its object references. Scenes are not written here, so a reference
 // that a scene would have set gets an object of the declared type: an object listed in the scene
-// when there is one, else a fresh child object (or a prefab asset for prefab fields).
+// when there is one (one of its own children first), else a fresh child object (or a prefab asset for prefab fields).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -140,8 +140,9 @@ namespace UnityEngine
                             || SceneManagement.SceneManager.PrefabSpec(f) != null;
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
-                GameObject named = listed.Select(c => c.gameObject).FirstOrDefault(g =>
-                    g != go && string.Equals(g.name, f.Name, StringComparison.OrdinalIgnoreCase));
+                GameObject named = listed.Select(c => c.gameObject).Where(g =>
+                    g != go && string.Equals(g.name, f.Name, StringComparison.OrdinalIgnoreCase))
+                    .OrderBy(g => g.transform.IsChildOf(go.transform) ? 0 : 1).FirstOrDefault();
                 if (named != null && (t == typeof(GameObject) || named.GetComponent(t) != null))
                     return t == typeof(GameObject) ? named : (Object)named.GetComponent(t);
                 if (typeof(Component).IsAssignableFrom(t) && t != typeof(Transform) && t != typeof(RectTransform) && !isPrefab
