@@ -58,7 +58,7 @@ public class VoiceTests
         Harness.Until(() => !speech.bPlaying, 20f);
         WaitUntilListening();
 
-        RawImage image = Harness.Find<RawImage>();
+        RawImage image = GameObject.Find("_selectedImage").GetComponent<RawImage>();
         int width = image.texture.width;
         Harness.Input("gaze 0.01 0.01");
         Harness.Input("send ArtificialIntelligenceHandler onNextImageButtonPressed");

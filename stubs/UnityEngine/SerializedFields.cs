@@ -1,8 +1,10 @@
 // The engine stand-in's view of a script's serialized fields (public, or private with
 // [SerializeField]): Unity gives them empty lists, arrays and strings instead of null, copies them on
 // Instantiate, and a scene sets its object references. Scenes are not written here, so a reference
-// that a scene would have set gets an object of the declared type: an object listed in the scene
-// when there is one (one of its own children first), else a fresh child object (or a prefab asset for prefab fields).
+// that a scene would have set gets an object of the declared type: the listed object of the field's
+// name, else a component of that type on the script's own object, else for the scene's own scripts and
+// its camera a listed one (its own children first), else a fresh child object (or a prefab asset for
+// prefab fields).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -145,10 +147,16 @@ namespace UnityEngine
                     .OrderBy(g => g.transform.IsChildOf(go.transform) ? 0 : 1).FirstOrDefault();
                 if (named != null && (t == typeof(GameObject) || named.GetComponent(t) != null))
                     return t == typeof(GameObject) ? named : (Object)named.GetComponent(t);
-                if (typeof(Component).IsAssignableFrom(t) && t != typeof(Transform) && t != typeof(RectTransform) && !isPrefab
-                    && owner.GetType().Assembly != typeof(SerializedFields).Assembly)
+                Component own = t != typeof(Transform) && t != typeof(RectTransform) && typeof(Component).IsAssignableFrom(t)
+                    ? go.GetComponents(t).FirstOrDefault(c => c != owner) : null;
+                if (own != null && !isPrefab) return own;
+                // Another listed object of the type: the scene's own scripts and its camera, not the
+                // engine's common parts (a text, an image), which each script has its own of.
+                if (typeof(Component).IsAssignableFrom(t) && (t.Assembly != typeof(SerializedFields).Assembly || t == typeof(Camera))
+                    && !isPrefab && owner.GetType().Assembly != typeof(SerializedFields).Assembly)
                 {
-                    Component existing = listed.FirstOrDefault(c => t.IsInstanceOfType(c) && c != owner && !c.destroyed);
+                    Component existing = listed.Where(c => t.IsInstanceOfType(c) && c != owner && !c.destroyed)
+                        .OrderBy(c => c.transform.IsChildOf(go.transform) ? 0 : 1).FirstOrDefault();
                     if (existing != null) return existing;
                 }
                 if (depth > 3) return null;
