@@ -54,6 +54,7 @@ namespace UnityEngine.SceneManagement
             public List<string> types = new List<string>();
             public List<ObjectSpec> children = new List<ObjectSpec>();
             public List<(string member, string value)> settings = new List<(string, string)>();
+            public List<(string source, string target)> listeners = new List<(string, string)>();   // a prefab's own
         }
 
         public sealed class SceneSpec
@@ -90,10 +91,11 @@ namespace UnityEngine.SceneManagement
 
         /// <summary>
         /// Reads the build's scene list. A line "scene NAME" starts a scene, "prefab TYPE.FIELD" the
-        /// prefab that a script's field refers to; the lines below it are objects, two spaces deeper
+        /// prefab that a script's field refers to ("prefab A.f, B.g": one prefab for several fields);
+        /// the lines below it are objects, two spaces deeper
         /// for each level of children: "[Name:] Type1, Type2". Under an object, ".member = value" sets a
         /// serialized field or property of its first component that has it (or the object's tag, layer
-        /// or active flag); in a scene, "on Type.event: Type.method" is a listener set in the editor.
+        /// or active flag); in a scene or prefab, "on Type.event: Type.method" is a listener set in the editor.
         /// A line starting with # is a comment.
         /// </summary>
         public static void LoadBuildList(string text)
@@ -120,10 +122,10 @@ namespace UnityEngine.SceneManagement
                 if (line.StartsWith("prefab "))
                 {
                     var holder = new ObjectSpec();
-                    prefabs[line.Substring(7).Trim()] = holder;
+                    foreach (string key in line.Substring(7).Split(',')) prefabs[key.Trim()] = holder;
                     roots = holder.children;
                     stack.Clear();
-                    current = null;
+                    current = new SceneSpec { listeners = holder.listeners };
                     continue;
                 }
                 if (trimmed.StartsWith("."))
@@ -344,6 +346,7 @@ namespace UnityEngine.SceneManagement
             if (rect && !(root.transform is RectTransform)) root.ReplaceTransform(new RectTransform());
             foreach (Component c in listed.ToList())
                 if (!(c is Transform)) SerializedFields.FillReferences(c, listed, 1);
+            foreach (var (source, target) in holder.listeners) AddListener(source, target, listed);
             return root;
         }
 
@@ -355,6 +358,7 @@ namespace UnityEngine.SceneManagement
             GameObject root = Build(holder.children[0], null, listed, true);
             foreach (Component c in listed.ToList())
                 if (!(c is Transform)) SerializedFields.FillReferences(c, listed, 1);
+            foreach (var (source, target) in holder.listeners) AddListener(source, target, listed);
             return root;
         }
 

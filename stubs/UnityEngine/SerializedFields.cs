@@ -55,7 +55,7 @@ namespace UnityEngine
                 if (t == typeof(string)) f.SetValue(target, "");
                 else if (t.IsArray && t.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
-                else if (t.IsClass && IsSerializableData(t) && !t.IsGenericType && depth < 7)
+                else if (t.IsClass && IsSerializableData(t) && (!t.IsGenericType || t.Namespace?.StartsWith("System") != true) && depth < 7)   // Unity serializes generic classes (UnityEvent<T>), not .NET collections
                 {
                     object created = Activator.CreateInstance(t, true);
                     f.SetValue(target, created);
@@ -80,6 +80,8 @@ namespace UnityEngine
                     return null;
                 case Object o:
                     return map != null && map.TryGetValue(o, out Object mapped) ? mapped : o;
+                case Delegate d when map != null && d.Target is Object target && map.TryGetValue(target, out Object mappedTarget):
+                    return Delegate.CreateDelegate(d.GetType(), mappedTarget, d.Method);   // a listener inside the copy
                 case string _:
                     return value;
                 case Array a:

@@ -15,7 +15,9 @@ namespace UnityEngine.UI
         [SerializeField] bool m_WholeNumbers;
         [SerializeField] protected float m_Value;
 
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+        [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();   // serialized: Instantiate keeps its listeners
+
+        public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         // As in Unity, a new range or wholeNumbers re-applies the value and reports it if it moved.
         public float minValue
