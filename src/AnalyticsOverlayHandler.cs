@@ -107,7 +107,7 @@ public class AnalyticsOverlayHandler : MonoBehaviour
         saveGridAnchor = Grid.GetComponent<RectTransform>().anchoredPosition.x;
 
         sliderGazePlotFixationRadiusInPx.value = gazePlot.fixationRadiusInPixels;
-        sliderHeatMapTemperature.value = heatMap.burnRate;
+        sliderHeatMapTemperature.value = sliderHeatMapTemperature.maxValue - heatMap.burnRate;
         sliderPlotFrequency.value = playRecHandler.updateRate;
     }
 

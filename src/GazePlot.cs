@@ -166,7 +166,7 @@ public class GazePlot : Map
             fixationAverageDuration = durationFixation / fixationFrames.Count / 1000;
         }
 
-        gazeStatistics.fixationCounter = saccadeLeftCounter + saccadeRightCounter;
+        gazeStatistics.fixationCounter = fixationFrames.Count;
         gazeStatistics.fixationAverageDuration = (int)fixationAverageDuration;
         gazeStatistics.saccadeCounter = saccadeLeftCounter + saccadeRightCounter;
         gazeStatistics.saccadeRightCounter = saccadeRightCounter;

@@ -38,7 +38,7 @@ public class ReadingAssessmentSceneHandler : MonoBehaviour
         if(Directory.Exists(folderPath)) {
             // Only these six spellings of the mp4 and mov extensions are accepted. A missing
             // folder leaves the list empty.
-            mp4Files = Directory.EnumerateFiles(folderPath, "*.*").Where(f =>f.EndsWith(".mp4") || f.EndsWith(".MP4") || f.EndsWith(".Mp4") || f.EndsWith(".mov") || f.EndsWith(".MOV") || f.EndsWith(".Mov"));
+            mp4Files = Directory.EnumerateFiles(folderPath, "*.*").Where(f =>f.EndsWith(".mp4") || f.EndsWith(".MP4") || f.EndsWith(".Mp4") || f.EndsWith(".mov") || f.EndsWith(".MOV") || f.EndsWith(".Mov")).OrderBy(f => f, System.StringComparer.OrdinalIgnoreCase);
         }
         int i = 0;
         while(i < mp4Files.Count())
@@ -51,7 +51,7 @@ public class ReadingAssessmentSceneHandler : MonoBehaviour
                 temp.proficientGazePlotSprites = new List<Sprite>();
                 temp.gazePlotVideoClipPath = mp4Files.ElementAt(i);
                 // Pairing depends on the heat-map file coming right after its gaze-plot file in
-                // the order the file system enumerates them.
+                // name order.
                 temp.heatMapVideoClipPath = mp4Files.ElementAt(i + 1);
                 pages.Add(temp);
             }

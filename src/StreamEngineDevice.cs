@@ -1716,6 +1716,8 @@ public class StreamEngineDevice : Singleton<StreamEngineDevice>
             IsValid = gaze_point.validity == tobii_validity_t.TOBII_VALIDITY_VALID, // returns a bool
             Point = ViewBoundsProvider.ConvertedPoint(_normalizedGazePoint) // returns a Vector3
         };
+        _tobiiGazePoints.Add(convertedGazePoint);
+        _tobiiGazePoints.RemoveAll(gp => convertedGazePoint.Timestamp - gp.Timestamp > RecordingTime * 1000000);
 
         OnTobiiGazePoint.Invoke(convertedGazePoint);
 
