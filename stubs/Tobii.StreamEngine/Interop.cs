@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Tobii.StreamEngine
 {
-    public static class Interop
+    public static partial class Interop
     {
         public enum tobii_field_of_use_t { TOBII_FIELD_OF_USE_INTERACTIVE = 1, TOBII_FIELD_OF_USE_STORE = 2 }
 

@@ -15,7 +15,7 @@ namespace Tobii.StreamEngine
     {
         internal const string Url = "tobii-prp://simulated-tracker";
 
-        const float EyeOffsetMm = 32f, EyeballRadiusMm = 12f, FullyOpenMm = 13f, ShutBelow = 0.1f;
+        internal const float EyeOffsetMm = 32f, EyeballRadiusMm = 12f, FullyOpenMm = 13f, ShutBelow = 0.1f;
         // Track box: x -250..250, y -200..200, z 450..850 mm.
         const float BoxHalfWidth = 250f, BoxHalfHeight = 200f, BoxNear = 450f, BoxDepth = 400f;
 
