@@ -165,6 +165,7 @@ public static class Program
         if (type == typeof(string)) return value;
         if (type == typeof(bool)) return value == "1" || value.Equals("true", StringComparison.OrdinalIgnoreCase);
         if (type.IsEnum) return Enum.Parse(type, value, true);
+        if (type == typeof(Vector2)) { string[] v = value.Trim('(', ')').Split(','); return new Vector2(Number(v[0]), Number(v[1])); }
         return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
     }
 }

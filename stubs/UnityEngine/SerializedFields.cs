@@ -55,7 +55,7 @@ namespace UnityEngine
                 if (t == typeof(string)) f.SetValue(target, "");
                 else if (t.IsArray && t.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
-                else if (t.IsClass && IsSerializableData(t) && !t.IsGenericType && depth < 7)
+                else if (t.IsClass && IsSerializableData(t) && (!t.IsGenericType || typeof(Events.UnityEventBase).IsAssignableFrom(t)) && depth < 7)
                 {
                     object created = Activator.CreateInstance(t, true);
                     f.SetValue(target, created);
