@@ -68,6 +68,7 @@ public class AdvancedButtonHandler : MonoBehaviour, IAdvancedGazeFocusable
     // For collider scale animation
     private Vector3 _saveColliderSize;
     private float _graphicsScaleFactor = 1f;
+    private float _iconScale = 1f;
     private float _graphicsLookedAtScaleFactor = 1.2f;
     private float _colliderScaleFactor = 1.2f;
     /// <summary>
@@ -385,7 +386,7 @@ public class AdvancedButtonHandler : MonoBehaviour, IAdvancedGazeFocusable
         UpdateFillImageHeight();
 
         // Update target graphics scale
-        Vector3 scaledOriginalScale = _originalGraphicsScale * _graphicsScaleFactor;
+        Vector3 scaledOriginalScale = _originalGraphicsScale * _graphicsScaleFactor * _iconScale;
         if (_hasFocus)
         {
             _targetGraphicsScale = scaledOriginalScale * _graphicsLookedAtScaleFactor;
@@ -555,14 +556,14 @@ public class AdvancedButtonHandler : MonoBehaviour, IAdvancedGazeFocusable
             return;
 
         // Calculate the target size based on _hasFocus and scaling factors
-        float factor = _hasFocus ?
-            _colliderSpreadScaleFactor.x * _colliderScaleFactor :
-            _colliderSpreadScaleFactor.x * 1f;
+        Vector2 factor = _hasFocus ?
+            _colliderSpreadScaleFactor * _colliderScaleFactor :
+            _colliderSpreadScaleFactor * 1f;
 
         // Set the target size based on whether _hasFocus is true or false
         Vector3 newTargetSize = new Vector3(
-            _saveColliderSize.x * factor,
-            _saveColliderSize.y * factor,
+            _saveColliderSize.x * factor.x,
+            _saveColliderSize.y * factor.y,
             buttonCollider.size.z) // Keep z-axis size unchanged
             ;
 
@@ -737,6 +738,7 @@ public class AdvancedButtonHandler : MonoBehaviour, IAdvancedGazeFocusable
 
     public void SetIconScale(float scale)
     {
+        _iconScale = scale;
     }
 
     /// <summary>

@@ -25,6 +25,9 @@ public class ChangeThemePlate : MonoBehaviour
 
     public void ChangeTheme(bool light)
     {
-
+        foreach (ChangeTheme changeTheme in GetComponentsInChildren<ChangeTheme>(true))
+        {
+            changeTheme.SetTheme(light);
+        }
     }
 }

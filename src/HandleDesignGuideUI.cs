@@ -11,14 +11,6 @@ public class HandleDesignGuideUI : MonoBehaviour
 
 	private StreamEngineDevice streamEngineDevice;
 
-	public enum InteractionMode
-	{
-		Default,
-		Dwell,
-		Key,
-		Voice
-	}
-
 	[SerializeField]
 	private ChangeThemeVirtualDisplay virtualDisplay;
 	[SerializeField]
@@ -129,7 +121,6 @@ public class HandleDesignGuideUI : MonoBehaviour
 
 	public static bool showColliders = false;
 
-	public static InteractionMode interactionMode = InteractionMode.Default;
     public RectTransform mainRectTransform;
 
     private void Update()
@@ -251,17 +242,17 @@ public class HandleDesignGuideUI : MonoBehaviour
 
 	public void OnDefaultCheckboxPress(bool state)
 	{
-		interactionMode = InteractionMode.Default;
+		HandleAcuuracyAndPrecisionUI.interactionMode = HandleAcuuracyAndPrecisionUI.InteractionMode.Default;
 	}
 
 	public void OnDwellCheckboxPress(bool state)
 	{
-		interactionMode = InteractionMode.Dwell;
+		HandleAcuuracyAndPrecisionUI.interactionMode = HandleAcuuracyAndPrecisionUI.InteractionMode.Dwell;
 	}
 
 	public void OnKeyCheckboxPress(bool state)
 	{
-		interactionMode = InteractionMode.Key;
+		HandleAcuuracyAndPrecisionUI.interactionMode = HandleAcuuracyAndPrecisionUI.InteractionMode.Key;
 	}
 
 	public int GetTargetPlateNo()

@@ -74,7 +74,7 @@ public class PlateHandler : MonoBehaviour
     public void OnSliderIconScaleChanged (float scale)
     {
         buttonScale = scale;
-        foreach (ButtonHandler allComponent in gameObject.GetComponentsInChildren<ButtonHandler> ())
+        foreach (ImageSequenceButtonHandler allComponent in gameObject.GetComponentsInChildren<ImageSequenceButtonHandler> ())
         {
             allComponent.SetIconScale (scale);
         }
