@@ -1,0 +1,216 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Tobii;
+using Tobii.StreamEngine;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class VisitTests
+{
+    /// <summary>Starts the player on the given scene order and config sections; a folder "pictures" holds three images.</summary>
+    static void Start(string sceneOrder, string sections)
+    {
+        Harness.Start(home =>
+        {
+            string pictures = Path.Combine(home, "StreamingAssets", "pictures");
+            Directory.CreateDirectory(pictures);
+            for (int i = 0; i < 3; i++) File.WriteAllBytes(Path.Combine(pictures, i + ".png"), new Texture2D(2, 2).EncodeToPNG());
+            File.WriteAllText(Path.Combine(home, "StreamingAssets", "config.json"), "{\"SceneOrder\":[" + sceneOrder + "]" + sections + "}");
+        });
+    }
+
+    static void UntilScene(string name, float seconds = 10f) => Harness.Until(() => SceneManager.GetActiveScene().name == name, seconds);
+
+    static void Gaze(float x, float y)
+    {
+        SimulatedVisitor.GazeX = x;
+        SimulatedVisitor.GazeY = y;
+    }
+
+    static T Private<T>(object target, string member) =>
+        (T)(target.GetType().GetField(member, BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(target)
+            ?? target.GetType().BaseType.GetProperty(member, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target));
+
+    static int SelectedImage() => Private<CarouselScrollContext>(Harness.Find<CarouselScrollView>(), "Context").SelectedIndex;
+
+    /// <summary>The calibration manager that the calibration scene chose once the tracker was there.</summary>
+    static CalibrationManager Manager()
+    {
+        var scene = Harness.Find<CalibrationSceneManager>();
+        Harness.Until(() => Private<CalibrationManager>(scene, "calibrationManager") != null);
+        return Private<CalibrationManager>(scene, "calibrationManager");
+    }
+
+    /// <summary>The plate button in the middle of the screen.</summary>
+    static AdvancedButtonHandler CentreButton() =>
+        UnityEngine.Object.FindObjectsOfType<AdvancedButtonHandler>().Single(b => Vector3.Distance(b.transform.position, new Vector3(0, 0, 10)) < 0.01f);
+
+    [Fact]
+    public void IntroAdvancesItsImagesAndTheBeginButtonSetsTheOffsetAndGoesOn()
+    {
+        Start("\"Intro\",\"Gaze Calibration\"", ",\"IntroConfiguration\":{\"ImageFolderPath\":\"pictures\",\"ProgressDelay\":2,\"Loop\":true,\"OnePointCalibration\":true,\"GazeResponsiveStartBtn\":true}");
+        UntilScene("Intro");
+        Harness.Until(() => Harness.Find<CarouselScrollViewCell>() != null);
+        Intro intro = Harness.Find<Intro>();
+        Assert.StartsWith(StreamEngineDevice.Instance.tobiiLicenseReader.text_Expiry + " ", intro.licenseExpiryDays.text);
+
+        Harness.Input("key N");
+        Assert.Equal(1, SelectedImage());
+        Harness.Run(2.1f);
+        Assert.Equal(2, SelectedImage());
+        Harness.Run(2.1f);
+        Assert.Equal(0, SelectedImage());
+
+        intro.OnHelpButtonPressed();
+        Assert.True(intro.deviceOverridesUI.gameObject.activeSelf);
+        intro.OnHelpButtonPressed();
+        Assert.False(intro.deviceOverridesUI.gameObject.activeSelf);
+
+        // The begin button is 2 units below the centre, 10 in front of the camera: at y 0.673 of the screen.
+        Gaze(0.52f, 0.68f);
+        UntilScene("Gaze Calibration", 6f);
+        Vector2 offset = Private<Vector2>(StreamEngineDevice.Instance, "_localOnePointCalibrationOffset");
+        Assert.Equal(0.02f, offset.x, 3);
+        Assert.Equal(0.0068f, offset.y, 3);
+    }
+
+    [Fact]
+    public void AutoStartCalibrationSucceedsAndGoesToTheDesignGuideItCameFrom()
+    {
+        Start("\"Design Guide\",\"Gaze Calibration\",\"Outro\"", ",\"GazeCalibrationConfiguration\":{\"AutoStart\":true}");
+        UntilScene("Design Guide");
+        SceneHandler.Instance.ChangeSceneByName("Gaze Calibration");
+        UntilScene("Gaze Calibration");
+        CalibrationManager manager = Manager();
+
+        Harness.Until(() => manager.CalibrationStatus == CalibrationManager.CalibrationState.CalibrationSuccess, 8f);
+        Assert.False(manager.streamHandleCalibration.IsCalibrationStarted);
+        UntilScene("Design Guide", 3f);
+    }
+
+    [Fact]
+    public void EyeTogglesSetTheTrackersEyeAndCalibratingAShutEnabledEyeFails()
+    {
+        Start("\"Gaze Calibration\",\"Outro\"", ",\"GazeCalibrationConfiguration\":{\"AutoStart\":false}");
+        UntilScene("Gaze Calibration");
+        Harness.Run(0.5f);
+        var scene = Harness.Find<CalibrationSceneManager>();
+
+        scene.OnToggleLeftEye(false);
+        Interop.tobii_get_enabled_eye(StreamEngineDevice.Instance.Device, out tobii_enabled_eye_t eye);
+        Assert.Equal(tobii_enabled_eye_t.TOBII_ENABLED_EYE_RIGHT, eye);
+
+        SimulatedVisitor.RightEyeOpenness = 0f;
+        scene.OnStartButtonPressed();
+        CalibrationManager manager = Manager();
+        Harness.Until(() => manager.CalibrationStatus == CalibrationManager.CalibrationState.CalibrationFailed, 10f);
+        Assert.Equal(tobii_error_t.TOBII_ERROR_OPERATION_FAILED, manager.ComponentStatus);
+        Harness.Run(3.5f);
+        Assert.Equal("Calibration failed", Private<TMPro.TMP_Text>(scene, "InfoText").text);
+        Assert.Equal("Gaze Calibration", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void GazeButtonFocusesAfterTheDwellAndSpacePopsIt()
+    {
+        Start("\"Accuracy And Precision\"", "");
+        Gaze(0.1f, 0.1f);
+        UntilScene("Accuracy And Precision");
+        Harness.Run(0.5f);
+        AdvancedButtonHandler button = CentreButton();
+        Assert.False(button.HasFocus());
+
+        Gaze(0.5f, 0.5f);
+        Harness.Run(0.2f);
+        Assert.True(button.HasFocus());
+        Assert.Equal(80f, Private<UnityEngine.UI.Image>(button, "fillImage").rectTransform.sizeDelta.y);
+
+        Harness.Input("key Space");
+        Harness.Frames(2);
+        Assert.False(Private<TMPro.TMP_Text>(button, "iconCharacterText").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void FocusWaitsForTheDwellAndSurvivesShortLooksAway()
+    {
+        Start("\"Accuracy And Precision\"", "");
+        Gaze(0.1f, 0.1f);
+        UntilScene("Accuracy And Precision");
+        Harness.Run(0.5f);
+        G2OHandler.Instance.OnFocusDelaySliderChanged(new Vector2(500f, 0f));
+        G2OHandler.Instance.OnUnFocusDelaySliderChanged(new Vector2(300f, 0f));
+        AdvancedButtonHandler button = CentreButton();
+
+        Gaze(0.5f, 0.5f);
+        Harness.Run(0.25f);
+        Assert.InRange(Private<UnityEngine.UI.Image>(button, "fillImage").rectTransform.sizeDelta.y, 35f, 45f);
+        Harness.Run(0.15f);
+        Assert.False(button.HasFocus());
+        Harness.Run(0.2f);
+        Assert.True(button.HasFocus());
+
+        Gaze(0.1f, 0.1f);
+        Harness.Run(0.2f);
+        Assert.True(button.HasFocus());
+        Gaze(0.5f, 0.5f);
+        Harness.Frames(2);
+        Gaze(0.1f, 0.1f);
+        Harness.Run(0.2f);
+        Assert.True(button.HasFocus());
+        Harness.Run(0.2f);
+        Assert.False(button.HasFocus());
+    }
+
+    [Fact]
+    public void SlidersScaleTheIconsSpreadTheCollidersPerAxisAndPersist()
+    {
+        Start("\"Accuracy And Precision\"", ",\"AccuracyAndPrecisionConfiguration\":{\"MirrorSettingsInAllViews\":true,\"PersistentSceneSettings\":true}");
+        Gaze(0.1f, 0.1f);
+        UntilScene("Accuracy And Precision");
+        Harness.Run(0.5f);
+        var ui = Harness.Find<HandleAcuuracyAndPrecisionUI>();
+        BoxCollider collider = CentreButton().GetComponent<BoxCollider>();
+
+        ui.OnSliderButtonSpreadChanged(new Vector2(4.5f, 9f));
+        Harness.Frames(2);
+        Assert.Equal(new Vector3(40f, 80f, 1f), collider.size);
+        ui.OnSliderButtonSpreadChanged(new Vector2(9f, 4.5f));
+        Harness.Frames(2);
+        Assert.Equal(new Vector3(80f, 40f, 1f), collider.size);
+
+        ui.OnSliderIconScaleChanged(new Vector2(1.5f, 0f));
+        Harness.Run(0.5f);
+        Assert.Equal(1.5f, Private<RectTransform>(CentreButton(), "buttonGraphics").localScale.x, 3);
+        Assert.Equal(1.5f, Harness.Find<ImageSequenceButtonHandler>().buttonGraphic.localScale.x, 2);
+
+        SceneHandler.Instance.ChangeSceneByName("Accuracy And Precision");
+        Harness.Frames(2);
+        Harness.Run(0.5f);
+        Assert.Equal(1.5f, Private<RectTransform>(CentreButton(), "buttonGraphics").localScale.x, 3);
+        Assert.Equal(new Vector3(80f, 40f, 1f), CentreButton().GetComponent<BoxCollider>().size);
+    }
+
+    [Fact]
+    public void InteractionModeChosenInTheDesignGuideTakesEffectInBothScenes()
+    {
+        HandleAcuuracyAndPrecisionUI.interactionMode = HandleAcuuracyAndPrecisionUI.InteractionMode.Default;
+        Start("\"Design Guide\",\"Accuracy And Precision\"", "");
+        UntilScene("Design Guide");
+        Harness.Run(0.5f);
+        Harness.Find<HandleDesignGuideUI>().OnDwellCheckboxPress(true);
+
+        // The gaze button of the second plate: 6 units left and 3 up, 10 in front of the camera.
+        Gaze(0.2077f, 0.2402f);
+        Harness.Run(0.2f);
+        ImageSequenceButtonHandler button = Harness.Find<ImageSequenceButtonHandler>();
+        Assert.True(button.dwellImage.gameObject.activeSelf);
+        Harness.Until(() => Private<UnityEngine.UI.Image>(button.buttonGraphic.GetComponent<ButtonGraphicsHandler>(), "buttonImage").color == Color.green, 5f);
+
+        SceneHandler.Instance.ChangeSceneByName("Accuracy And Precision");
+        UntilScene("Accuracy And Precision");
+        Harness.Run(0.5f);
+        Assert.True(Harness.Find<ImageSequenceButtonHandler>().dwellImage.gameObject.activeSelf);
+    }
+}
