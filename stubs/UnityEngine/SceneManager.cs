@@ -93,7 +93,8 @@ namespace UnityEngine.SceneManagement
         /// prefab that a script's field refers to; the lines below it are objects, two spaces deeper
         /// for each level of children: "[Name:] Type1, Type2". Under an object, ".member = value" sets a
         /// serialized field or property of its first component that has it (or the object's tag, layer
-        /// or active flag); in a scene, "on Type.event: Type.method" is a listener set in the editor.
+        /// or active flag); in a scene, "on Type.event: Type.method" is a listener set in the editor
+        /// ("Type.method(value)": with an argument set in the editor).
         /// A line starting with # is a comment.
         /// </summary>
         public static void LoadBuildList(string text)
@@ -316,16 +317,24 @@ namespace UnityEngine.SceneManagement
             return Activator.CreateInstance(type, value);
         }
 
-        // Adds a listener that the editor would have set: "Type.event" calls "Type.method".
+        // Adds a listener that the editor would have set: "Type.event" calls "Type.method", or
+        // "Type.method(value)" with a value set in the editor (an event without parameters).
         static void AddListener(string source, string target, List<Component> listed)
         {
             Component Find(string typeName) => listed.First(c => c.GetType().Name == typeName);
-            string[] s = source.Split('.'), t = target.Split('.');
+            string[] s = source.Split('.'), t = target.TrimEnd(')').Split('.', '(');
             Component from = Find(s[0]), to = Find(t[0]);
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             object evt = from.GetType().GetField(s[1], flags)?.GetValue(from) ?? from.GetType().GetProperty(s[1], flags).GetValue(from);
             MethodInfo add = evt.GetType().GetMethod("AddListener");
             Type action = add.GetParameters()[0].ParameterType;
+            if (t.Length > 2)
+            {
+                MethodInfo call = to.GetType().GetMethods(flags).First(m => m.Name == t[1] && m.GetParameters().Length == 1);
+                object value = Parse(t[2], call.GetParameters()[0].ParameterType);
+                add.Invoke(evt, new object[] { (UnityAction)(() => call.Invoke(to, new[] { value })) });
+                return;
+            }
             MethodInfo method = to.GetType().GetMethod(t[1], flags, null, action.GetMethod("Invoke").GetParameters().Select(p => p.ParameterType).ToArray(), null);
             add.Invoke(evt, new object[] { Delegate.CreateDelegate(action, to, method) });
         }

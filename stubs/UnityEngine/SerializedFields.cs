@@ -1,8 +1,9 @@
 // The engine stand-in's view of a script's serialized fields (public, or private with
 // [SerializeField]): Unity gives them empty lists, arrays and strings instead of null, copies them on
-// Instantiate, and a scene sets its object references. Scenes are not written here, so a reference
-// that a scene would have set gets an object of the declared type: an object listed in the scene
-// when there is one, else a fresh child object (or a prefab asset for prefab fields).
+// Instantiate, and a scene sets its object references (of generic classes, only the events
+// UnityEvent<T> are serialized). Scenes are not written here, so a reference that a scene would have
+// set gets an object of the declared type: an object listed in the scene when there is one, else a
+// fresh child object (or a prefab asset for prefab fields).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -55,7 +56,7 @@ namespace UnityEngine
                 if (t == typeof(string)) f.SetValue(target, "");
                 else if (t.IsArray && t.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
-                else if (t.IsClass && IsSerializableData(t) && !t.IsGenericType && depth < 7)
+                else if (t.IsClass && IsSerializableData(t) && (!t.IsGenericType || typeof(Events.UnityEventBase).IsAssignableFrom(t)) && depth < 7)
                 {
                     object created = Activator.CreateInstance(t, true);
                     f.SetValue(target, created);
