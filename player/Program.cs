@@ -111,6 +111,9 @@ public static class Program
                 case "click":
                     Input.Click(0);
                     break;
+                case "scroll":
+                    Input.Scroll(Number(w[1]));
+                    break;
                 case "send":
                     Send(w[1], w[2], string.Join(" ", w.Skip(3)));
                     break;

@@ -94,7 +94,8 @@ namespace UnityEngine.SceneManagement
         /// for each level of children: "[Name:] Type1, Type2". Under an object, ".member = value" sets a
         /// serialized field or property of its first component that has it (or the object's tag, layer
         /// or active flag); in a scene, "on Type.event: Type.method" is a listener set in the editor
-        /// ("Type.method(value)": with an argument set in the editor).
+        /// ("Type.method(value)": with an argument set in the editor; "Object/Type" picks the object).
+        /// Lists are "a|b|c" ("a*3" repeats an entry); an asset entry (a sprite...) is a blank asset.
         /// A line starting with # is a comment.
         /// </summary>
         public static void LoadBuildList(string text)
@@ -308,11 +309,23 @@ namespace UnityEngine.SceneManagement
             if (item != null)
             {
                 var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(item));
-                foreach (string part in value.Split('|')) list.Add(Parse(part.Trim(), item));
+                foreach (string part in value.Split('|'))
+                {
+                    // "NAME*COUNT" repeats an entry.
+                    string[] repeat = part.Trim().Split('*');
+                    for (int i = repeat.Length > 1 ? int.Parse(repeat[1]) : 1; i > 0; i--) list.Add(Parse(repeat[0], item));
+                }
                 if (!type.IsArray) return list;
                 Array array = Array.CreateInstance(item, list.Count);
                 list.CopyTo(array, 0);
                 return array;
+            }
+            // An asset that the scene refers to (sprite, texture, clip...): a blank one of that name.
+            if (typeof(Object).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
+            {
+                var asset = (Object)Activator.CreateInstance(type, true);
+                asset.name = value;
+                return asset;
             }
             return Activator.CreateInstance(type, value);
         }
@@ -321,7 +334,9 @@ namespace UnityEngine.SceneManagement
         // "Type.method(value)" with a value set in the editor (an event without parameters).
         static void AddListener(string source, string target, List<Component> listed)
         {
-            Component Find(string typeName) => listed.First(c => c.GetType().Name == typeName);
+            // "Object/Type" when several listed objects have a component of the type.
+            Component Find(string typeName) => listed.First(c => c.GetType().Name == typeName.Split('/').Last()
+                && (!typeName.Contains('/') || c.gameObject.name == typeName.Split('/')[0]));
             string[] s = source.Split('.'), t = target.TrimEnd(')').Split('.', '(');
             Component from = Find(s[0]), to = Find(t[0]);
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;

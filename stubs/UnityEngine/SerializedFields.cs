@@ -2,8 +2,9 @@
 // [SerializeField]): Unity gives them empty lists, arrays and strings instead of null, copies them on
 // Instantiate, and a scene sets its object references (of generic classes, only the events
 // UnityEvent<T> are serialized). Scenes are not written here, so a reference that a scene would have
-// set gets an object of the declared type: an object listed in the scene when there is one, else a
-// fresh child object (or a prefab asset for prefab fields).
+// set gets an object of the declared type: an object listed in the scene when there is one (those in
+// the referencing object's hierarchy first), else a fresh child object (or a prefab asset for prefab
+// fields).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -141,14 +142,16 @@ namespace UnityEngine
                             || SceneManagement.SceneManager.PrefabSpec(f) != null;
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
-                GameObject named = listed.Select(c => c.gameObject).FirstOrDefault(g =>
-                    g != go && string.Equals(g.name, f.Name, StringComparison.OrdinalIgnoreCase));
+                // Among several candidates, those in the referencing object's own hierarchy come first.
+                int Near(GameObject g) => g.transform.IsChildOf(go.transform) ? 0 : 1;
+                GameObject named = listed.Select(c => c.gameObject).Where(g =>
+                    g != go && string.Equals(g.name, f.Name, StringComparison.OrdinalIgnoreCase)).OrderBy(Near).FirstOrDefault();
                 if (named != null && (t == typeof(GameObject) || named.GetComponent(t) != null))
                     return t == typeof(GameObject) ? named : (Object)named.GetComponent(t);
                 if (typeof(Component).IsAssignableFrom(t) && t != typeof(Transform) && t != typeof(RectTransform) && !isPrefab
                     && owner.GetType().Assembly != typeof(SerializedFields).Assembly)
                 {
-                    Component existing = listed.FirstOrDefault(c => t.IsInstanceOfType(c) && c != owner && !c.destroyed);
+                    Component existing = listed.Where(c => t.IsInstanceOfType(c) && c != owner && !c.destroyed).OrderBy(c => Near(c.gameObject)).FirstOrDefault();
                     if (existing != null) return existing;
                 }
                 if (depth > 3) return null;
