@@ -56,6 +56,7 @@ public class VisitTests
         Intro intro = Harness.Find<Intro>();
         Assert.StartsWith(StreamEngineDevice.Instance.tobiiLicenseReader.text_Expiry + " ", intro.licenseExpiryDays.text);
 
+        Gaze(0.02f, 0.02f);
         Harness.Input("key N");
         Assert.Equal(1, SelectedImage());
         Harness.Run(2.1f);
