@@ -36,8 +36,9 @@ namespace UnityEngine
 
         public void ResetAspect() => aspectOverride = null;
 
+        // Unity keeps its cameras in depth order: the main camera is the first enabled one tagged MainCamera.
         public static Camera main =>
-            Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.CompareTag("MainCamera"));
+            Object.FindObjectsOfType<Camera>().Where(c => c.enabled && c.gameObject.CompareTag("MainCamera")).OrderBy(c => c.depth).FirstOrDefault();
 
         public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
 

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.RectTransformUtility: screen points to a rect's plane. Without a camera
-// (a screen-space overlay canvas) screen pixels are world units; with one, the camera's ray
-// through the point meets the rect's plane.
+// (a screen-space overlay canvas) screen pixels are world units, and so they are under a
+// screen-space camera canvas, which this stand-in lays out in screen pixels as well (the canvas
+// fills its camera's view); otherwise the camera's ray through the point meets the rect's plane.
 namespace UnityEngine
 {
     public static class RectTransformUtility
@@ -8,7 +9,8 @@ namespace UnityEngine
         public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
         {
             worldPoint = screenPoint;
-            if (cam == null) return true;
+            Canvas canvas = rect.GetComponentInParent<Canvas>();
+            if (cam == null || (canvas != null && canvas.rootCanvas.renderMode == RenderMode.ScreenSpaceCamera)) return true;
             Ray ray = cam.ScreenPointToRay(screenPoint);
             Vector3 normal = rect.rotation * Vector3.back;
             float denominator = Vector3.Dot(ray.direction, normal);

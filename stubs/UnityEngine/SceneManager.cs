@@ -93,7 +93,8 @@ namespace UnityEngine.SceneManagement
         /// prefab that a script's field refers to; the lines below it are objects, two spaces deeper
         /// for each level of children: "[Name:] Type1, Type2". Under an object, ".member = value" sets a
         /// serialized field or property of its first component that has it (or the object's tag, layer
-        /// or active flag); in a scene, "on Type.event: Type.method" is a listener set in the editor.
+        /// or active flag); in a scene, "on Type.event: Type.method" is a listener set in the editor
+        /// (an object's name in place of a type: that object's component with the member).
         /// A line starting with # is a comment.
         /// </summary>
         public static void LoadBuildList(string text)
@@ -260,6 +261,7 @@ namespace UnityEngine.SceneManagement
             if (asset) go.isAsset = true;
             else EngineLoop.Register(go);
             if (parent != null) go.transform.SetParentLocal(parent);
+            listed.Add(go.transform);   // listed even without components, so a field named like it finds it
             foreach (string typeName in spec.types)
             {
                 Component c = go.AddComponentDeferred(Resolve(typeName));
@@ -313,16 +315,25 @@ namespace UnityEngine.SceneManagement
                 list.CopyTo(array, 0);
                 return array;
             }
+            if (typeof(Object).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
+            {
+                // An asset the editor would have referenced (a sprite, a material): a fresh one of that name.
+                var asset = (Object)Activator.CreateInstance(type, true);
+                asset.name = value;
+                return asset;
+            }
             return Activator.CreateInstance(type, value);
         }
 
-        // Adds a listener that the editor would have set: "Type.event" calls "Type.method".
+        // Adds a listener that the editor would have set: "Type.event" calls "Type.method"; an object's
+        // name instead of a type names that object's first component that has the member.
         static void AddListener(string source, string target, List<Component> listed)
         {
-            Component Find(string typeName) => listed.First(c => c.GetType().Name == typeName);
-            string[] s = source.Split('.'), t = target.Split('.');
-            Component from = Find(s[0]), to = Find(t[0]);
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            Component Find(string name, string member) =>
+                listed.First(c => (c.GetType().Name == name || c.gameObject.name == name) && c.GetType().GetMember(member, flags).Length > 0);
+            string[] s = source.Split('.'), t = target.Split('.');
+            Component from = Find(s[0], s[1]), to = Find(t[0], t[1]);
             object evt = from.GetType().GetField(s[1], flags)?.GetValue(from) ?? from.GetType().GetProperty(s[1], flags).GetValue(from);
             MethodInfo add = evt.GetType().GetMethod("AddListener");
             Type action = add.GetParameters()[0].ParameterType;

@@ -41,6 +41,7 @@ namespace UnityEngine
                 for (int i = 0; i < result.Length; i++) result[i] = Instance(i);
                 return result;
             }
+            set => m_Materials = value;
         }
 
         public void UpdateGIMaterials() { }
