@@ -28,6 +28,7 @@ public class GazeSnap : MonoBehaviour, IGazeFocusable
 
     public void GazeFocusChanged(bool focus)
     {
-
+        hasFocus = focus;
+        simpleTGIExtendedView.SnapYawDegrees(hasFocus ? (type == SnapDirection.Left ? -1f : 1f) : 0f);
     }
 }

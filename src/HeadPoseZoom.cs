@@ -73,7 +73,7 @@ public class HeadPoseZoom : MonoBehaviour
         {
             // Minus the gazed image point times the zoom brings that point to the parent's origin.
             // The parent-space offset added next moves it back toward where the viewer looks.
-            _position = (0f - localPoint2) * _scale;
+            _position = -localPoint2 * _scale;
             if (!panKey)
             {
                 _position += localPoint * 0.75f;

@@ -104,12 +104,38 @@ public class SimpleTGIExtendedView : MonoBehaviour
 
     void GetDefaultSettings()
     {
-       
+        ExtendedViewSettings settings = TobiiGameIntegrationApi.GetDefaultExtendedViewSettings();
+
+        _HeadSensitivityYaw = settings.HeadTracking.YawRightDegrees.SensitivityScaling.Value;
+        _HeadSensitivityPitch = settings.HeadTracking.PitchUpDegrees.SensitivityScaling.Value;
+        _HeadSensitivityRoll = settings.HeadTracking.RollRightDegrees.SensitivityScaling.Value;
+        _HeadPositionSensitivity = settings.HeadTracking.XRightMm.SensitivityScaling.Value;
+        _CameraMaxAngleYaw = settings.HeadTracking.YawRightDegrees.Limit.Value;
+        _CameraMaxAnglePitchUp = settings.HeadTracking.PitchUpDegrees.Limit.Value;
+        _CameraMaxAnglePitchDown = settings.HeadTracking.PitchDownDegrees.Limit.Value;
+        _EyeHeadTrackingRatio = 0.8f;
+        _GazeResponsiveness = settings.GazeHeadMix.GazeResponsiveness.Value;
     }
 
     public void UpdateSettings()
     {
-       
+        ExtendedViewSettings settings = TobiiGameIntegrationApi.GetExtendedViewSettings();
+
+        settings.HeadTracking.YawRightDegrees.SensitivityScaling.Value = _HeadSensitivityYaw;
+        settings.HeadTracking.YawLeftDegrees.SensitivityScaling.Value = _HeadSensitivityYaw;
+        settings.HeadTracking.PitchUpDegrees.SensitivityScaling.Value = _HeadSensitivityPitch;
+        settings.HeadTracking.PitchDownDegrees.SensitivityScaling.Value = _HeadSensitivityPitch;
+        settings.HeadTracking.RollRightDegrees.SensitivityScaling.Value = _HeadSensitivityRoll;
+        settings.HeadTracking.RollLeftDegrees.SensitivityScaling.Value = _HeadSensitivityRoll;
+        HeadTrackingHelpFunctions.SetHeadAllPositionAxisSettingsSensitivity(ref settings.HeadTracking, _HeadPositionSensitivity);
+        settings.HeadTracking.YawRightDegrees.Limit.Value = _CameraMaxAngleYaw;
+        settings.HeadTracking.YawLeftDegrees.Limit.Value = _CameraMaxAngleYaw;
+        settings.HeadTracking.PitchUpDegrees.Limit.Value = _CameraMaxAnglePitchUp;
+        settings.HeadTracking.PitchDownDegrees.Limit.Value = _CameraMaxAnglePitchDown;
+        GazeHeadMixHelpFunctions.SetEyeHeadTrackingRatio(ref settings.GazeHeadMix, ref settings.HeadTracking, _EyeHeadTrackingRatio);
+        settings.GazeHeadMix.GazeResponsiveness.Value = _GazeResponsiveness;
+
+        TobiiGameIntegrationApi.UpdateExtendedViewSettings(settings);
     }
 
     void Update()
@@ -129,7 +155,7 @@ public class SimpleTGIExtendedView : MonoBehaviour
     {
         if (isNexus || !TobiiGameIntegrationApi.IsPresent())
         {
-            transform.localRotation = Quaternion.Euler(new Vector3(0 + tilt, 0 + (useSnapPanels ? _smoothedSnapAmount * Mathf.Deg2Rad : 0), 0.0f));
+            transform.localRotation = Quaternion.Euler(new Vector3(0 + tilt, 0 + (useSnapPanels ? _smoothedSnapAmount : 0), 0.0f));
             return;
         }
         Transformation localTransform = TobiiGameIntegrationApi.GetExtendedViewTransformation();
