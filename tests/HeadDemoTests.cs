@@ -19,6 +19,10 @@ public class HeadDemoTests
             files?.Invoke(assets);
             File.WriteAllText(Path.Combine(assets, "config.json"), "{\"SceneOrder\":[\"" + scene + "\"]" + sections + "}");
         });
+        // Game Integration is one per process: undo what an earlier test left (pause, its blend, the default pose, settings).
+        TobiiGameIntegrationApi.ExtendedViewUnPause(0f);
+        TobiiGameIntegrationApi.ResetExtendedViewDefaultHeadPose();
+        TobiiGameIntegrationApi.UpdateExtendedViewSettings(TobiiGameIntegrationApi.GetDefaultExtendedViewSettings());
         Harness.Until(() => SceneManager.GetActiveScene().name == scene);
         Harness.Frames(2);
     }
@@ -185,5 +189,183 @@ public class HeadDemoTests
         Assert.Equal(1f, camera.position.x, 2);
         Assert.Equal(-0.6f, camera.position.z, 2);
         Assert.True(Vector3.Distance(camera.position + camera.forward, Named("GazeLamp").position) < 0.01f);
+    }
+
+    [Fact]
+    public void CoffeeMachineOrdersByGaze()
+    {
+        Load("Coffee Machine", ",\"CoffeeMachineConfiguration\":{\"UseGaze\":true,\"UseHeadpose\":true}");
+        ImageSequenceButton Button(string name) => Named(name).GetComponent<ImageSequenceButton>();
+        bool Shown(string name) => Named(name).gameObject.activeSelf;
+        void Look(float x, float y) { Harness.Input($"gaze {x} {y}"); Harness.Run(1.5f); }
+
+        Look(0.354f, 0.37f);
+        Assert.True(Shown("Coffee"));
+        Assert.Equal("€04:99", Named("price").GetComponent<Text>().text);
+        Assert.True(Button("paymentBtn").isEnabled);
+        Look(0.354f, 0.543f);
+        Assert.True(Shown("Tea") && !Shown("Coffee"));
+        Assert.Equal("€02:49", Named("price").GetComponent<Text>().text);
+        Assert.False(Button("CoffeeBtn").toggledOn);
+
+        Look(0.5f, 0.37f);
+        Assert.True(Shown("Milk"));
+        Look(0.5f, 0.543f);
+        Assert.True(Shown("Sugar"));
+        Look(0.5f, 0.37f);
+        Assert.False(Shown("Milk"));
+
+        Look(0.646f, 0.457f);
+        Assert.True(Shown("PayWithCard") && Shown("Card"));
+        Assert.False(Button("TeaBtn").isEnabled);
+        Named("DollyCamAnimator").GetComponent<Animator>().FireEvent("NextCustomer");
+        Assert.False(Shown("AllUIElements"));
+        Assert.True(Shown("ThankyouText"));
+    }
+
+    [Theory]
+    [InlineData(true, true, 1.5f, 0.5f)]
+    [InlineData(false, false, 0f, 0f)]
+    public void CoffeeMachineHandsItsHeadAndGazeSettingsToGameIntegration(bool headpose, bool gaze, float yaw, float responsiveness)
+    {
+        Load("Coffee Machine", $",\"CoffeeMachineConfiguration\":{{\"UseGaze\":{gaze.ToString().ToLower()},\"UseHeadpose\":{headpose.ToString().ToLower()}}}");
+        ExtendedViewSettings settings = TobiiGameIntegrationApi.GetExtendedViewSettings();
+        Assert.Equal(yaw, settings.HeadTracking.YawLeftDegrees.SensitivityScaling.Value);
+        Assert.Equal(yaw, settings.HeadTracking.YawRightDegrees.SensitivityScaling.Value);
+        Assert.Equal(responsiveness, settings.GazeHeadMix.GazeResponsiveness.Value);
+        Assert.Equal(90f, settings.HeadTracking.YawLeftDegrees.Limit.Value);
+
+        Harness.Input("head 102 0 600");
+        Harness.Run(0.2f);
+        Assert.Equal(headpose ? 0.1f : 0f, Named("extendedView").localPosition.x, 3);
+    }
+
+    [Fact]
+    public void ExtendedViewTurnsTheCameraWithHeadAndGazePausesRecentresAndTakesItsSettings()
+    {
+        Load("Extended View");
+        Transform camera = Harness.Find<SimpleTGI9ExtendedView>().transform;
+        float Yaw() => Mathf.DeltaAngle(0f, camera.localEulerAngles.y);
+
+        SimulatedVisitor.HeadRotY = -0.3f;
+        Harness.Run(0.5f);
+        Assert.Equal(0.8f * (0.3f * Mathf.Rad2Deg - 1f) * 1.5f, Yaw(), 1);
+        Harness.Input("gaze 1 0.5");
+        Assert.Equal(0.8f * (0.3f * Mathf.Rad2Deg - 1f) * 1.5f + 0.2f * 0.5f * Mathf.Atan(0.5f * 531.3f / 600f) * Mathf.Rad2Deg, Yaw(), 1);
+
+        Harness.Input("key Tab");
+        Harness.Run(0.5f);
+        float paused = Yaw();
+        SimulatedVisitor.HeadRotY = 0f;
+        Harness.Run(0.5f);
+        Assert.Equal(paused, Yaw(), 2);
+        Harness.Input("key Tab");
+        Harness.Run(0.5f);
+        Assert.True(Yaw() < paused - 10f);
+
+        Harness.Input("key LeftControl+S");
+        Assert.True(Named("settingsCanvas").gameObject.activeSelf);
+        Named("sliderHeadSensitivityYaw").GetComponent<Slider>().value = 3f;
+        Assert.Equal(3f, TobiiGameIntegrationApi.GetExtendedViewSettings().HeadTracking.YawLeftDegrees.SensitivityScaling.Value);
+        Assert.Equal("3", Named("inputFieldHeadSensitivityYaw").GetComponent<TMPro.TMP_InputField>().text);
+
+        Harness.Input("gaze 0.5 0.5");
+        SimulatedVisitor.HeadRotY = 0.2f;
+        Harness.Input("key Space");
+        Harness.Run(0.5f);
+        Assert.Equal(0f, Yaw(), 1);
+    }
+
+    [Fact]
+    public void ASnapPanelTurnsTheViewByTheSnapAngleInDegrees()
+    {
+        Load("Extended View");
+        Transform pivot = Harness.Find<SimpleTGIExtendedView>().transform;
+
+        Harness.Input("gaze 0.03 0.5");
+        Harness.Run(1f);
+        Assert.True(Named("SnapLeft").GetComponent<GazeSnap>().hasFocus);
+        Harness.Input("away");
+        Assert.InRange(Mathf.DeltaAngle(0f, pivot.localEulerAngles.y), -20.5f, -10f);
+        Harness.Run(2f);
+        Assert.Equal(0f, Mathf.DeltaAngle(0f, pivot.localEulerAngles.y), 1);
+        Assert.False(Named("SnapLeft").GetComponent<GazeSnap>().hasFocus);
+    }
+
+    [Fact]
+    public void StereoDisplayPlacesTheCameraPairByTheHeadAndSwapsTheModels()
+    {
+        Load("Stereo Display", ",\"SimulatedRealityConfiguration\":{\"ShowModel1\":true,\"SideBySide\":true}");
+        Camera left = Named("cameraL").GetComponent<Camera>(), right = Named("cameraR").GetComponent<Camera>();
+        Assert.Equal(new Rect(0.5f, 0f, 0.5f, 1f), right.rect);
+
+        Harness.Input("head 100 20 600");
+        Harness.Run(2f);
+        Assert.Equal(0.1f - 0.0325f, left.transform.position.x, 0.001f);
+        Assert.Equal(0.1f + 0.0325f, right.transform.position.x, 0.001f);
+        Assert.Equal(-0.6f, right.transform.position.z, 0.001f);
+        Assert.Equal((0.1725f - 0.1325f - 0.1725f - 0.1325f) / 0.345f, right.projectionMatrix[0, 2], 2);
+
+        Assert.True(Named("model1").gameObject.activeSelf && !Named("model2").gameObject.activeSelf);
+        Harness.Input("key Space");
+        Assert.True(!Named("model1").gameObject.activeSelf && Named("model2").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void SignalsShowsHeadEyesAndGazeWithChartsThatCtrlAToggles()
+    {
+        Load("Signals", ",\"SignalsConfiguration\":{\"ShowGazePoint\":true}");
+        Harness.Input("head 2000 50 700");
+        Harness.Input("gaze 0.5 0.5");
+        Harness.Run(1f);
+
+        Assert.Equal(new Vector3(1.6f, 0.05f, 0.05f), Named("headCube").position);
+        Assert.Equal((2000f - 32f) / 1500f, Named("leftEye").position.x, 2);
+        Assert.Equal(new Vector3(0f, 0f, 10f), Named("gazePointTransform").position);
+        var chart = Named("graphChart1").GetComponent<ChartAndGraph.GraphChart>();
+        Assert.True(chart.DataSource.GetPointCount("Yaw") > 0);
+
+        Harness.Input("key LeftControl+A");
+        Assert.False(chart.gameObject.activeSelf || Named("graphChart2").gameObject.activeSelf);
+        Harness.Input("key LeftControl+A");
+        Assert.True(chart.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void RegionsFollowTheGazeAndLightUpAfterTheDwell()
+    {
+        Load("Regions");
+        Harness.Input("gaze 0.354 0.327");
+        Harness.Run(1f);
+        Assert.True(Vector3.Distance(new Vector3(-3f, 2f, 0f), Named("gazePoint").position) < 0.05f);
+        Assert.Equal(60f, Harness.Find<UnityEngine.VFX.VisualEffect>().GetFloat("SpawnRate"));
+
+        Harness.Run(5f);
+        Assert.Equal(Color.green, Named("Region1").GetComponent<Image>().color);
+        Assert.NotEqual(Color.green, Named("Region2").GetComponent<Image>().color);
+    }
+
+    [Fact]
+    public void AvatarHeadTurnsWithTheHeadWhileTheShouldersStayLevel()
+    {
+        Load("Avatar");
+        SimulatedVisitor.HeadRotZ = 0.5f;
+        Harness.Input("head -100 0 600");
+        Harness.Run(3f);
+
+        Assert.Equal(0.5f * Mathf.Rad2Deg, Named("newHead").localEulerAngles.z, 0);
+        Assert.Equal(0.1f, Named("newHead").localPosition.x, 2);
+        Assert.Equal(0.5f * Mathf.Rad2Deg / 2f, Mathf.DeltaAngle(0f, Named("Neck").eulerAngles.z), 0);
+        Assert.Equal(0f, Mathf.DeltaAngle(0f, Named("Shoulders").eulerAngles.z), 1);
+        Assert.Equal(-0.5f * Mathf.Rad2Deg / 1.5f, Mathf.DeltaAngle(0f, Named("HeadBone").localEulerAngles.y), 0);
+    }
+
+    [Fact]
+    public void TheDesignModelTurnsWithTheHead()
+    {
+        Load("Computer Aided Design");
+        SimulatedVisitor.HeadRotY = 0.3f;
+        Harness.Run(2f);
+        Assert.Equal(0.3f * Mathf.Rad2Deg * 1.4f, Mathf.DeltaAngle(0f, Named("Model").localEulerAngles.y), 0);
     }
 }
