@@ -54,6 +54,7 @@ namespace UnityEngine.SceneManagement
             public List<string> types = new List<string>();
             public List<ObjectSpec> children = new List<ObjectSpec>();
             public List<(string member, string value)> settings = new List<(string, string)>();
+            public List<(string source, string target)> listeners = new List<(string, string)>();
         }
 
         public sealed class SceneSpec
@@ -74,6 +75,7 @@ namespace UnityEngine.SceneManagement
         static readonly List<LoadedScene> loaded = new List<LoadedScene>();
         static readonly List<(int index, LoadSceneMode mode, AsyncOperation op)> pending = new List<(int, LoadSceneMode, AsyncOperation)>();
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+        static readonly List<(GameObject scope, string source, string target)> scopedListeners = new List<(GameObject, string, string)>();
         static int nextHandle = 1;
         static LoadedScene active;
 
@@ -93,8 +95,11 @@ namespace UnityEngine.SceneManagement
         /// prefab that a script's field refers to; the lines below it are objects, two spaces deeper
         /// for each level of children: "[Name:] Type1, Type2". Under an object, ".member = value" sets a
         /// serialized field or property of its first component that has it (or the object's tag, layer
-        /// or active flag); in a scene, "on Type.event: Type.method" is a listener set in the editor
-        /// (an object's name in place of a type: that object's component with the member).
+        /// or active flag; "@Name" is the listed object of that name (arrays: "@A|@B"), "res:PATH" an asset that
+        /// Resources.Load finds (any other name: a fresh asset of that name), lists are "a|b|c"; ".a.b = v" sets a field of a serialized data class that
+        /// the component holds); in a scene, "on Type.event: Type.method" is a listener set in the editor. An
+        /// "on" line indented under an object looks first in that object's hierarchy, where a name may also
+        /// be an object's name (for example a child made for a script's field).
         /// A line starting with # is a comment.
         /// </summary>
         public static void LoadBuildList(string text)
@@ -136,7 +141,8 @@ namespace UnityEngine.SceneManagement
                 if (trimmed.StartsWith("on "))
                 {
                     string[] parts = trimmed.Substring(3).Split(':');
-                    current.listeners.Add((parts[0].Trim(), parts[1].Trim()));
+                    int onLevel = (line.Length - line.TrimStart(' ').Length) / 2 - 1;
+                    (onLevel > 0 && onLevel <= stack.Count ? stack[onLevel - 1].listeners : current.listeners).Add((parts[0].Trim(), parts[1].Trim()));
                     continue;
                 }
                 int level = (line.Length - line.TrimStart(' ').Length) / 2 - 1;
@@ -243,11 +249,14 @@ namespace UnityEngine.SceneManagement
             active = scene;
             var made = new List<GameObject>();
             var listed = new List<Component>();
+            scopedListeners.Clear();
             foreach (ObjectSpec spec in build[index].roots) made.Add(Build(spec, null, listed, false));
+            ApplyDeferred(listed);
             listed.AddRange(EngineLoop.AllGameObjects().Where(g => g.transform.root.gameObject.keptOnLoad).SelectMany(g => g.components));
             foreach (Component c in listed.ToList())
                 if (c.gameObject.sceneHandle == scene.handle && !(c is Transform)) SerializedFields.FillReferences(c, listed, 0);
-            foreach (var (source, target) in build[index].listeners) AddListener(source, target, listed);
+            foreach (var (source, target) in build[index].listeners) AddListener(source, target, listed, null);
+            foreach (var (scope, source, target) in scopedListeners) AddListener(source, target, listed, scope);
             foreach (GameObject go in made) EngineLoop.Awaken(go);
             if (mode == LoadSceneMode.Additive) active = previous;
             var result = new Scene { handle = scene.handle };
@@ -261,19 +270,34 @@ namespace UnityEngine.SceneManagement
             if (asset) go.isAsset = true;
             else EngineLoop.Register(go);
             if (parent != null) go.transform.SetParentLocal(parent);
-            listed.Add(go.transform);   // listed even without components, so a field named like it finds it
             foreach (string typeName in spec.types)
             {
                 Component c = go.AddComponentDeferred(Resolve(typeName));
                 if (!(c is Transform)) SerializedFields.InitializeFields(c, false);
                 listed.Add(c);
             }
-            foreach (var (member, value) in spec.settings) Set(go, member, value);
+            if (!listed.Contains(go.transform)) listed.Add(go.transform);
+            foreach (var (member, value) in spec.settings)
+            {
+                if (value.StartsWith("@")) deferred.Add((go, member, value.Substring(1)));
+                else Set(go, member, value, null);
+            }
+            if (!asset) foreach (var (source, target) in spec.listeners) scopedListeners.Add((go, source, target));
             foreach (ObjectSpec child in spec.children) Build(child, go.transform, listed, asset);
             return go;
         }
 
-        static void Set(GameObject go, string member, string value)
+        static readonly List<(GameObject go, string member, string target)> deferred = new List<(GameObject, string, string)>();
+
+        // ".member = @Name" refers to the listed object of that name, set once every object is built.
+        static void ApplyDeferred(List<Component> listed)
+        {
+            foreach (var (go, member, target) in deferred)
+                Set(go, member, null, target.Split('|').Select(n => listed.Select(c => c.gameObject).First(g => g.name == n.Trim().TrimStart('@'))).ToArray());
+            deferred.Clear();
+        }
+
+        static void Set(GameObject go, string member, string value, GameObject[] reference)
         {
             switch (member)
             {
@@ -286,19 +310,38 @@ namespace UnityEngine.SceneManagement
             {
                 for (Type t = c.GetType(); t != null; t = t.BaseType)
                 {
-                    FieldInfo f = t.GetField(member, flags | BindingFlags.DeclaredOnly);
-                    if (f != null) { f.SetValue(c, Parse(value, f.FieldType)); return; }
+                    string[] path = member.Split('.');
+                    FieldInfo f = t.GetField(path[0], flags | BindingFlags.DeclaredOnly);
+                    if (f != null && path.Length == 2)
+                    {
+                        // A field of a serialized data class held by the component, as the inspector shows it.
+                        object holder = f.GetValue(c);
+                        FieldInfo inner = holder.GetType().GetField(path[1], flags);
+                        inner.SetValue(holder, Parse(value, inner.FieldType));
+                        return;
+                    }
+                    if (f != null) { f.SetValue(c, reference != null ? Refer(reference, f.FieldType) : Parse(value, f.FieldType)); return; }
                     PropertyInfo p = t.GetProperty(member, flags | BindingFlags.DeclaredOnly);
-                    if (p != null && p.CanWrite) { p.SetValue(c, Parse(value, p.PropertyType)); return; }
+                    if (p != null && p.CanWrite) { p.SetValue(c, reference != null ? Refer(reference, p.PropertyType) : Parse(value, p.PropertyType)); return; }
                 }
             }
             throw new ArgumentException("No member " + member + " on " + go.name + " in the scene list");
+        }
+
+        static object Refer(GameObject[] targets, Type type)
+        {
+            object One(GameObject target, Type t) => t == typeof(GameObject) ? target : (object)target.GetComponent(t);
+            if (!type.IsArray) return One(targets[0], type);
+            Array array = Array.CreateInstance(type.GetElementType(), targets.Length);
+            for (int i = 0; i < targets.Length; i++) array.SetValue(One(targets[i], type.GetElementType()), i);
+            return array;
         }
 
         static object Parse(string value, Type type)
         {
             var invariant = System.Globalization.CultureInfo.InvariantCulture;
             if (type == typeof(string)) return value;
+            if (value.StartsWith("res:") && typeof(Object).IsAssignableFrom(type)) return Resources.Load(value.Substring(4), type);
             if (type.IsEnum) return Enum.Parse(type, value);
             if (type.IsPrimitive) return Convert.ChangeType(value, type, invariant);
             float[] n() => value.Trim('(', ')').Split(',').Select(x => float.Parse(x, invariant)).ToArray();
@@ -325,13 +368,14 @@ namespace UnityEngine.SceneManagement
             return Activator.CreateInstance(type, value);
         }
 
-        // Adds a listener that the editor would have set: "Type.event" calls "Type.method"; an object's
-        // name instead of a type names that object's first component that has the member.
-        static void AddListener(string source, string target, List<Component> listed)
+        // Adds a listener that the editor would have set: "Type.event" calls "Type.method".
+        static void AddListener(string source, string target, List<Component> listed, GameObject scope)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             Component Find(string name, string member) =>
-                listed.First(c => (c.GetType().Name == name || c.gameObject.name == name) && c.GetType().GetMember(member, flags).Length > 0);
+                scope?.GetComponentsInChildren<Component>(true).FirstOrDefault(c => (c.GetType().Name == name || c.gameObject.name == name)
+                    && (c.GetType().GetField(member, flags) != null || c.GetType().GetProperty(member, flags) != null || c.GetType().GetMethods(flags).Any(m => m.Name == member)))
+                ?? listed.First(c => c.GetType().Name == name);
             string[] s = source.Split('.'), t = target.Split('.');
             Component from = Find(s[0], s[1]), to = Find(t[0], t[1]);
             object evt = from.GetType().GetField(s[1], flags)?.GetValue(from) ?? from.GetType().GetProperty(s[1], flags).GetValue(from);
@@ -352,6 +396,7 @@ namespace UnityEngine.SceneManagement
                 return new GameObject(f.Name, rect) { isAsset = true };
             var listed = new List<Component>();
             GameObject root = Build(holder.children[0], null, listed, true);
+            ApplyDeferred(listed);
             if (rect && !(root.transform is RectTransform)) root.ReplaceTransform(new RectTransform());
             foreach (Component c in listed.ToList())
                 if (!(c is Transform)) SerializedFields.FillReferences(c, listed, 1);
@@ -364,6 +409,7 @@ namespace UnityEngine.SceneManagement
             if (!prefabs.TryGetValue(key, out ObjectSpec holder) || holder.children.Count == 0) return null;
             var listed = new List<Component>();
             GameObject root = Build(holder.children[0], null, listed, true);
+            ApplyDeferred(listed);
             foreach (Component c in listed.ToList())
                 if (!(c is Transform)) SerializedFields.FillReferences(c, listed, 1);
             return root;
