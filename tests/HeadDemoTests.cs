@@ -368,4 +368,32 @@ public class HeadDemoTests
         Harness.Run(2f);
         Assert.Equal(0.3f * Mathf.Rad2Deg * 1.4f, Mathf.DeltaAngle(0f, Named("Model").localEulerAngles.y), 0);
     }
+
+    [Fact]
+    public void TheAvatarsHeadAndNeckTurnWithTheHeadAndItsBodyFollowsTheHeadPosition()
+    {
+        Load("Head", ",\"HeadConfiguration\":{\"DefaultGazeBubbleState\":true},\"ConfigConfiguration\":{\"UseLightTheme\":true}");
+        Assert.True(SceneHandler.Instance.GetGazeBubbleState());
+        Assert.StartsWith("lightMaterial", Named("HeadMesh").GetComponent<Renderer>().material.name);
+
+        SimulatedVisitor.HeadRotY = 0.3f;
+        Harness.Input("head 100 50 700");
+        Harness.Run(3f);
+        Assert.Equal(0.3f * Mathf.Rad2Deg / 1.5f, Named("HeadBone").localEulerAngles.x, 0);
+        Assert.Equal(0.3f * Mathf.Rad2Deg / 2.5f, Named("NeckBone").localEulerAngles.x, 0);
+        Assert.True(Vector3.Distance(new Vector3(-0.1f, 0.05f, 0.7f), Named("XyzPosition").localPosition) < 0.01f);
+
+        SceneManager.LoadScene("Fridge");
+        Harness.Frames(2);
+        Assert.False(SceneHandler.Instance.GetGazeBubbleState());
+    }
+
+    [Fact]
+    public void WithGameIntegrationTheAvatarsPositionComesFromTheExtendedView()
+    {
+        Load("Head", ",\"HeadConfiguration\":{\"UseTGI\":true}");
+        Harness.Input("head 102 0 700");
+        Harness.Run(1f);
+        Assert.True(Vector3.Distance(new Vector3(-0.1f, 0f, 0.098f), Named("XyzPosition").localPosition) < 0.001f);
+    }
 }

@@ -15,7 +15,7 @@ namespace Tobii.StreamEngine
     {
         internal const string Url = "tobii-prp://simulated-tracker";
 
-        const float EyeOffsetMm = 32f, EyeballRadiusMm = 12f, FullyOpenMm = 13f, ShutBelow = 0.1f;
+        internal const float EyeOffsetMm = 32f, EyeballRadiusMm = 12f, FullyOpenMm = 13f, ShutBelow = 0.1f;
         // Track box: x -250..250, y -200..200, z 450..850 mm.
         const float BoxHalfWidth = 250f, BoxHalfHeight = 200f, BoxNear = 450f, BoxDepth = 400f;
 
@@ -141,7 +141,8 @@ namespace Tobii.StreamEngine
 
         static void Deliver((Delegate callback, IntPtr userData)[] subscribed, tobii_display_area_t area, tobii_enabled_eye_t enabledEye)
         {
-            long t = (long)(Stopwatch.GetTimestamp() * (1_000_000.0 / Stopwatch.Frequency));
+            // The samples run on the engine's clock (real time in the player, faster in the tests).
+            long t = (long)(UnityEngine.Time.realtimeSinceStartup * 1_000_000.0);
             bool present = SimulatedVisitor.Present;
             var gaze = new TobiiVector2 { x = SimulatedVisitor.GazeX, y = SimulatedVisitor.GazeY };
             var gazeMm = PointOnDisplay(area, gaze.x, gaze.y);
