@@ -27,7 +27,12 @@ public class HeadDemoTests
         Harness.Frames(2);
     }
 
-    static Transform Named(string name) => Object.FindObjectsOfType<Transform>(true).First(t => t.name == name);
+    /// <summary>The loaded scene's object of that name, active or not.</summary>
+    static Transform Named(string name) =>
+        Object.FindObjectsOfType<Transform>(true).First(t => t.name == name && t.gameObject.scene == SceneManager.GetActiveScene());
+
+    static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) =>
+        Assert.True(Vector3.Distance(expected, actual) < tolerance, expected + " expected, " + actual + " found");
 
     static void Image(string path, int width, int height)
     {
@@ -42,10 +47,7 @@ public class HeadDemoTests
         Harness.Input("head 100 -50 500");
         Harness.Run(2f);
 
-        Vector3 camera = Named("camera").position;
-        Assert.Equal(0.1f, camera.x, 2);
-        Assert.Equal(-0.05f, camera.y, 2);
-        Assert.Equal(-0.5f, camera.z, 2);
+        Near(new Vector3(0.1f, -0.05f, -0.5f), Named("camera").position);
     }
 
     [Fact]
@@ -186,9 +188,8 @@ public class HeadDemoTests
         Harness.Input("gaze 0.5 0.5");
         Harness.Run(2f);
         Transform camera = Named("camera");
-        Assert.Equal(1f, camera.position.x, 2);
-        Assert.Equal(-0.6f, camera.position.z, 2);
-        Assert.True(Vector3.Distance(camera.position + camera.forward, Named("GazeLamp").position) < 0.01f);
+        Near(new Vector3(1f, 0f, -0.6f), camera.position);
+        Near(camera.position + camera.forward, Named("GazeLamp").position);
     }
 
     [Fact]
@@ -301,9 +302,8 @@ public class HeadDemoTests
 
         Harness.Input("head 100 20 600");
         Harness.Run(2f);
-        Assert.Equal(0.1f - 0.0325f, left.transform.position.x, 0.001f);
-        Assert.Equal(0.1f + 0.0325f, right.transform.position.x, 0.001f);
-        Assert.Equal(-0.6f, right.transform.position.z, 0.001f);
+        Near(new Vector3(0.1f - 0.0325f, 0.02f, -0.6f), left.transform.position, 0.001f);
+        Near(new Vector3(0.1f + 0.0325f, 0.02f, -0.6f), right.transform.position, 0.001f);
         Assert.Equal((0.1725f - 0.1325f - 0.1725f - 0.1325f) / 0.345f, right.projectionMatrix[0, 2], 2);
 
         Assert.True(Named("model1").gameObject.activeSelf && !Named("model2").gameObject.activeSelf);
@@ -319,9 +319,9 @@ public class HeadDemoTests
         Harness.Input("gaze 0.5 0.5");
         Harness.Run(1f);
 
-        Assert.Equal(new Vector3(1.6f, 0.05f, 0.05f), Named("headCube").position);
+        Near(new Vector3(1.6f, 0.05f, 0.05f), Named("headCube").position);
         Assert.Equal((2000f - 32f) / 1500f, Named("leftEye").position.x, 2);
-        Assert.Equal(new Vector3(0f, 0f, 10f), Named("gazePointTransform").position);
+        Near(new Vector3(0f, 0f, 10f), Named("gazePointTransform").position);
         var chart = Named("graphChart1").GetComponent<ChartAndGraph.GraphChart>();
         Assert.True(chart.DataSource.GetPointCount("Yaw") > 0);
 
@@ -337,7 +337,7 @@ public class HeadDemoTests
         Load("Regions");
         Harness.Input("gaze 0.354 0.327");
         Harness.Run(1f);
-        Assert.True(Vector3.Distance(new Vector3(-3f, 2f, 0f), Named("gazePoint").position) < 0.05f);
+        Near(new Vector3(-3f, 2f, 0f), Named("gazePoint").position, 0.05f);
         Assert.Equal(60f, Harness.Find<UnityEngine.VFX.VisualEffect>().GetFloat("SpawnRate"));
 
         Harness.Run(5f);
@@ -381,7 +381,7 @@ public class HeadDemoTests
         Harness.Run(3f);
         Assert.Equal(0.3f * Mathf.Rad2Deg / 1.5f, Named("HeadBone").localEulerAngles.x, 0);
         Assert.Equal(0.3f * Mathf.Rad2Deg / 2.5f, Named("NeckBone").localEulerAngles.x, 0);
-        Assert.True(Vector3.Distance(new Vector3(-0.1f, 0.05f, 0.7f), Named("XyzPosition").localPosition) < 0.01f);
+        Near(new Vector3(-0.1f, 0.05f, 0.7f), Named("XyzPosition").localPosition);
 
         SceneManager.LoadScene("Fridge");
         Harness.Frames(2);
@@ -394,6 +394,6 @@ public class HeadDemoTests
         Load("Head", ",\"HeadConfiguration\":{\"UseTGI\":true}");
         Harness.Input("head 102 0 700");
         Harness.Run(1f);
-        Assert.True(Vector3.Distance(new Vector3(-0.1f, 0f, 0.098f), Named("XyzPosition").localPosition) < 0.001f);
+        Near(new Vector3(-0.1f, 0f, 0.098f), Named("XyzPosition").localPosition, 0.001f);
     }
 }

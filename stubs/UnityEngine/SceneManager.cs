@@ -97,10 +97,12 @@ namespace UnityEngine.SceneManagement
         /// for each level of children: "[Name:] Type1, Type2". Under an object, ".member = value" sets a
         /// serialized field or property of its first component that has it (or the object's tag, layer
         /// or active flag; "@Name" is the listed object of that name (arrays: "@A|@B"), "res:PATH" an asset that
-        /// Resources.Load finds (any other name: a fresh asset of that name), lists are "a|b|c"; ".a.b = v" sets a field of a serialized data class that
-        /// the component holds); in a scene or prefab, "on Type.event: Type.method" is a listener set in the
-        /// editor. An "on" line indented under an object looks first in that object's hierarchy, where a name
-        /// may also be an object's name (for example a child made for a script's field).
+        /// Resources.Load finds, lists are "a|b|c" ("a*3" repeats an entry; an asset entry such as a sprite
+        /// is a blank asset); ".a.b = v" sets a field of a serialized data class that the component holds);
+        /// in a scene or prefab, "on Type.event: Type.method" is a listener set in the editor
+        /// ("Type.method(value)": with an argument set in the editor; "Object/Type" picks the object). An
+        /// "on" line indented under an object looks first in that object's hierarchy, where a name may also
+        /// be an object's name (for example a child made for a script's field).
         /// A line starting with # is a comment.
         /// </summary>
         public static void LoadBuildList(string text)
@@ -353,15 +355,20 @@ namespace UnityEngine.SceneManagement
             if (item != null)
             {
                 var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(item));
-                foreach (string part in value.Split('|')) list.Add(Parse(part.Trim(), item));
+                foreach (string part in value.Split('|'))
+                {
+                    // "NAME*COUNT" repeats an entry.
+                    string[] repeat = part.Trim().Split('*');
+                    for (int i = repeat.Length > 1 ? int.Parse(repeat[1]) : 1; i > 0; i--) list.Add(Parse(repeat[0], item));
+                }
                 if (!type.IsArray) return list;
                 Array array = Array.CreateInstance(item, list.Count);
                 list.CopyTo(array, 0);
                 return array;
             }
+            // An asset that the scene refers to (sprite, texture, clip...): a blank one of that name.
             if (typeof(Object).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
             {
-                // An asset the editor would have referenced (a sprite, a material): a fresh one of that name.
                 var asset = (Object)Activator.CreateInstance(type, true);
                 asset.name = value;
                 return asset;
@@ -369,19 +376,28 @@ namespace UnityEngine.SceneManagement
             return Activator.CreateInstance(type, value);
         }
 
-        // Adds a listener that the editor would have set: "Type.event" calls "Type.method".
+        // Adds a listener that the editor would have set: "Type.event" calls "Type.method", or
+        // "Type.method(value)" with a value set in the editor (an event without parameters).
         static void AddListener(string source, string target, List<Component> listed, GameObject scope)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            // "Object/Type" when several listed objects have a component of the type.
             Component Find(string name, string member) =>
                 scope?.GetComponentsInChildren<Component>(true).FirstOrDefault(c => (c.GetType().Name == name || c.gameObject.name == name)
                     && (c.GetType().GetField(member, flags) != null || c.GetType().GetProperty(member, flags) != null || c.GetType().GetMethods(flags).Any(m => m.Name == member)))
-                ?? listed.First(c => c.GetType().Name == name);
-            string[] s = source.Split('.'), t = target.Split('.');
+                ?? listed.First(c => c.GetType().Name == name.Split('/').Last() && (!name.Contains('/') || c.gameObject.name == name.Split('/')[0]));
+            string[] s = source.Split('.'), t = target.TrimEnd(')').Split('.', '(');
             Component from = Find(s[0], s[1]), to = Find(t[0], t[1]);
             object evt = from.GetType().GetField(s[1], flags)?.GetValue(from) ?? from.GetType().GetProperty(s[1], flags).GetValue(from);
             MethodInfo add = evt.GetType().GetMethod("AddListener");
             Type action = add.GetParameters()[0].ParameterType;
+            if (t.Length > 2)
+            {
+                MethodInfo call = to.GetType().GetMethods(flags).First(m => m.Name == t[1] && m.GetParameters().Length == 1);
+                object value = Parse(t[2], call.GetParameters()[0].ParameterType);
+                add.Invoke(evt, new object[] { (UnityAction)(() => call.Invoke(to, new[] { value })) });
+                return;
+            }
             MethodInfo method = to.GetType().GetMethod(t[1], flags, null, action.GetMethod("Invoke").GetParameters().Select(p => p.ParameterType).ToArray(), null);
             add.Invoke(evt, new object[] { Delegate.CreateDelegate(action, to, method) });
         }
