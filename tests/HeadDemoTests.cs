@@ -304,7 +304,8 @@ public class HeadDemoTests
         Harness.Run(2f);
         Near(new Vector3(0.1f - 0.0325f, 0.02f, -0.6f), left.transform.position, 0.001f);
         Near(new Vector3(0.1f + 0.0325f, 0.02f, -0.6f), right.transform.position, 0.001f);
-        Assert.Equal((0.1725f - 0.1325f - 0.1725f - 0.1325f) / 0.345f, right.projectionMatrix[0, 2], 2);
+        // The 0.345 m window (x -0.1725..0.1725) seen off-axis from x 0.1325: (r + l) / (r - l).
+        Assert.Equal((0.04f - 0.305f) / 0.345f, right.projectionMatrix[0, 2], 2);
 
         Assert.True(Named("model1").gameObject.activeSelf && !Named("model2").gameObject.activeSelf);
         Harness.Input("key Space");
