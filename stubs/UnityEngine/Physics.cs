@@ -22,7 +22,8 @@ namespace UnityEngine
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default;
-            if (!Intersect(ray, out float d, out Vector3 n) || d > maxDistance) return false;
+            // A box scaled to nothing (a closed menu) gives no distance (NaN): no hit, as in Unity.
+            if (!Intersect(ray, out float d, out Vector3 n) || !(d <= maxDistance)) return false;
             hitInfo = new RaycastHit { m_Collider = this, point = ray.GetPoint(d), distance = d, normal = n };
             return true;
         }
