@@ -15,6 +15,125 @@ public class AppPartTests
         Harness.Frames(2);
     }
 
+    static string Active => SceneManager.GetActiveScene().name;
+
+    static bool PaneShown => SceneHandler.Instance.naviPane.transform.parent.gameObject.activeSelf;
+
+    static void Key(string keys)
+    {
+        Harness.Input("key " + keys);
+        Harness.Run(0.2f);
+    }
+
+    [Fact]
+    public void ArrowsAndShortcutsStepThroughTheOrderWithWrapAroundAndShowThePaneAsTheSceneWants()
+    {
+        StartWith("[\"Config Scene\",\"Therapeutics StaticStimuli\",\"Display Setup\"]");
+        var changes = new System.Collections.Generic.List<string>();
+        Application.LogCallback keep = (message, trace, type) =>
+        {
+            if (message.StartsWith("STATISTICS RECORDER: RecordEvent changing.scene")) changes.Add(message.Substring(48));
+        };
+        Application.logMessageReceived += keep;
+        try
+        {
+            Key("RightArrow");
+            Assert.Equal("Therapeutics StaticStimuli", Active);
+            Assert.True(PaneShown);
+            Key("RightArrow");
+            Assert.Equal("Display Setup", Active);
+            Assert.False(PaneShown);
+            Key("RightArrow");
+            Assert.Equal("Config Scene", Active);
+            Key("LeftArrow");
+            Assert.Equal("Display Setup", Active);
+            Key("LeftControl+P");
+            Assert.Equal("Therapeutics StaticStimuli", Active);
+
+            Harness.Find<NavDots>().GetComponentsInChildren<NavDotHandler>().Single(d => d.name == "Display Setup").OnLocalClick();
+            Harness.Run(0.2f);
+            Assert.Equal("Display Setup", Active);
+            Key("LeftControl+N");
+            Assert.Equal("Config Scene", Active);
+            // Each change is recorded (a step back also records its target before the load).
+            Assert.Equal(new[] { "Therapeutics StaticStimuli", "Display Setup", "Config Scene", "Display Setup", "Therapeutics StaticStimuli", "Display Setup", "Config Scene" },
+                changes.Where((c, i) => i == 0 || c != changes[i - 1]));
+        }
+        finally
+        {
+            Application.logMessageReceived -= keep;
+        }
+    }
+
+    [Fact]
+    public void AOneSceneOrderHidesThePane()
+    {
+        StartWith("[\"Therapeutics StaticStimuli\"]");
+        Harness.Until(() => Active == "Therapeutics StaticStimuli");
+        Harness.Frames(2);
+        Assert.False(PaneShown);
+    }
+
+    [Fact]
+    public void AnAbsentVisitorGetsThePopupAndThenTheReturnSceneOnce()
+    {
+        Harness.Start(home => File.WriteAllText(Path.Combine(home, "StreamingAssets", "config.json"),
+            "{\"SceneOrder\":[\"Therapeutics StaticStimuli\",\"Display Setup\"],\"ConfigConfiguration\":{\"SceneNameToReturnTo\":\"Display Setup\"}}"));
+        Harness.Until(() => Active == "Therapeutics StaticStimuli");
+        GameObject popup = Harness.Find<AppManager>().NewUserWarningPopup;
+
+        Harness.Input("away");
+        Harness.Run(3.5f);
+        Assert.False(popup.activeSelf);
+        Harness.Run(1f);
+        Assert.True(popup.activeSelf);
+        Harness.Input("present");
+        Harness.Frames(2);
+        Assert.False(popup.activeSelf);
+
+        Harness.Input("away");
+        Harness.Run(10.5f);
+        Assert.Equal("Display Setup", Active);
+        Assert.False(popup.activeSelf);
+    }
+
+    [Fact]
+    public void WithReturnSceneOffAnAbsentVisitorIsLeftAlone()
+    {
+        Harness.Start(home => File.WriteAllText(Path.Combine(home, "StreamingAssets", "config.json"),
+            "{\"SceneOrder\":[\"Therapeutics StaticStimuli\",\"Display Setup\"],\"ConfigConfiguration\":{\"SceneNameToReturnTo\":\"Off\"}}"));
+        Harness.Until(() => Active == "Therapeutics StaticStimuli");
+
+        Harness.Input("away");
+        Harness.Run(11f);
+        Assert.False(Harness.Find<AppManager>().NewUserWarningPopup.activeSelf);
+        Assert.Equal("Therapeutics StaticStimuli", Active);
+    }
+
+    [Fact]
+    public void ControlLSwitchesTheThemeOfTheLoadedScene()
+    {
+        StartWith("[\"Head\"]");
+        Harness.Until(() => Active == "Head");
+        Harness.Frames(2);
+        HeadMaterialThemeHandler head = Harness.Find<HeadMaterialThemeHandler>();
+        bool light = ConfigurationManager.Instance.LoadedConfig.ConfigConfiguration.UseLightTheme;
+
+        Key("LeftControl+L");
+        Assert.Equal(!light, ConfigurationManager.Instance.LoadedConfig.ConfigConfiguration.UseLightTheme);
+        Assert.StartsWith((light ? head.darkMaterial : head.lightMaterial).name, head.GetComponent<Renderer>().material.name);
+    }
+
+    [Fact]
+    public void EscapeInGazeCalibrationGoesToTheQuitScene()
+    {
+        StartWith("[\"Gaze Calibration\"]");
+        Harness.Until(() => Active == "Gaze Calibration");
+        Key("Escape");
+        Harness.Frames(3);
+        Assert.True(EngineLoop.HasQuit);
+    }
+
     [Fact]
     public void EscapeRecordsTheQuitUploadsTheStatisticsAndQuits()
     {
