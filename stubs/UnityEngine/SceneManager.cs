@@ -96,7 +96,7 @@ namespace UnityEngine.SceneManagement
         /// the lines below it are objects, two spaces deeper
         /// for each level of children: "[Name:] Type1, Type2". Under an object, ".member = value" sets a
         /// serialized field or property of its first component that has it (or the object's tag, layer
-        /// or active flag; "@Name" is the listed object of that name (arrays: "@A|@B"), "res:PATH" an asset that
+        /// or active flag; "@Name" is the listed object of that name (arrays and lists: "@A|@B"), "res:PATH" an asset that
         /// Resources.Load finds, lists are "a|b|c" ("a*3" repeats an entry; an asset entry such as a sprite
         /// is a blank asset); ".a.b = v" sets a field of a serialized data class that the component holds);
         /// in a scene or prefab, "on Type.event: Type.method" is a listener set in the editor
@@ -334,9 +334,14 @@ namespace UnityEngine.SceneManagement
         static object Refer(GameObject[] targets, Type type)
         {
             object One(GameObject target, Type t) => t == typeof(GameObject) ? target : (object)target.GetComponent(t);
-            if (!type.IsArray) return One(targets[0], type);
-            Array array = Array.CreateInstance(type.GetElementType(), targets.Length);
-            for (int i = 0; i < targets.Length; i++) array.SetValue(One(targets[i], type.GetElementType()), i);
+            bool isList = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+            if (!type.IsArray && !isList) return One(targets[0], type);
+            Type item = isList ? type.GetGenericArguments()[0] : type.GetElementType();
+            var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(item));
+            foreach (GameObject target in targets) list.Add(One(target, item));
+            if (isList) return list;
+            Array array = Array.CreateInstance(item, list.Count);
+            list.CopyTo(array, 0);
             return array;
         }
 
