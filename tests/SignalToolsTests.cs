@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Tobii.StreamEngine;
 using TMPro;
 using UnityEngine;
@@ -9,15 +8,14 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The signal tools sit in scenes of other areas (the IVT toolbar and the eye-openness panel are the
-// Design Guide's), so each test adds a scene holding the tool to the build list and starts in it.
+// The signal tools sit in the Design Guide: the IVT view under its IVT toolbar, the eye-openness
+// images under its eye-openness panel, the eyes in the track box and the frame-rate text beside them.
 public class SignalToolsTests
 {
-    static void Open(string content)
+    static void Open()
     {
-        Harness.Start(home => File.WriteAllText(Path.Combine(home, "StreamingAssets", "config.json"), "{\"SceneOrder\":[\"Signal Tools\"]}"));
-        SceneManager.LoadBuildList(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "scenes", "00-app.txt")) + "\nscene Signal Tools\n" + content);
-        Harness.Until(() => SceneManager.GetActiveScene().name == "Signal Tools");
+        Harness.Start(home => File.WriteAllText(Path.Combine(home, "StreamingAssets", "config.json"), "{\"SceneOrder\":[\"Design Guide\"]}"));
+        Harness.Until(() => SceneManager.GetActiveScene().name == "Design Guide");
         Harness.Frames(2);
     }
 
@@ -31,8 +29,7 @@ public class SignalToolsTests
         Application.logMessageReceived += keep;
         try
         {
-            Open("  gazePlotCanvas: Canvas\n    IVT: IVTHandler\n    image: Image\n    stateText: TextMeshProUGUI\n" +
-                 "    gazePlotMarkerFiltered: Image\n    gazePlotMarkerUnfiltered: Image\n    Graph: RawImage, FixationSaccadeGraph\n");
+            Open();
             int refused = log.IndexOf("IVT license validation failed");
             Assert.True(refused >= 0);
             Assert.Equal("Using simple velocity-based IVT as fallback", log[refused + 1]);
@@ -46,7 +43,7 @@ public class SignalToolsTests
             Assert.True(Vector2.Distance(gazeOnCanvas, Named<RectTransform>("gazePlotMarkerUnfiltered").anchoredPosition) < 0.01f);
             Assert.True(Vector2.Distance(gazeOnCanvas, Named<RectTransform>("gazePlotMarkerFiltered").anchoredPosition) < 5f);
 
-            // 40 columns a second: the first second is drawn in the unknown colour, the rest is still background.
+            // 40 columns a second: the first seconds are drawn in the unknown colour, the last column is still background.
             var graph = (Texture2D)Named<RawImage>("Graph").texture;
             Assert.Equal(Color.white, graph.GetPixel(0, 0));
             Assert.Equal(0f, graph.GetPixel(graph.width - 1, 0).a);
@@ -64,8 +61,7 @@ public class SignalToolsTests
     [Fact]
     public void EyesInTheTrackBoxFollowTheEyePositions()
     {
-        Open("  Canvas: Canvas\n    TrackBox: Image\n      .sizeDelta = (400, 300)\n      LeftEye: EyeInTrackboxHandler, Image\n" +
-             "      RightEye: EyeInTrackboxHandler, Image\n        .isLeftEye = false\n");
+        Open();
         RectTransform left = Named<RectTransform>("LeftEye"), right = Named<RectTransform>("RightEye");
         Vector2 leftAt = left.anchoredPosition, rightAt = right.anchoredPosition;
         Assert.True(leftAt.x < 0f && rightAt.x > 0f);
@@ -87,30 +83,25 @@ public class SignalToolsTests
     [Fact]
     public void EyeOpennessPicksTheImageOfEachEye()
     {
-        Open("  Canvas: Canvas\n    Eyes:\n      .active = false\n      LeftOpenness: Image, EyeOpenessImageSequenceHandler\n" +
-             "      RightOpenness: Image, EyeOpenessImageSequenceHandler\n        .useLeft = false\n");
-        var sprites = new Sprite[5];
-        for (int i = 0; i < sprites.Length; i++) sprites[i] = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero);
-        FieldInfo images = typeof(EyeOpenessImageSequenceHandler).GetField("eyeOpenessImages", BindingFlags.NonPublic | BindingFlags.Instance);
-        foreach (var handler in UnityEngine.Object.FindObjectsOfType<EyeOpenessImageSequenceHandler>(true)) images.SetValue(handler, sprites);
-        Harness.Find<EyeOpenessImageSequenceHandler>().transform.parent.gameObject.SetActive(true);
+        Open();
+        Assert.True(Harness.Find<HandleDesignGuideUI>().eyeOpennessPanel.activeInHierarchy);
 
-        // 1 - openness / 13 mm: a fully open eye shows the first image, 40 % open shows floor(0.6 * 4).
+        // 1 - openness / 13 mm over four images: a fully open eye shows the first, 40 % open shows floor(0.6 * 3).
         SimulatedVisitor.LeftEyeOpenness = 0.4f;
         Harness.Run(1f);
-        Assert.Same(sprites[2], Named<Image>("LeftOpenness").sprite);
-        Assert.Same(sprites[0], Named<Image>("RightOpenness").sprite);
+        Assert.Equal("eyeOpenness1", Named<Image>("LeftOpenness").sprite.name);
+        Assert.Equal("eyeOpenness0", Named<Image>("RightOpenness").sprite.name);
 
         // Nobody there: the openness is invalid and the last image stays.
         Harness.Input("away");
         Harness.Run(1f);
-        Assert.Same(sprites[2], Named<Image>("LeftOpenness").sprite);
+        Assert.Equal("eyeOpenness1", Named<Image>("LeftOpenness").sprite.name);
     }
 
     [Fact]
     public void FrameRateTextCountsTheFrames()
     {
-        Open("  Canvas: Canvas\n    fpsText: Text\n    FPS: FPStoText\n");
+        Open();
         Harness.Run(2f);
         Assert.Equal("FPS: 60", Named<Text>("fpsText").text);
     }
