@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public abstract class TMP_Text : MaskableGraphic
+    public abstract class TMP_Text : MaskableGraphic, UnityEngine.UI.ITextLabel
     {
         [SerializeField] protected string m_text = "";
 

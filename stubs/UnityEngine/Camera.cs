@@ -34,13 +34,11 @@ namespace UnityEngine
             set => aspectOverride = value;
         }
 
-        public void ResetAspect() => aspectOverride = null;
 
         // Unity keeps its cameras in depth order: the main camera is the first enabled one tagged MainCamera.
         public static Camera main =>
             Object.FindObjectsOfType<Camera>().Where(c => c.enabled && c.gameObject.CompareTag("MainCamera")).OrderBy(c => c.depth).FirstOrDefault();
 
-        public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
 
         public Matrix4x4 projectionMatrix
         {
@@ -50,9 +48,7 @@ namespace UnityEngine
             set => projectionOverride = value;
         }
 
-        public void ResetProjectionMatrix() => projectionOverride = null;
 
-        public Matrix4x4 worldToCameraMatrix => Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * transform.worldToLocalMatrix;
 
         // Half extents of the view at distance 1 (perspective) or of the view (orthographic).
         Vector2 HalfExtent => orthographic

@@ -17,8 +17,6 @@ namespace UnityEngine
         public static Vector2 mouseScrollDelta => new Vector2(0f, scroll);
         public static bool anyKey => held.Count > 0 || Array.IndexOf(mouseHeld, true) >= 0;
         public static bool anyKeyDown => down.Count > 0 || Array.IndexOf(mouseDown, true) >= 0;
-        public static bool mousePresent => true;
-        public static string inputString { get; private set; } = "";
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
@@ -30,7 +28,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => mouseDown[button];
         public static bool GetMouseButtonUp(int button) => mouseUp[button];
 
-        public static float GetAxis(string axisName) => axisName == "Mouse ScrollWheel" ? scroll / 10f : 0f;
 
         static KeyCode Parse(string name) => (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
 

@@ -6,8 +6,6 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
 
         Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
@@ -23,12 +21,6 @@ namespace UnityEngine
         {
             get { SyncRoot(); return m_AnchoredPosition; }
             set => m_AnchoredPosition = value;
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get => new Vector3(anchoredPosition.x, anchoredPosition.y, m_LocalPosition.z);
-            set { m_AnchoredPosition = value; m_LocalPosition.z = value.z; }
         }
 
         public Vector2 sizeDelta
@@ -150,28 +142,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            int i = (int)axis;
-            Vector2 d = sizeDelta;
-            d[i] = size - ParentRect.size[i] * (anchorMax[i] - anchorMin[i]);
-            sizeDelta = d;
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-            bool end = edge == Edge.Top || edge == Edge.Right;
-            Vector2 min = anchorMin, max = anchorMax, d = sizeDelta, p = anchoredPosition;
-            min[axis] = max[axis] = end ? 1f : 0f;
-            d[axis] = size;
-            p[axis] = end ? -inset - size * (1f - pivot[axis]) : inset + size * pivot[axis];
-            anchorMin = min;
-            anchorMax = max;
-            sizeDelta = d;
-            anchoredPosition = p;
-        }
-
         public void GetLocalCorners(Vector3[] corners)
         {
             Rect r = rect;
@@ -187,7 +157,6 @@ namespace UnityEngine
             for (int i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
         }
 
-        public void ForceUpdateRectTransforms() { }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -198,12 +167,9 @@ namespace UnityEngine
         public float planeDistance { get; set; } = 100f;
         public int sortingOrder { get; set; }
         public bool overrideSorting { get; set; }
-        public bool pixelPerfect { get; set; }
         public float scaleFactor { get; set; } = 1f;
-        public string sortingLayerName { get; set; } = "Default";
         public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
         public Canvas rootCanvas => isRootCanvas ? this : transform.parent.GetComponentInParent<Canvas>().rootCanvas;
-        public static void ForceUpdateCanvases() { }
     }
 
     public sealed class CanvasGroup : Behaviour

@@ -40,9 +40,6 @@ namespace UnityEngine.SceneManagement
     {
         public static string GetScenePathByBuildIndex(int buildIndex) =>
             buildIndex >= 0 && buildIndex < SceneManager.build.Count ? "Assets/Scenes/" + SceneManager.build[buildIndex].name + ".unity" : "";
-
-        public static int GetBuildIndexByScenePath(string scenePath) =>
-            SceneManager.build.FindIndex(s => s.name == Path.GetFileNameWithoutExtension(scenePath));
     }
 
     public static class SceneManager
@@ -80,8 +77,6 @@ namespace UnityEngine.SceneManagement
         static LoadedScene active;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         public static int sceneCountInBuildSettings => build.Count;
         public static int sceneCount => loaded.Count;
@@ -167,18 +162,6 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => new Scene { handle = ActiveHandle };
         public static Scene GetSceneAt(int index) => new Scene { handle = loaded[index].handle };
-        public static Scene GetSceneByName(string name) => new Scene { handle = loaded.Find(s => s.name == name)?.handle ?? 0 };
-        public static Scene GetSceneByBuildIndex(int index) => new Scene { handle = loaded.Find(s => s.buildIndex == index)?.handle ?? 0 };
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            LoadedScene s = Loaded(scene.handle);
-            if (s == null) return false;
-            Scene old = GetActiveScene();
-            active = s;
-            activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
 
         public static void LoadScene(string name) => LoadScene(name, LoadSceneMode.Single);
         public static void LoadScene(int index) => LoadScene(index, LoadSceneMode.Single);
@@ -188,15 +171,6 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(int index) => Queue(index, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode) => Queue(IndexOf(name), mode);
         public static AsyncOperation LoadSceneAsync(int index, LoadSceneMode mode) => Queue(index, mode);
-
-        public static AsyncOperation UnloadSceneAsync(string name)
-        {
-            LoadedScene s = loaded.Find(l => l.name == name);
-            var op = new AsyncOperation();
-            if (s != null) Unload(s);
-            op.Complete();
-            return op;
-        }
 
         static int IndexOf(string name) => build.FindIndex(s => s.name == name || "Assets/Scenes/" + s.name + ".unity" == name);
 
@@ -236,7 +210,6 @@ namespace UnityEngine.SceneManagement
         {
             foreach (GameObject go in new Scene { handle = s.handle }.GetRootGameObjects()) EngineLoop.DestroyObject(go, true);
             loaded.Remove(s);
-            sceneUnloaded?.Invoke(new Scene { handle = s.handle });
         }
 
         static Scene Load(int index, LoadSceneMode mode)

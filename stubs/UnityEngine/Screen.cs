@@ -10,7 +10,6 @@ namespace UnityEngine
         public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
     }
 
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
 
     public static class Screen
     {
@@ -20,7 +19,6 @@ namespace UnityEngine
         public static int height => screenHeight;
         public static float dpi { get; set; } = 96f;
         public static bool fullScreen { get; set; } = true;
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
         public static Resolution currentResolution => new Resolution { width = screenWidth, height = screenHeight, refreshRate = 60 };
         public static Resolution[] resolutions => new[] { currentResolution };
         public static Vector2Int mainWindowPosition { get; private set; }
@@ -44,16 +42,13 @@ namespace UnityEngine
         public int systemWidth => Screen.currentResolution.width;
         public int systemHeight => Screen.currentResolution.height;
         public bool active => true;
-        public void Activate() { }
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
     public enum CursorMode { Auto, ForceSoftware }
 
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 }

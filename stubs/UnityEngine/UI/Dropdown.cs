@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Dropdown: the option list and the chosen index (clamped to the options,
+// Stand-in for UnityEngine.UI.Dropdown (and, with its own label type, TMPro.TMP_Dropdown): the option list and the chosen index (clamped to the options,
 // onValueChanged when it changes), shown in captionText. The list is never opened or drawn.
 using System;
 using System.Collections.Generic;
@@ -6,7 +6,9 @@ using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-    public class Dropdown : Selectable
+    public class Dropdown : DropdownBase<Text> { }
+
+    public abstract class DropdownBase<TLabel> : Selectable where TLabel : Graphic
     {
         [Serializable]
         public class OptionData
@@ -26,13 +28,13 @@ namespace UnityEngine.UI
         [Serializable]
         public class DropdownEvent : UnityEvent<int> { }
 
-        [SerializeField] Text m_CaptionText;
+        [SerializeField] TLabel m_CaptionText;
         [SerializeField] int m_Value;
         [SerializeField] List<OptionData> m_Options = new List<OptionData>();
 
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
 
-        public Text captionText { get => m_CaptionText; set { m_CaptionText = value; RefreshShownValue(); } }
+        public TLabel captionText { get => m_CaptionText; set { m_CaptionText = value; RefreshShownValue(); } }
 
         public List<OptionData> options
         {
@@ -55,7 +57,7 @@ namespace UnityEngine.UI
         public void RefreshShownValue()
         {
             OptionData data = m_Options.Count > 0 ? m_Options[Mathf.Clamp(m_Value, 0, m_Options.Count - 1)] : null;
-            if (m_CaptionText != null) m_CaptionText.text = data?.text ?? "";
+            if (m_CaptionText != null) ((ITextLabel)m_CaptionText).text = data?.text ?? "";
         }
 
         public void AddOptions(List<OptionData> options)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.InputField: the text (shown in textComponent, placeholder while empty),
+// Stand-in for UnityEngine.UI.InputField (and, with its own label type, TMPro.TMP_InputField): the text (shown in textComponent, placeholder while empty),
 // onValueChanged when it changes, focus while selected, and onEndEdit when editing ends. Nothing is drawn.
 using System;
 using UnityEngine.Events;
@@ -6,7 +6,9 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class InputField : Selectable, ISubmitHandler
+    public class InputField : InputFieldBase<Text> { }
+
+    public abstract class InputFieldBase<TLabel> : Selectable, ISubmitHandler where TLabel : Graphic
     {
         [Serializable]
         public class SubmitEvent : UnityEvent<string> { }
@@ -14,7 +16,7 @@ namespace UnityEngine.UI
         [Serializable]
         public class OnChangeEvent : UnityEvent<string> { }
 
-        [SerializeField] protected Text m_TextComponent;
+        [SerializeField] protected TLabel m_TextComponent;
         [SerializeField] protected Graphic m_Placeholder;
         [SerializeField] int m_CharacterLimit;
         [SerializeField] protected string m_Text = "";
@@ -23,7 +25,7 @@ namespace UnityEngine.UI
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
 
-        public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
+        public TLabel textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
         public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; UpdateLabel(); } }
         public bool isFocused => m_AllowInput;
 
@@ -52,7 +54,7 @@ namespace UnityEngine.UI
 
         void UpdateLabel()
         {
-            if (m_TextComponent != null) m_TextComponent.text = m_Text;
+            if (m_TextComponent != null) ((ITextLabel)m_TextComponent).text = m_Text;
             if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
         }
 
