@@ -166,6 +166,30 @@ public class AppPartTests
     }
 
     [Fact]
+    public void TheConfigShortcutFromADemoKeepsTheAppCanvasesAndRecordsStartUpOnce()
+    {
+        int startups = 0;
+        Application.LogCallback count = (message, trace, type) => { if (message.Contains("RecordEvent startup.done")) startups++; };
+        Application.logMessageReceived += count;
+        try
+        {
+            StartWith("[\"Therapeutics StaticStimuli\",\"Display Setup\"]");
+            Harness.Until(() => Active == "Therapeutics StaticStimuli");
+            Key("LeftControl+K");
+            Assert.Equal("Config Scene", Active);
+            Assert.All(Object.FindObjectsOfType<Canvas>(), c => Assert.True(c.enabled, c.name));
+            Assert.Equal(1, startups);
+
+            Key("LeftControl+N");
+            Assert.Equal("Display Setup", Active);
+        }
+        finally
+        {
+            Application.logMessageReceived -= count;
+        }
+    }
+
+    [Fact]
     public void InCalibrateOnlyModeTheConfigShortcutIsIgnored()
     {
         StartWith("[\"Config Scene\",\"Quit\"]");

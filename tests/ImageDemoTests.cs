@@ -63,6 +63,19 @@ public class ImageDemoTests
     }
 
     [Fact]
+    public void TheClosedMenuTakesNoGazeSoADemoFollowsItAfterTwentySeconds()
+    {
+        StartIn("Thumbnails,Intro", ",\"ThumbnailsConfiguration\":{\"ImageFolderPath\":\"Pictures\"},\"IntroConfiguration\":{\"ImageFolderPath\":\"Pictures\"}", assets => Pictures(assets, 2));
+        RawImage large = Named<RawImage>("_selectedImage");
+        LookAt(-384f, 0f, 20f);
+        Harness.Input("key Space");
+        Harness.Run(1f);
+        Assert.Equal("Thumbnails", SceneManager.GetActiveScene().name);
+        LookAt(-900f + 150f + 320f, -380f + 20f, 0.2f);
+        Assert.Equal(50, large.texture.width);
+    }
+
+    [Fact]
     public void HeadUpDisplayDwellOpensTheStoreWhoseThumbnailPlaysWhenLookedAt()
     {
         StartIn("Video Thumbnails", ",\"VideoThumbnailsConfiguration\":{\"ImageFolderPath\":\"Videos\"}", assets =>

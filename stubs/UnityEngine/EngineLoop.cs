@@ -127,7 +127,8 @@ namespace UnityEngine
         {
             for (int pass = 0; pass < 10; pass++)
             {
-                var pending = Behaviours(m => m.awoken && !m.started && m.enabled);
+                // An object destroyed before its first frame (in its own Awake) never starts.
+                var pending = Behaviours(m => m.awoken && !m.started && m.enabled && !pendingDestroy.Any(o => o == m || o is GameObject g && m.transform.IsChildOf(g.transform)));
                 if (!pending.Any()) return;
                 foreach (MonoBehaviour m in pending)
                 {

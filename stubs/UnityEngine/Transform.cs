@@ -60,7 +60,7 @@ namespace UnityEngine
             set
             {
                 if (!DrivenPose(out _, out _, out _))
-                    localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
+                    localPosition = parentTransform == null ? value : parentTransform.Unscale(Quaternion.Inverse(parentTransform.rotation) * (value - parentTransform.position), Div);
             }
         }
 
@@ -196,21 +196,19 @@ namespace UnityEngine
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
 
-        public Vector3 InverseTransformPoint(Vector3 p)
+        // A scale of 0 has no inverse: the point lands at infinity or NaN, so a box scaled to nothing is
+        // not hit. A position set under a collapsed parent keeps its value on that axis.
+        public Vector3 InverseTransformPoint(Vector3 p) => Unscale(Quaternion.Inverse(rotation) * (p - position), (a, b) => a / b);
+
+        Vector3 Unscale(Vector3 local, System.Func<float, float, float> div)
         {
-            Vector3 local = Quaternion.Inverse(rotation) * (p - position);
             Vector3 s = lossyScale;
-            return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
+            return new Vector3(div(local.x, s.x), div(local.y, s.y), div(local.z, s.z));
         }
 
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
-        public Vector3 InverseTransformVector(Vector3 v)
-        {
-            Vector3 local = Quaternion.Inverse(rotation) * v;
-            Vector3 s = lossyScale;
-            return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
-        }
+        public Vector3 InverseTransformVector(Vector3 v) => Unscale(Quaternion.Inverse(rotation) * v, (a, b) => a / b);
 
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
 
