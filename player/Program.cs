@@ -69,6 +69,7 @@ public static class Program
         if (product >= 0 && product + 1 < args.Length) Application.productName = args[product + 1];
         Directory.CreateDirectory(Application.streamingAssetsPath);
         Directory.CreateDirectory(Application.persistentDataPath);
+        Directory.SetCurrentDirectory(home);
         SceneManager.LoadBuildList(string.Concat(Directory.GetFiles(Path.Combine(player, "scenes"), "*.txt").OrderBy(f => f, StringComparer.Ordinal).Select(f => File.ReadAllText(f) + "\n")));
         SceneManager.sceneLoaded += (scene, mode) => Debug.Log("player: scene loaded: " + scene.name);
         SceneManager.sceneLoaded += (scene, mode) =>

@@ -181,4 +181,15 @@ public class AnalyticsTests
         var points = StreamEngineDevice.Instance.TobiiGazePoints;
         Assert.InRange(points[points.Count - 1].Timestamp - points[0].Timestamp, 9_900_000, 10_000_000);
     }
+
+    [Fact]
+    public void ReadingAssessmentSelectsTheSideCardLookedAt()
+    {
+        StartScene("Reading Assessment", "Page1 GazePlot.mp4", "Page1 HeatMap.mp4", "Page2 GazePlot.mp4", "Page2 HeatMap.mp4");
+        Harness.Run(1f);
+        // The four cards (two pages and their wrap copies) sit 400 px apart, the first page's card at -200 px
+        // (the scroll view's stand-in keeps its content in place).
+        Look(0.6f, 0.5f, 1f);
+        Assert.Equal(2f / 3f, Harness.Find<ScrollRect>().horizontalNormalizedPosition, 2);
+    }
 }

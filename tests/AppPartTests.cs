@@ -269,4 +269,22 @@ public class AppPartTests
         Assert.NotEmpty(config.SceneOrder);
         Assert.False(File.Exists(Path.Combine(home, "StreamingAssets", "config.json")));
     }
+
+    [Fact]
+    public void CameraOverridesFoundAtStartAreWrittenToTheStatistics()
+    {
+        StatisticsRecorder.Close();   // statistics left open by an earlier start in this process
+        Harness.Start(home =>
+        {
+            File.WriteAllText(Path.Combine(home, "StreamingAssets", "config.json"), "{\"SceneOrder\":[\"Config Scene\"]}");
+            File.WriteAllText(Path.Combine(home, "StreamingAssets", "DeviceOverrides.json"),
+                "{\"camera\":{\"fov\":{\"enabled\":true,\"diagonal_degrees\":70},\"aspect_ratio\":{\"enabled\":true,\"width\":16,\"height\":9}}}");
+        });
+        Harness.Until(() => StreamEngineDevice.Instance.IsConnected);
+        Harness.Input("key Escape");
+
+        string log = File.ReadAllText(Path.Combine(Application.persistentDataPath, "statistics.log"));
+        Assert.Contains("override.camerafov", log);
+        Assert.Contains("override.cameraaspectratio", log);
+    }
 }

@@ -159,4 +159,14 @@ public class ConfigSceneTests
         Harness.Input("send IntroConfigurationUI OnImageFolderPathChanged " + Harness.Home);
         Assert.Equal("", Saved().IntroConfiguration.ImageFolderPath);
     }
+
+    [Fact]
+    public void PublishZipsTheHomeFolder()
+    {
+        Start("{\"SceneOrder\":[\"Config Scene\",\"Intro\"]}");
+        Harness.Input("send ConfigurationUI Publish");
+        Harness.Input("pick " + Harness.Home + ".zip");
+        using (ZipArchive zip = ZipFile.OpenRead(Harness.Home + ".zip"))
+            Assert.Contains("StreamingAssets/config.json", zip.Entries.Select(e => e.FullName));
+    }
 }

@@ -397,4 +397,18 @@ public class HeadDemoTests
         Harness.Run(1f);
         Near(new Vector3(-0.1f, 0f, 0.098f), Named("XyzPosition").localPosition, 0.001f);
     }
+
+    [Fact]
+    public void WithAnalyticsTheHeadSceneRecordsTheGazeInItsOverlay()
+    {
+        Load("Head", ",\"HeadConfiguration\":{\"IncludeAnalytics\":true,\"RecordBufferLengthInSeconds\":10,\"FixationRadiusInPixels\":60,\"GazePointRecordFrequency\":30,\"HeatMapHeat\":20}");
+        Assert.True(Named("et5Buttons").gameObject.activeInHierarchy);
+        Assert.False(Named("nexusButtons").gameObject.activeSelf);
+        Assert.Equal(60f, Harness.Find<GazePlot>().fixationRadiusInPixels);
+        Assert.Equal(80f, Harness.Find<HeatMap>().burnRate);
+
+        Harness.Input("gaze 0.25 0.25");
+        Harness.Run(1f);
+        Assert.True(((Texture2D)Harness.Find<HeatMap>().rawImage.texture).GetPixel(48, 81).a > 0f);
+    }
 }

@@ -307,4 +307,18 @@ public class ImageDemoTests
         Harness.Until(() => SceneManager.GetActiveScene().name == "Page Flip");
         Assert.False(bubble.bEnabled);
     }
+
+    [Fact]
+    public void PageFlipZonesTakeTheGazeAtAnyHeight()
+    {
+        StartIn("Page Flip");
+        PageFlipHandler book = Harness.Find<PageFlipHandler>();
+
+        LookAt(900f, 450f, 1.6f);
+        LookAt(0f, 0f, 1.2f);
+        Assert.Same(book.imageSequence[60], book.GetComponent<Image>().sprite);
+        LookAt(-900f, 450f, 1.6f);
+        LookAt(0f, 0f, 1.2f);
+        Assert.Same(book.imageSequence[0], book.GetComponent<Image>().sprite);
+    }
 }
