@@ -11,6 +11,14 @@ public class HandleDesignGuideUI : MonoBehaviour
 
 	private StreamEngineDevice streamEngineDevice;
 
+	public enum InteractionMode
+	{
+		Default,
+		Dwell,
+		Key,
+		Voice
+	}
+
 	[SerializeField]
 	private ChangeThemeVirtualDisplay virtualDisplay;
 	[SerializeField]
@@ -121,6 +129,7 @@ public class HandleDesignGuideUI : MonoBehaviour
 
 	public static bool showColliders = false;
 
+	public static InteractionMode interactionMode = InteractionMode.Default;
     public RectTransform mainRectTransform;
 
     private void Update()
