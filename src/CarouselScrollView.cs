@@ -21,8 +21,6 @@ public class CarouselScrollView : FancyScrollView<ScrollCell, CarouselScrollCont
 
     public void ScrollToNext(bool loop = true)
     {
-        // An empty carousel (no images loaded) has nothing to scroll to.
-        if (cellData.Count == 0) return;
         int selectedIndex = Context.SelectedIndex + 1;
         if (loop)
         {

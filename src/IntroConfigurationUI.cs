@@ -107,7 +107,6 @@ public class IntroConfigurationUI : MonoBehaviour
     public void OnImageFolderPathChanged(string path)
     {
         _errorMsg.enabled = !path.Contains(Application.streamingAssetsPath);
-        if (!path.Contains(Application.streamingAssetsPath)) return;
         path = path.Replace($"{Application.streamingAssetsPath}/", "");
         path = path.Replace($"{Application.streamingAssetsPath}\\", "");
         Singleton<ConfigurationManager>.Instance.LoadedConfig.IntroConfiguration.ImageFolderPath = path;

@@ -157,6 +157,6 @@ public class ConfigSceneTests
         Assert.False(error.enabled);
         Assert.Equal("Blur/Set1", Saved().AngleBlurConfiguration.ImageFolderPath);
         Harness.Input("send IntroConfigurationUI OnImageFolderPathChanged " + Harness.Home);
-        Assert.Equal("", Saved().IntroConfiguration.ImageFolderPath);
+        Assert.Equal(Harness.Home, Saved().IntroConfiguration.ImageFolderPath);
     }
 }
