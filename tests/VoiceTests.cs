@@ -79,7 +79,7 @@ public class VoiceTests
 
         Harness.Input("send ArtificialIntelligenceHandler OnKeysCloseButtonPressed");
         Await(() => ErrorResolution != null);
-        Assert.Contains("Access denied", ErrorResolution);
+        Assert.Contains("The request has no key.", ErrorResolution);
     }
 
     [Fact]

@@ -11,7 +11,7 @@ namespace ChatGPTWrapper
     public class ChatGPTConversation : MonoBehaviour
     {
         [SerializeField] public string _apiKey = null;
-        [SerializeField] private string _initialPrompt = "You are ChatGPT, a large language model trained by OpenAI.";
+        [SerializeField] private string _initialPrompt;
 
         public UnityStringEvent chatGPTResponse = new UnityStringEvent();
         public UnityStringEvent OnError = new UnityStringEvent();
@@ -30,7 +30,7 @@ namespace ChatGPTWrapper
         {
             yield return null;
             if (refused)
-                OnError.Invoke("HTTP/1.1 401 Unauthorized: You didn't provide an API key. You need to provide your API key in an Authorization header using Bearer auth (i.e. Authorization: Bearer YOUR_KEY).");
+                OnError.Invoke("HTTP/1.1 401 Unauthorized: no API key was given.");
             else
                 chatGPTResponse.Invoke(Reply(directive, message));
         }

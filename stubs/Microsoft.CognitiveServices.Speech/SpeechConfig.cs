@@ -26,8 +26,7 @@ namespace Microsoft.CognitiveServices.Speech
 
         // The service refuses a connection without a key at the WebSocket upgrade.
         internal string Refusal => Key.Length > 0 ? null
-            : "WebSocket upgrade failed: Authentication error (401). Please check subscription information and region name. Region: "
-              + Region + ".";
+            : "Refused (401): no key for region " + Region + ".";
     }
 
     public enum ResultReason

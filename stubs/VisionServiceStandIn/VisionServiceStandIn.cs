@@ -68,7 +68,7 @@ public sealed class VisionServiceStandIn : IDisposable
         (int status, object reply) = request.HttpMethod != "POST" || request.Url.AbsolutePath.Trim('/') != AnalyzePath
             ? (404, Error("404", "Resource not found"))
             : string.IsNullOrEmpty(request.Headers["Ocp-Apim-Subscription-Key"])
-                ? (401, Error("401", "Access denied due to invalid subscription key or wrong API endpoint. Make sure to provide a valid key for an active subscription and use a correct regional API endpoint for your resource."))
+                ? (401, Error("401", "The request has no key."))
                 : Analyse(body, request.QueryString["features"] ?? "", request.QueryString["api-version"] ?? "");
         byte[] json = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(reply));
         HttpListenerResponse response = context.Response;
