@@ -103,7 +103,6 @@ namespace UnityEngine
             {
                 m_AnchoredPosition = (Vector2)value - AnchorReference;
                 m_LocalPosition = new Vector3(0f, 0f, value.z);
-                hasChanged = true;
             }
         }
 

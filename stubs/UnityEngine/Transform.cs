@@ -15,24 +15,22 @@ namespace UnityEngine
         Quaternion m_LocalRotation = Quaternion.identity;
         Vector3 m_LocalScale = Vector3.one;
 
-        public bool hasChanged { get; set; }
-
         public virtual Vector3 localPosition
         {
             get => m_LocalPosition;
-            set { m_LocalPosition = value; hasChanged = true; }
+            set => m_LocalPosition = value;
         }
 
         public Quaternion localRotation
         {
             get => m_LocalRotation;
-            set { m_LocalRotation = value; hasChanged = true; }
+            set => m_LocalRotation = value;
         }
 
         public Vector3 localScale
         {
             get => m_LocalScale;
-            set { m_LocalScale = value; hasChanged = true; }
+            set => m_LocalScale = value;
         }
 
         public Vector3 localEulerAngles
@@ -87,25 +85,12 @@ namespace UnityEngine
                 if (DrivenPose(out _, out _, out Vector3 driven)) return driven;
                 Vector3 s = localScale;
                 return parentTransform == null ? s : Vector3.Scale(s, parentTransform.lossyScale);
-                return s;
             }
         }
 
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
-
-        public Matrix4x4 localToWorldMatrix
-        {
-            get
-            {
-                if (DrivenPose(out Vector3 p, out Quaternion r, out Vector3 sc)) return Matrix4x4.TRS(p, r, sc);
-                Matrix4x4 local = Matrix4x4.TRS(localPosition, localRotation, localScale);
-                return parentTransform == null ? local : parentTransform.localToWorldMatrix * local;
-            }
-        }
-
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
+        public Vector3 forward => rotation * Vector3.forward;
+        public Vector3 right => rotation * Vector3.right;
+        public Vector3 up => rotation * Vector3.up;
 
         public Transform parent
         {
@@ -145,7 +130,6 @@ namespace UnityEngine
             parentTransform = p;
             p?.children.Add(this);
             if (p != null) gameObject.keptOnLoad = false;
-            hasChanged = true;
         }
 
         internal virtual void CopyLocal(Transform other)
@@ -187,14 +171,10 @@ namespace UnityEngine
             return current;
         }
 
-        public Transform FindChild(string path) => Find(path);
-
         internal static string PathOf(Transform t) => t.parentTransform == null ? t.name : PathOf(t.parentTransform) + "/" + t.name;
 
         public Vector3 TransformPoint(Vector3 p) => rotation * Vector3.Scale(lossyScale, p) + position;
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
 
         // A scale of 0 has no inverse: the point lands at infinity or NaN, so a box scaled to nothing is
         // not hit. A position set under a collapsed parent keeps its value on that axis.
@@ -206,16 +186,7 @@ namespace UnityEngine
             return new Vector3(div(local.x, s.x), div(local.y, s.y), div(local.z, s.z));
         }
 
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
         public Vector3 InverseTransformVector(Vector3 v) => Unscale(Quaternion.Inverse(rotation) * v, (a, b) => a / b);
-
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-
-        public void Translate(Vector3 translation, Space relativeTo) =>
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
 
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
 
@@ -227,14 +198,6 @@ namespace UnityEngine
         }
 
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
 
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);

@@ -23,10 +23,10 @@ namespace UnityEngine
             m_OutTangent = outTangent;
         }
 
-        public float time { get => m_Time; set => m_Time = value; }
-        public float value { get => m_Value; set => m_Value = value; }
-        public float inTangent { get => m_InTangent; set => m_InTangent = value; }
-        public float outTangent { get => m_OutTangent; set => m_OutTangent = value; }
+        public float time => m_Time;
+        public float value => m_Value;
+        public float inTangent => m_InTangent;
+        public float outTangent => m_OutTangent;
     }
 
     [Serializable]
@@ -35,20 +35,12 @@ namespace UnityEngine
         List<Keyframe> m_Curve = new List<Keyframe>();
 
         public AnimationCurve() { }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
-        public Keyframe[] keys
+        public AnimationCurve(params Keyframe[] keys)
         {
-            get => m_Curve.ToArray();
-            set
-            {
-                m_Curve = new List<Keyframe>(value ?? Array.Empty<Keyframe>());
-                Sort();
-            }
+            m_Curve = new List<Keyframe>(keys ?? Array.Empty<Keyframe>());
+            Sort();
         }
-
-        public Keyframe this[int index] => m_Curve[index];
-        public int length => m_Curve.Count;
 
         void Sort()
         {
@@ -62,50 +54,6 @@ namespace UnityEngine
             }
             m_Curve = sorted;
         }
-
-        // Returns the new key's index, or -1 when a key already sits at that time.
-        public int AddKey(Keyframe key)
-        {
-            int i = 0;
-            while (i < m_Curve.Count && m_Curve[i].time < key.time) i++;
-            if (i < m_Curve.Count && m_Curve[i].time == key.time) return -1;
-            m_Curve.Insert(i, key);
-            return i;
-        }
-
-        // A key added by time and value gets smooth tangents: the mean of the slopes to its neighbours.
-        public int AddKey(float time, float value)
-        {
-            int index = AddKey(new Keyframe(time, value));
-            if (index >= 0 && m_Curve.Count > 1)
-            {
-                float slope;
-                if (index == 0) slope = Slope(0, 1);
-                else if (index == m_Curve.Count - 1) slope = Slope(index - 1, index);
-                else slope = 0.5f * Slope(index - 1, index) + 0.5f * Slope(index, index + 1);
-                m_Curve[index] = new Keyframe(time, value, slope, slope);
-            }
-            return index;
-        }
-
-        float Slope(int from, int to)
-        {
-            float dx = m_Curve[to].time - m_Curve[from].time;
-            return dx != 0f ? (m_Curve[to].value - m_Curve[from].value) / dx : 0f;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            m_Curve.RemoveAt(index);
-            int i = 0;
-            while (i < m_Curve.Count && m_Curve[i].time <= key.time) i++;
-            m_Curve.Insert(i, key);
-            return i;
-        }
-
-        public void RemoveKey(int index) => m_Curve.RemoveAt(index);
-
-        public void ClearKeys() => m_Curve.Clear();
 
         public float Evaluate(float time)
         {
@@ -135,15 +83,6 @@ namespace UnityEngine
             float h01 = -2f * t3 + 3f * t2;
             float h11 = t3 - t2;
             return h00 * a.value + h10 * m0 + h11 * m1 + h01 * b.value;
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
         }
 
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)

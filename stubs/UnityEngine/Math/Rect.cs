@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Rect (Unity's formulas, no engine): position (x, y) and size, the max
-// edges excluded by Contains.
+// Stand-in for UnityEngine.Rect (Unity's formulas, no engine): position (x, y) and size.
 using System;
 using System.Globalization;
 
@@ -19,107 +18,19 @@ namespace UnityEngine
 
         public static Rect zero => new Rect(0f, 0f, 0f, 0f);
 
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
+        public float x => m_XMin;
+        public float y => m_YMin;
+        public float width => m_Width;
+        public float height => m_Height;
 
-        public void Set(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
+        public Vector2 size => new Vector2(m_Width, m_Height);
 
-        public float x { get => m_XMin; set => m_XMin = value; }
-        public float y { get => m_YMin; set => m_YMin = value; }
-        public float width { get => m_Width; set => m_Width = value; }
-        public float height { get => m_Height; set => m_Height = value; }
+        public Vector2 min => new Vector2(xMin, yMin);
 
-        public Vector2 position
-        {
-            get => new Vector2(m_XMin, m_YMin);
-            set { m_XMin = value.x; m_YMin = value.y; }
-        }
-
-        public Vector2 size
-        {
-            get => new Vector2(m_Width, m_Height);
-            set { m_Width = value.x; m_Height = value.y; }
-        }
-
-        public Vector2 center
-        {
-            get => new Vector2(x + m_Width / 2f, y + m_Height / 2f);
-            set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; }
-        }
-
-        public Vector2 min
-        {
-            get => new Vector2(xMin, yMin);
-            set { xMin = value.x; yMin = value.y; }
-        }
-
-        public Vector2 max
-        {
-            get => new Vector2(xMax, yMax);
-            set { xMax = value.x; yMax = value.y; }
-        }
-
-        public float xMin
-        {
-            get => m_XMin;
-            set { float oldXMax = xMax; m_XMin = value; m_Width = oldXMax - m_XMin; }
-        }
-
-        public float yMin
-        {
-            get => m_YMin;
-            set { float oldYMax = yMax; m_YMin = value; m_Height = oldYMax - m_YMin; }
-        }
-
-        public float xMax
-        {
-            get => m_Width + m_XMin;
-            set => m_Width = value - m_XMin;
-        }
-
-        public float yMax
-        {
-            get => m_Height + m_YMin;
-            set => m_Height = value - m_YMin;
-        }
-
-        public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        public bool Contains(Vector3 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-
-        public bool Contains(Vector3 point, bool allowInverse)
-        {
-            if (!allowInverse) return Contains(point);
-            bool xAxis = (width < 0f && point.x <= xMin && point.x > xMax) || (width >= 0f && point.x >= xMin && point.x < xMax);
-            bool yAxis = (height < 0f && point.y <= yMin && point.y > yMax) || (height >= 0f && point.y >= yMin && point.y < yMax);
-            return xAxis && yAxis;
-        }
-
-        static Rect OrderMinMax(Rect rect)
-        {
-            if (rect.xMin > rect.xMax) { float temp = rect.xMin; rect.xMin = rect.xMax; rect.xMax = temp; }
-            if (rect.yMin > rect.yMax) { float temp = rect.yMin; rect.yMin = rect.yMax; rect.yMax = temp; }
-            return rect;
-        }
-
-        public bool Overlaps(Rect other) => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-
-        public bool Overlaps(Rect other, bool allowInverse)
-        {
-            Rect self = this;
-            if (allowInverse)
-            {
-                self = OrderMinMax(self);
-                other = OrderMinMax(other);
-            }
-            return self.Overlaps(other);
-        }
-
-        public static Vector2 NormalizedToPoint(Rect rectangle, Vector2 normalizedRectCoordinates) => new Vector2(
-            Mathf.Lerp(rectangle.x, rectangle.xMax, normalizedRectCoordinates.x),
-            Mathf.Lerp(rectangle.y, rectangle.yMax, normalizedRectCoordinates.y));
-
-        public static Vector2 PointToNormalized(Rect rectangle, Vector2 point) => new Vector2(
-            Mathf.InverseLerp(rectangle.x, rectangle.xMax, point.x),
-            Mathf.InverseLerp(rectangle.y, rectangle.yMax, point.y));
+        public float xMin => m_XMin;
+        public float yMin => m_YMin;
+        public float xMax => m_Width + m_XMin;
+        public float yMax => m_Height + m_YMin;
 
         public static bool operator ==(Rect lhs, Rect rhs) => lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height;
         public static bool operator !=(Rect lhs, Rect rhs) => !(lhs == rhs);
@@ -129,7 +40,6 @@ namespace UnityEngine
         public override int GetHashCode() => x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1);
 
         public override string ToString() => ToString(null, null);
-        public string ToString(string format) => ToString(format, null);
 
         public string ToString(string format, IFormatProvider formatProvider)
         {
