@@ -35,7 +35,5 @@ namespace ChartAndGraph
             => AddPointToCategoryRealtime(category, (x.ToUniversalTime() - DateTime.UnixEpoch).TotalSeconds, y, slideTime, xScrollTo);
 
         public int GetPointCount(string category) => categories.TryGetValue(category, out List<DoubleVector2> points) ? points.Count : 0;
-
-        public DoubleVector2 GetPoint(string category, int index) => categories[category][index];
     }
 }

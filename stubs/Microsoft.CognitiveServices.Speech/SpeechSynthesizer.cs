@@ -13,7 +13,7 @@ namespace Microsoft.CognitiveServices.Speech
 
         public event EventHandler<SpeechSynthesisEventArgs> SynthesisCanceled;
 
-        // There is no speaker: the audio is only had through the result (AudioDataStream, AudioData).
+        // There is no speaker: the audio is only had through the result (AudioDataStream).
         public SpeechSynthesizer(SpeechConfig speechConfig, AudioConfig audioConfig)
         {
             if (speechConfig == null) throw new ArgumentNullException(nameof(speechConfig));
@@ -22,18 +22,12 @@ namespace Microsoft.CognitiveServices.Speech
             refusal = speechConfig.Refusal;
         }
 
-        public Task<SpeechSynthesisResult> SpeakTextAsync(string text) =>
-            Task.FromResult(Synthesize(text, ResultReason.SynthesizingAudioCompleted));
-
         // Returns when synthesis has started; the audio is then streamed through AudioDataStream.FromResult.
-        public Task<SpeechSynthesisResult> StartSpeakingTextAsync(string text) =>
-            Task.FromResult(Synthesize(text, ResultReason.SynthesizingAudioStarted));
-
-        SpeechSynthesisResult Synthesize(string text, ResultReason reason)
+        public Task<SpeechSynthesisResult> StartSpeakingTextAsync(string text)
         {
-            var result = new SpeechSynthesisResult(refusal == null ? reason : ResultReason.Canceled, text ?? "", voice, sampleRate, refusal);
+            var result = new SpeechSynthesisResult(text ?? "", voice, sampleRate, refusal);
             if (refusal != null) SynthesisCanceled?.Invoke(this, new SpeechSynthesisEventArgs(result));
-            return result;
+            return Task.FromResult(result);
         }
 
         public void Dispose() { }
@@ -48,29 +42,13 @@ namespace Microsoft.CognitiveServices.Speech
         internal readonly string errorDetails;
         internal long ByteLength => errorDetails == null ? 2L * samplesPerChar * text.Length : 0;
 
-        internal SpeechSynthesisResult(ResultReason reason, string text, string voice, int sampleRate, string errorDetails)
+        internal SpeechSynthesisResult(string text, string voice, int sampleRate, string errorDetails)
         {
-            Reason = reason;
             this.text = text;
             this.sampleRate = sampleRate;
             this.errorDetails = errorDetails;
             samplesPerChar = sampleRate * 60 / 1000;
             baseHz = 110 + voice.Sum(c => c) % 90; // each voice its own pitch
-        }
-
-        public string ResultId { get; } = Guid.NewGuid().ToString("N");
-        public ResultReason Reason { get; }
-        public TimeSpan AudioDuration => TimeSpan.FromSeconds(ByteLength / 2.0 / sampleRate);
-
-        public byte[] AudioData
-        {
-            get
-            {
-                if (Reason != ResultReason.SynthesizingAudioCompleted) return Array.Empty<byte>();
-                var data = new byte[ByteLength];
-                Fill(data, 0, data.Length);
-                return data;
-            }
         }
 
         // Writes 'count' bytes of the little-endian PCM from byte offset 'from'.

@@ -11,7 +11,6 @@ namespace UnityEngine.Networking
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
-        public const string kHttpVerbGET = "GET";
         public const string kHttpVerbPOST = "POST";
 
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false });
@@ -24,19 +23,13 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; set; }
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
-        public long responseCode { get; private set; }
         public bool isDone => result != Result.InProgress;
-
-        public UnityWebRequest(string url) : this(url, kHttpVerbGET) { }
 
         public UnityWebRequest(string url, string method)
         {
             this.url = url;
             this.method = method;
         }
-
-        public static UnityWebRequest Get(string uri) =>
-            new UnityWebRequest(uri, kHttpVerbGET) { downloadHandler = new DownloadHandlerBuffer() };
 
         // A url-encoded form body, as Unity sends it; an empty form sends no body.
         public static UnityWebRequest PostWwwForm(string uri, string form)
@@ -59,12 +52,11 @@ namespace UnityEngine.Networking
         {
             if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot begin sending the request again");
             operation = new UnityWebRequestAsyncOperation(this);
-            Task<(Result, long, string, byte[])> exchange = Exchange();
+            Task<(Result, string, byte[])> exchange = Exchange();
             FramePump.Until(() =>
             {
                 if (!exchange.IsCompleted) return false;
-                (Result r, long code, string err, byte[] body) = exchange.Result;
-                responseCode = code;
+                (Result r, string err, byte[] body) = exchange.Result;
                 error = err;
                 downloadHandler?.Receive(body);
                 result = r;
@@ -74,10 +66,10 @@ namespace UnityEngine.Networking
             return operation;
         }
 
-        async Task<(Result, long, string, byte[])> Exchange()
+        async Task<(Result, string, byte[])> Exchange()
         {
             if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri) || !uri.IsLoopback || (uri.Scheme != "http" && uri.Scheme != "https"))
-                return (Result.ConnectionError, 0, "Cannot resolve destination host", Array.Empty<byte>());
+                return (Result.ConnectionError, "Cannot resolve destination host", Array.Empty<byte>());
             var message = new HttpRequestMessage(new HttpMethod(method), uri);
             if (uploadHandler != null)
             {
@@ -99,16 +91,16 @@ namespace UnityEngine.Networking
                 byte[] body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                 int code = (int)response.StatusCode;
                 return code >= 400
-                    ? (Result.ProtocolError, code, "HTTP/1.1 " + code + " " + response.ReasonPhrase, body)
-                    : (Result.Success, code, null, body);
+                    ? (Result.ProtocolError, "HTTP/1.1 " + code + " " + response.ReasonPhrase, body)
+                    : (Result.Success, null, body);
             }
             catch (TaskCanceledException)
             {
-                return (Result.ConnectionError, 0, "Request timeout", Array.Empty<byte>());
+                return (Result.ConnectionError, "Request timeout", Array.Empty<byte>());
             }
             catch (HttpRequestException)
             {
-                return (Result.ConnectionError, 0, "Cannot connect to destination host", Array.Empty<byte>());
+                return (Result.ConnectionError, "Cannot connect to destination host", Array.Empty<byte>());
             }
         }
 

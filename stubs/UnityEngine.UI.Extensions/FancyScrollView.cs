@@ -146,12 +146,6 @@ namespace UnityEngine.UI.Extensions
             endPosition = loop ? ClosestPosition(index) : index;
         }
 
-        public void JumpTo(int index)
-        {
-            autoScrolling = false;
-            UpdatePosition(index);
-        }
-
         void Update()
         {
             if (!autoScrolling) return;

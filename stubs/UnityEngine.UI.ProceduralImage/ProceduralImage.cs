@@ -4,12 +4,8 @@ namespace UnityEngine.UI.ProceduralImage
 {
     public class ProceduralImage : Image
     {
-        [SerializeField] float borderWidth;
-        [SerializeField] float falloffDistance = 1f;
         Vector4 m_Radius;
 
-        public float BorderWidth { get => borderWidth; set { borderWidth = value; SetVerticesDirty(); } }
-        public float FalloffDistance { get => falloffDistance; set { falloffDistance = value; SetVerticesDirty(); } }
         public ProceduralImageModifier Modifier => GetComponent<ProceduralImageModifier>();
 
         // Corners clockwise from top-left (x top-left, y top-right, z bottom-right, w bottom-left),

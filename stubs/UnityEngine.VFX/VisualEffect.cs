@@ -11,10 +11,7 @@ namespace UnityEngine.VFX
 
         public void SetFloat(string name, float value) => floats[name] = value;
         public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
-        public bool HasFloat(string name) => floats.ContainsKey(name);
 
         public void SetVector3(string name, Vector3 value) => vector3s[name] = value;
-        public Vector3 GetVector3(string name) => vector3s.TryGetValue(name, out Vector3 v) ? v : Vector3.zero;
-        public bool HasVector3(string name) => vector3s.ContainsKey(name);
     }
 }

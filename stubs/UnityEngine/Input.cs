@@ -9,8 +9,7 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
-        static readonly bool[] mouseHeld = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
+        static readonly bool[] mouseHeld = new bool[3], mouseDown = new bool[3];
         static float scroll;
 
         public static Vector3 mousePosition { get; private set; }
@@ -20,18 +19,9 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetKey(string name) => GetKey(Parse(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(Parse(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(Parse(name));
-        public static bool GetMouseButton(int button) => mouseHeld[button];
         public static bool GetMouseButtonDown(int button) => mouseDown[button];
-        public static bool GetMouseButtonUp(int button) => mouseUp[button];
 
-
-        static KeyCode Parse(string name) => (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
-
-        /// <summary>Presses the keys for the next frame: down and held during it, up in the frame after.</summary>
+        /// <summary>Presses the keys for the next frame: down and held during it.</summary>
         public static void Press(params KeyCode[] keys)
         {
             foreach (KeyCode k in keys)
@@ -53,23 +43,16 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
-            up.Clear();
-            foreach (KeyCode k in held) up.Add(k);
             held.Clear();
             down.Clear();
             for (int i = 0; i < 3; i++)
-            {
-                mouseUp[i] = mouseHeld[i];
                 mouseHeld[i] = mouseDown[i] = false;
-            }
             scroll = 0f;
         }
 
         internal static void Reset()
         {
             EndFrame();
-            up.Clear();
-            Array.Clear(mouseUp, 0, 3);
             mousePosition = Vector3.zero;
         }
     }

@@ -20,8 +20,6 @@ namespace UnityEngine
             set => objectName = value;
         }
 
-        public int GetInstanceID() => instanceId;
-
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         public override bool Equals(object other) => ReferenceEquals(this, other) || (other == null && destroyed);
@@ -49,8 +47,6 @@ namespace UnityEngine
             if (t > 0f) EngineLoop.DestroyLater(obj, t);
             else EngineLoop.MarkForDestroy(obj);
         }
-
-        public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {

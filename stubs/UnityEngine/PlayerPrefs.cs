@@ -44,16 +44,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => Get(key) != null;
 
-        public static void DeleteKey(string key)
-        {
-            lock (gate)
-            {
-                Load();
-                prefs.Remove(key);
-                Write();
-            }
-        }
-
         public static void DeleteAll()
         {
             lock (gate)

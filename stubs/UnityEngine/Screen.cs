@@ -21,10 +21,6 @@ namespace UnityEngine
         public static bool fullScreen { get; set; } = true;
         public static Resolution currentResolution => new Resolution { width = screenWidth, height = screenHeight, refreshRate = 60 };
         public static Resolution[] resolutions => new[] { currentResolution };
-        public static Vector2Int mainWindowPosition { get; private set; }
-
-        public static void MoveMainWindowTo(Vector2Int position) => mainWindowPosition = position;
-
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             screenWidth = width;

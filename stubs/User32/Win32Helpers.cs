@@ -1,5 +1,5 @@
 // Stand-in for the Windows user32 window calls (Win32Helpers): this machine has one window, the
-// engine stand-in's, at Screen.mainWindowPosition with the size Screen.width x Screen.height.
+// engine stand-in's, at the screen's top left with the size Screen.width x Screen.height.
 using System;
 using System.Diagnostics;
 using System.Text;
@@ -26,13 +26,7 @@ public static class Win32Helpers
     static readonly IntPtr MainWindow = (IntPtr)1;
     const string ClassName = "UnityWndClass";
 
-    public static bool ClientToScreen(IntPtr hWnd, ref POINT point)
-    {
-        if (hWnd != MainWindow) return false;
-        point.x += Screen.mainWindowPosition.x;
-        point.y += Screen.mainWindowPosition.y;
-        return true;
-    }
+    public static bool ClientToScreen(IntPtr hWnd, ref POINT point) => hWnd == MainWindow;
 
     public static bool GetClientRect(IntPtr hWnd, ref RECT rect)
     {

@@ -13,7 +13,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         public abstract void RemoveAllListeners();
-        public int GetPersistentEventCount() => 0;
     }
 
     [Serializable]

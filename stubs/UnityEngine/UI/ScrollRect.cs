@@ -27,7 +27,6 @@ namespace UnityEngine.UI
         public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
         public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
         public bool vertical { get => m_Vertical; set => m_Vertical = value; }
-        public Vector2 velocity { get; set; }
 
         public Scrollbar horizontalScrollbar
         {
@@ -41,12 +40,6 @@ namespace UnityEngine.UI
             set { Unlink(); m_VerticalScrollbar = value; Link(); }
         }
 
-        public Vector2 normalizedPosition
-        {
-            get => m_NormalizedPosition;
-            set { SetNormalizedPosition(value.x, 0); SetNormalizedPosition(value.y, 1); }
-        }
-
         public float horizontalNormalizedPosition
         {
             get => m_NormalizedPosition.x;
@@ -58,8 +51,6 @@ namespace UnityEngine.UI
             get => m_NormalizedPosition.y;
             set => SetNormalizedPosition(value, 1);
         }
-
-        public void StopMovement() => velocity = Vector2.zero;
 
         void SetHorizontalNormalizedPosition(float value) => SetNormalizedPosition(value, 0);
         void SetVerticalNormalizedPosition(float value) => SetNormalizedPosition(value, 1);
