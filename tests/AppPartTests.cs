@@ -220,6 +220,24 @@ public class AppPartTests
     }
 
     [Fact]
+    public void ControlShortcutsShowTheSensorsPopupTakeTheGazeFromTheMouseShowTheCollidersAndSwitchFullScreen()
+    {
+        StartWith("[\"Accuracy And Precision\"]");
+        Harness.Until(() => Active == "Accuracy And Precision");
+        Input.SetMousePosition(new Vector3(Screen.width * 0.25f, Screen.height * 0.25f, 0f));
+        bool paneShown = PaneShown;
+
+        Key("LeftControl+T");
+        Assert.True(Harness.Find<AppManager>().MultipleSensorsFoundPopup.activeSelf);
+        Key("LeftControl+M");
+        Assert.Equal(0.25f, StreamEngineDevice.Instance.GazePoint.Point.x, 3);
+        Key("LeftControl+D");
+        Assert.NotEmpty(GameObject.FindGameObjectsWithTag("VisualizationBox"));
+        Key("LeftControl+H");
+        Assert.Equal(!paneShown, PaneShown);
+    }
+
+    [Fact]
     public void GazeFocusesTheMenuButtonSpaceOpensItsMenuAndATileTakesFocusAndLosesIt()
     {
         StartWith("[\"Config Scene\"]");

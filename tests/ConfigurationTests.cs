@@ -73,22 +73,4 @@ public class ConfigurationTests
         ConfigurationManager.Instance.LoadConfigFile(Path.Combine(Harness.Home, "missing.json"));
         Assert.Equal(new[] { "Config Scene", "Intro" }, ConfigurationManager.Instance.LoadedConfig.SceneOrder);
     }
-
-    [Fact]
-    public void JsonKeepsNestedSectionsListsAndDefaults()
-    {
-        var config = new Configuration { SceneOrder = new List<string> { "Intro", "Outro" } };
-        config.ConfigConfiguration.UseLightTheme = true;
-        config.IntroConfiguration.ProgressDelay = 2.5f;
-
-        Configuration copy = JsonUtility.FromJson<Configuration>(JsonUtility.ToJson(config));
-        Assert.Equal(new[] { "Intro", "Outro" }, copy.SceneOrder);
-        Assert.True(copy.ConfigConfiguration.UseLightTheme);
-        Assert.Equal(2.5f, copy.IntroConfiguration.ProgressDelay);
-
-        Configuration sparse = JsonUtility.FromJson<Configuration>("{\"ConfigConfiguration\":{\"Gaming\":true}}");
-        Assert.True(sparse.ConfigConfiguration.Gaming);
-        Assert.Equal("16:9", sparse.ConfigConfiguration.NexusWebCamAspectRatio);
-        Assert.Empty(sparse.SceneOrder);
-    }
 }

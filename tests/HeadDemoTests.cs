@@ -161,6 +161,23 @@ public class HeadDemoTests
     }
 
     [Fact]
+    public void ScreenDistanceBlurBlursTheScreenAndWarnsWhenTheHeadComesNear()
+    {
+        Load("Screen Distance Blur", ",\"ClassroomLightConfiguration\":{\"FarBlurDistanceCm\":60,\"FullBlurDistanceCm\":50}");
+        Renderer screen = Harness.Find<DistanceBlurImageSequence>().GetComponent<Renderer>();
+        GameObject warning = Harness.Find<StayNearHead>().gameObject;
+
+        Harness.Input("head 0 0 700");
+        Harness.Frames(2);
+        Texture sharp = screen.material.mainTexture;
+        Assert.False(warning.activeSelf);
+        Harness.Input("head 0 0 450");
+        Harness.Frames(2);
+        Assert.NotSame(sharp, screen.material.mainTexture);
+        Assert.True(warning.activeSelf);
+    }
+
+    [Fact]
     public void GameTitlesSpawnsTheFolderImagesAtItsIntervalAndFollowsHeadAndGaze()
     {
         Load("Game Titles", ",\"GameTitlesConfiguration\":{\"ImageFolderPath\":\"Titles\",\"ImageScalingFactor\":5,\"ImageInterval\":0.5,\"ShowParticleEffect\":true}",

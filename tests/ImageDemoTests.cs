@@ -307,4 +307,19 @@ public class ImageDemoTests
         Harness.Until(() => SceneManager.GetActiveScene().name == "Page Flip");
         Assert.False(bubble.bEnabled);
     }
+
+    [Theory]
+    [InlineData("Therapeutics Reading", "TherapeuticsReadingConfiguration")]
+    [InlineData("Therapeutics GoNoGo", "TherapeuticsGoNoGoConfiguration")]
+    public void TherapeuticsReadingAndGoNoGoShowTheGazePointAsSetAndRestoreTheBubbleWhenLeft(string scene, string section)
+    {
+        StartIn(scene + ",Page Flip", ",\"" + section + "\":{\"ShowGazePoint\":true}");
+        GazeBubbleHandler bubble = SceneHandler.Instance.gazeBubbleHandlerBlue;
+        Harness.Frames(1);
+        Assert.True(bubble.bEnabled);
+
+        Harness.Input("key RightArrow");
+        Harness.Until(() => SceneManager.GetActiveScene().name == "Page Flip");
+        Assert.False(bubble.bEnabled);
+    }
 }

@@ -10,11 +10,19 @@ using Xunit;
 
 // The signal tools sit in the Design Guide: the IVT view under its IVT toolbar, the eye-openness
 // images under its eye-openness panel, the eyes in the track box and the frame-rate text beside them.
+// Its help popup writes the display and camera override file that the tracker connection reads.
 public class SignalToolsTests
 {
-    static void Open()
+    const string OverrideFile = "display_and_camera_config_override.json";
+
+    /// <summary>Starts the player on the Design Guide; an override text is written to the display and camera override file first.</summary>
+    static void Open(string overrideText = null)
     {
-        Harness.Start(home => File.WriteAllText(Path.Combine(home, "StreamingAssets", "config.json"), "{\"SceneOrder\":[\"Design Guide\"]}"));
+        Harness.Start(home =>
+        {
+            File.WriteAllText(Path.Combine(home, "StreamingAssets", "config.json"), "{\"SceneOrder\":[\"Design Guide\"]}");
+            if (overrideText != null) File.WriteAllText(Path.Combine(home, "StreamingAssets", OverrideFile), overrideText);
+        });
         Harness.Until(() => SceneManager.GetActiveScene().name == "Design Guide");
         Harness.Frames(2);
     }
@@ -104,5 +112,27 @@ public class SignalToolsTests
         Open();
         Harness.Run(2f);
         Assert.Equal("FPS: 60", Named<Text>("fpsText").text);
+    }
+
+    [Fact]
+    public void TheHelpPopupsJsonButtonWritesTheOverrideFileWhoseDisplayTheNextStartSetsOnTheTracker()
+    {
+        Open();
+        Harness.Find<HandleDesignGuideUI>().OnHelpButtonPressed();
+        Harness.Frames(2);
+        Harness.Find<DesignGuideHelpPopup>().OnJSONButtonPressed();
+        string written = File.ReadAllText(Path.Combine(Harness.StreamingAssets, OverrideFile));
+        DisplayAndCameraConfigOverride corners = JsonUtility.FromJson<DisplayAndCameraConfigOverride>(written);
+
+        Open(written);
+        tobii_display_area_t onTracker = default;
+        // The display area is set on a worker thread: give it real time between frames.
+        Harness.Until(() =>
+        {
+            System.Threading.Thread.Sleep(1);
+            Interop.tobii_get_display_area(StreamEngineDevice.Instance.Device, out onTracker);
+            return new Vector3(onTracker.top_left_mm_xyz.x, onTracker.top_left_mm_xyz.y, onTracker.top_left_mm_xyz.z) == corners.top_left_mm_xyz.ToUnityVector3();
+        });
+        Assert.Equal(corners.bottom_left_mm_xyz.ToUnityVector3(), new Vector3(onTracker.bottom_left_mm_xyz.x, onTracker.bottom_left_mm_xyz.y, onTracker.bottom_left_mm_xyz.z));
     }
 }

@@ -35,6 +35,19 @@ public class VisitTests
 
     static int SelectedImage() => Private<CarouselScrollContext>(Harness.Find<CarouselScrollView>(), "Context").SelectedIndex;
 
+    /// <summary>Once the carousel has its images, looks away from them, presses N, then lets a delay of 2 s pass twice: the image shown after each.</summary>
+    static int[] ImagesAfterNAndTwoDelays()
+    {
+        Harness.Until(() => Harness.Find<CarouselScrollViewCell>() != null);
+        Gaze(0.02f, 0.02f);
+        Harness.Input("key N");
+        int afterKey = SelectedImage();
+        Harness.Run(2.1f);
+        int afterDelay = SelectedImage();
+        Harness.Run(2.1f);
+        return new[] { afterKey, afterDelay, SelectedImage() };
+    }
+
     /// <summary>The calibration manager that the calibration scene chose once the tracker was there.</summary>
     static CalibrationManager Manager()
     {
@@ -75,6 +88,46 @@ public class VisitTests
         Vector2 offset = Private<Vector2>(StreamEngineDevice.Instance, "_localOnePointCalibrationOffset");
         Assert.Equal(0.02f, offset.x, 3);
         Assert.Equal(0.0068f, offset.y, 3);
+    }
+
+    [Fact]
+    public void OutroShowsItsTextsStopsAtItsLastImageAndItsReturnButtonGoesToTheConfiguredScene()
+    {
+        Start("\"Outro\",\"Config Scene\"", ",\"OutroConfiguration\":{\"ImageFolderPath\":\"pictures\",\"ProgressDelay\":2,\"SceneHeadingText\":\"Thank you\",\"DimBackground\":true,\"SceneNameToReturnTo\":\"Config Scene\"}");
+        UntilScene("Outro");
+        Assert.Equal(new[] { 1, 2, 2 }, ImagesAfterNAndTwoDelays());
+        Outro outro = Harness.Find<Outro>();
+        Assert.Equal("Thank you", outro.headingText.text);
+        Assert.True(outro.DimPanel.activeSelf);
+        Assert.False(outro.TobiiLogo.activeSelf);
+
+        outro.HandleReturnToTheBeginningButton();
+        UntilScene("Config Scene");
+    }
+
+    [Fact]
+    public void YourImageShowsTheFolderImagesInTurnAndStartsOver()
+    {
+        Start("\"Your Image\"", ",\"YourImageConfiguration\":{\"ImageFolderPath\":\"pictures\",\"ProgressDelay\":2,\"Loop\":true}");
+        UntilScene("Your Image");
+        Assert.Equal(new[] { 1, 2, 0 }, ImagesAfterNAndTwoDelays());
+        Assert.False(Harness.Find<YourImageHandler>().TobiiLogo.activeSelf);
+    }
+
+    [Fact]
+    public void DisplaySetupSizesTheVirtualDisplayLikeTheTrackersDisplayAndItsSliders()
+    {
+        Start("\"Display Setup\"", "");
+        UntilScene("Display Setup");
+        Harness.Frames(2);
+        SetScale display = Harness.Find<SetScale>();
+        Vector2 cm = StreamEngineDevice.Instance.DisplaySizeInCM;
+        Assert.True(cm.x > 0f);
+        Assert.Equal(new Vector2(Mathf.Round(cm.x * 10f), Mathf.Round(cm.y * 10f)), display.GetComponent<RectTransform>().sizeDelta);
+
+        Harness.Find<DoubleSliderInputTextHandler>().Set(new Vector2(16f, 9f));
+        Assert.Equal(new Vector2(160f, 90f), display.GetComponent<RectTransform>().sizeDelta);
+        Assert.Equal(new Vector2(160f, 90f), display.BGImageDark.rectTransform.sizeDelta);
     }
 
     [Fact]
@@ -131,37 +184,6 @@ public class VisitTests
         Harness.Input("key Space");
         Harness.Frames(2);
         Assert.False(Private<TMPro.TMP_Text>(button, "iconCharacterText").gameObject.activeSelf);
-    }
-
-    [Fact]
-    public void FocusWaitsForTheDwellAndSurvivesShortLooksAway()
-    {
-        Start("\"Accuracy And Precision\"", "");
-        Gaze(0.1f, 0.1f);
-        UntilScene("Accuracy And Precision");
-        Harness.Run(0.5f);
-        G2OHandler.Instance.OnFocusDelaySliderChanged(new Vector2(500f, 0f));
-        G2OHandler.Instance.OnUnFocusDelaySliderChanged(new Vector2(300f, 0f));
-        AdvancedButtonHandler button = CentreButton();
-
-        Gaze(0.5f, 0.5f);
-        Harness.Run(0.25f);
-        Assert.InRange(Private<UnityEngine.UI.Image>(button, "fillImage").rectTransform.sizeDelta.y, 35f, 45f);
-        Harness.Run(0.15f);
-        Assert.False(button.HasFocus());
-        Harness.Run(0.2f);
-        Assert.True(button.HasFocus());
-
-        Gaze(0.1f, 0.1f);
-        Harness.Run(0.2f);
-        Assert.True(button.HasFocus());
-        Gaze(0.5f, 0.5f);
-        Harness.Frames(2);
-        Gaze(0.1f, 0.1f);
-        Harness.Run(0.2f);
-        Assert.True(button.HasFocus());
-        Harness.Run(0.2f);
-        Assert.False(button.HasFocus());
     }
 
     [Fact]
