@@ -321,4 +321,19 @@ public class ImageDemoTests
         LookAt(0f, 0f, 1.2f);
         Assert.Same(book.imageSequence[0], book.GetComponent<Image>().sprite);
     }
+
+    [Theory]
+    [InlineData("Therapeutics Reading", "TherapeuticsReadingConfiguration")]
+    [InlineData("Therapeutics GoNoGo", "TherapeuticsGoNoGoConfiguration")]
+    public void TherapeuticsReadingAndGoNoGoShowTheGazePointAsSetAndRestoreTheBubbleWhenLeft(string scene, string section)
+    {
+        StartIn(scene + ",Page Flip", ",\"" + section + "\":{\"ShowGazePoint\":true}");
+        GazeBubbleHandler bubble = SceneHandler.Instance.gazeBubbleHandlerBlue;
+        Harness.Frames(1);
+        Assert.True(bubble.bEnabled);
+
+        Harness.Input("key RightArrow");
+        Harness.Until(() => SceneManager.GetActiveScene().name == "Page Flip");
+        Assert.False(bubble.bEnabled);
+    }
 }
