@@ -1,29 +1,67 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
 using Tobii.MediaCaptureClientLib;
+using Tobii.StreamEngine;
 using UnityEngine;
 
 /// <summary>
-/// The webcam ("RGB") capture client beside StreamEngineDevice: keeps the camera chosen in the
-/// webcam dropdown and picks the media type to capture with.
+/// The webcam ("RGB") capture client beside StreamEngineDevice: lists the cameras in the webcam
+/// dropdown after its first option (no camera), captures from the chosen one at its highest media
+/// type and hands each frame to onFrameArrived on the main thread.
 /// </summary>
 public class MediaCaptureClientScript : MonoBehaviour
 {
-    /// <summary>
-    /// Index of the chosen camera in WebCamTexture.devices; -1 while none is chosen.
-    /// </summary>
-    public int selectedCameraIndex = -1;
+    public MediaCaptureEvent onFrameArrived;
 
-    public void OnDropdownCameraValueChanged(int index)
+    /// <summary>
+    /// Index of the chosen camera in the media capture library's list; -1 while none is chosen.
+    /// </summary>
+    private int selectedCameraIndex = -1;
+    private IntPtr capture = IntPtr.Zero;
+    private readonly ConcurrentQueue<(tobii_image_frame_t frame, mcclient_frame_format_type format)> arrivedFrames = new ConcurrentQueue<(tobii_image_frame_t, mcclient_frame_format_type)>();
+
+    private void Start()
     {
-        selectedCameraIndex = index < WebCamTexture.devices.Length ? index : -1;
-        Debug.Log("MediaCaptureClientScript: camera " + (selectedCameraIndex >= 0 ? WebCamTexture.devices[selectedCameraIndex].name : "none") + " selected");
+        GetComponent<StreamEngineDevice>().dropDownWebcamList.AddOptions(MediaCaptureClient.mcclient_list_cameras().ToList());
     }
 
     /// <summary>
-    /// Chooses the highest media type the chosen camera offers. Only 1280x720 at 25 fps is known
-    /// here, which the caller reports as unsupported.
+    /// Keeps the camera of the dropdown's option (option 0 is none) and stops the running capture.
+    /// </summary>
+    public void OnDropdownCameraValueChanged(int index)
+    {
+        StopCapture();
+        selectedCameraIndex = index - 1;
+    }
+
+    /// <summary>
+    /// Starts capturing from the chosen camera at the highest media type it offers, and returns that type.
     /// </summary>
     public mcclient_media_types SetHighestMediaType()
     {
-        return mcclient_media_types.mcclient_media_type_video_1280x720_25f;
+        mcclient_media_types mediaType = MediaCaptureClient.mcclient_get_media_types(selectedCameraIndex).Max();
+        capture = MediaCaptureClient.mcclient_start_capture(selectedCameraIndex, mediaType, (frame, format) => arrivedFrames.Enqueue((frame, format)));
+        return mediaType;
+    }
+
+    private void Update()
+    {
+        while (arrivedFrames.TryDequeue(out var arrived))
+        {
+            onFrameArrived.Invoke(arrived.frame, arrived.format);
+        }
+    }
+
+    private void OnDestroy()
+    {
+        StopCapture();
+    }
+
+    private void StopCapture()
+    {
+        MediaCaptureClient.mcclient_stop_capture(capture);
+        capture = IntPtr.Zero;
+        arrivedFrames.Clear();
     }
 }

@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using TMPro;
 using Tobii.StreamEngine;
 using TobiiLicenseManagement;
@@ -61,16 +63,61 @@ public class TrackerTests
     }
 
     [Fact]
-    public void WithoutADeviceTheNoSensorPopupShows()
+    public void WithoutADeviceTheWebcamPathConnects()
     {
-        Harness.Start(_ => SimulatedVisitor.DeviceListed = false);
-        Harness.Run(2f);
+        StreamEngineDevice device = Connect(_ => SimulatedVisitor.DeviceListed = false);
 
-        StreamEngineDevice device = StreamEngineDevice.Instance;
-        Assert.False(device.IsConnected);
-        Assert.NotNull(device.GetComponentInChildren<DefaultWarningPopupHandler>());
-        Assert.Contains(device.GetComponentsInChildren<TMP_Text>(), t => t.text == "No Compatible Device Found!");
+        Assert.Equal("RGB", device.Url);
+        Assert.Null(device.GetComponentInChildren<DefaultWarningPopupHandler>());
     }
+
+    static void WriteAsset(string home, string file, string json) => File.WriteAllText(Path.Combine(home, "StreamingAssets", file), json);
+
+    const string ForceNexusConfig = "{\"SceneOrder\":[\"Config Scene\"],\"ConfigConfiguration\":{\"ForceNexus\":true}}";
+
+    /// <summary>Runs frames, letting the webcam's frames (30 a second, real time) arrive, until the condition holds.</summary>
+    static void UntilWebcam(System.Func<bool> condition) => Harness.Until(() => { Thread.Sleep(5); return condition(); });
+
+    /// <summary>Runs the steps with the list of the messages logged so far.</summary>
+    static void WithLog(System.Action<List<string>> steps)
+    {
+        var log = new List<string>();
+        Application.LogCallback keep = (message, trace, type) => log.Add(message);
+        Application.logMessageReceived += keep;
+        try { steps(log); }
+        finally { Application.logMessageReceived -= keep; }
+    }
+
+    [Fact]
+    public void WithForceNexusTheWebcamPathConnectsAndTheFilteredGazeFollowsTheVisitor() => WithLog(log =>
+    {
+        StreamEngineDevice device = Connect(home => WriteAsset(home, "config.json", ForceNexusConfig));
+        Assert.Equal("RGB", device.Url);
+        Harness.Until(() => log.Exists(l => l.Contains("RecordEvent startup.done")));
+
+        SimulatedVisitor.GazeX = 0.25f;
+        SimulatedVisitor.GazeY = 0.75f;
+        UntilWebcam(() => Vector2.Distance(device.NexusGazePoint.Point, new Vector2(0.25f, 0.75f)) < 0.01f);
+        Assert.True(device.NexusGazePoint.IsValid);
+    });
+
+    [Fact]
+    public void AForcedCameraIndexOutOfRangeWarnsAndTakesTheFirstCamera() => WithLog(log =>
+    {
+        Harness.Start(home =>
+        {
+            WriteAsset(home, "config.json", ForceNexusConfig);
+            WriteAsset(home, "DeviceOverrides.json", "{\"camera\":{\"camera_index\":{\"enabled\":true,\"index\":5}}}");
+        });
+        StreamEngineDevice device = StreamEngineDevice.Instance;
+        // Once the webcam is listed, a second camera beside it.
+        Harness.Frames(1);
+        device.dropDownWebcamList.options.Add(new TMP_Dropdown.OptionData("Second webcam"));
+        Harness.Until(() => device.IsConnected);
+
+        Assert.Contains("Forced camera index 5 is out of range. Available cameras: 2.", log);
+        Assert.Equal(1, device.dropDownWebcamList.value);
+    });
 
     [Fact]
     public void WithoutALicenceTheDeviceConnectsAndTheDetailsWindowShowsNothingFound()
