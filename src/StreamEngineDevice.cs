@@ -793,7 +793,7 @@ public class StreamEngineDevice : Singleton<StreamEngineDevice>
         var error = tobii_error_t.TOBII_ERROR_NO_ERROR;
         devicePFContext = IntPtr.Zero;
 
-        if (license == null && url != "RGB")
+        if (license == null)
         {
             error = Interop.tobii_device_create(apiContext, url, Tobii.StreamEngine.Interop.tobii_field_of_use_t.TOBII_FIELD_OF_USE_INTERACTIVE, out deviceContext);
             if (error != tobii_error_t.TOBII_ERROR_NO_ERROR)

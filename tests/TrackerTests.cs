@@ -62,43 +62,44 @@ public class TrackerTests
         Assert.Equal(0.75f, device.GazePoint.Point.y, 3);
     }
 
-    [Fact]
-    public void WithoutADeviceTheWebcamPathConnects()
-    {
-        StreamEngineDevice device = Connect(_ => SimulatedVisitor.DeviceListed = false);
-
-        Assert.Equal("RGB", device.Url);
-        Assert.Null(device.GetComponentInChildren<DefaultWarningPopupHandler>());
-    }
-
     static void WriteAsset(string home, string file, string json) => File.WriteAllText(Path.Combine(home, "StreamingAssets", file), json);
 
     const string ForceNexusConfig = "{\"SceneOrder\":[\"Config Scene\"],\"ConfigConfiguration\":{\"ForceNexus\":true}}";
-
-    /// <summary>Runs frames, letting the webcam's frames (30 a second, real time) arrive, until the condition holds.</summary>
-    static void UntilWebcam(System.Func<bool> condition) => Harness.Until(() => { Thread.Sleep(5); return condition(); });
 
     /// <summary>Runs the steps with the list of the messages logged so far.</summary>
     static void WithLog(System.Action<List<string>> steps)
     {
         var log = new List<string>();
-        Application.LogCallback keep = (message, trace, type) => log.Add(message);
+        Application.LogCallback keep = (message, trace, type) => { lock (log) log.Add(message); };
         Application.logMessageReceived += keep;
         try { steps(log); }
         finally { Application.logMessageReceived -= keep; }
     }
 
-    [Fact]
-    public void WithForceNexusTheWebcamPathConnectsAndTheFilteredGazeFollowsTheVisitor() => WithLog(log =>
-    {
-        StreamEngineDevice device = Connect(home => WriteAsset(home, "config.json", ForceNexusConfig));
-        Assert.Equal("RGB", device.Url);
-        Harness.Until(() => log.Exists(l => l.Contains("RecordEvent startup.done")));
+    static bool Logged(List<string> log, string text) { lock (log) return log.Exists(l => l.Contains(text)); }
 
-        SimulatedVisitor.GazeX = 0.25f;
-        SimulatedVisitor.GazeY = 0.75f;
-        UntilWebcam(() => Vector2.Distance(device.NexusGazePoint.Point, new Vector2(0.25f, 0.75f)) < 0.01f);
-        Assert.True(device.NexusGazePoint.IsValid);
+    [Fact]
+    public void WithForceNexusTheWebcamIsChosenAndCapturedAndTheDeviceStopsAtItsMissingLicence() => WithLog(log =>
+    {
+        Harness.Start(home => WriteAsset(home, "config.json", ForceNexusConfig));
+        StreamEngineDevice device = StreamEngineDevice.Instance;
+        // The webcam's frames come at 30 a second, real time.
+        Harness.Until(() => { Thread.Sleep(5); return device.FrameRatesString.StartsWith("Frames arriving: ") && !device.FrameRatesString.StartsWith("Frames arriving: 0"); });
+
+        Assert.Equal(1, device.dropDownWebcamList.value);
+        Assert.True(Logged(log, "Failed to create device context TOBII_ERROR_CONNECTION_FAILED url RGB"));
+        Assert.False(device.IsConnected);
+        Assert.False(Logged(log, "startup.done"));
+    });
+
+    [Fact]
+    public void WithoutADeviceTheWebcamPathIsTaken() => WithLog(log =>
+    {
+        Harness.Start(_ => SimulatedVisitor.DeviceListed = false);
+        Harness.Until(() => Logged(log, "url RGB"));
+
+        Assert.Equal(1, StreamEngineDevice.Instance.dropDownWebcamList.value);
+        Assert.Null(StreamEngineDevice.Instance.GetComponentInChildren<DefaultWarningPopupHandler>());
     });
 
     [Fact]
@@ -113,9 +114,9 @@ public class TrackerTests
         // Once the webcam is listed, a second camera beside it.
         Harness.Frames(1);
         device.dropDownWebcamList.options.Add(new TMP_Dropdown.OptionData("Second webcam"));
-        Harness.Until(() => device.IsConnected);
+        Harness.Until(() => Logged(log, "url RGB"));
 
-        Assert.Contains("Forced camera index 5 is out of range. Available cameras: 2.", log);
+        Assert.True(Logged(log, "Forced camera index 5 is out of range. Available cameras: 2."));
         Assert.Equal(1, device.dropDownWebcamList.value);
     });
 

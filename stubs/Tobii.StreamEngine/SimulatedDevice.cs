@@ -1,4 +1,4 @@
-// Stand-in for the eye tracker behind the Stream Engine API: one simulated device, no hardware (also the device on a webcam processor).
+// Stand-in for the eye tracker behind the Stream Engine API: one simulated device, no hardware.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -9,8 +9,7 @@ namespace Tobii.StreamEngine
 {
     /// <summary>
     /// One open device handle on the simulated tracker: its subscriptions and settings. Each
-    /// ProcessCallbacks turns the current <see cref="SimulatedVisitor"/> into one sample per stream;
-    /// a device on a webcam processor does so once for each frame processed since the last call.
+    /// ProcessCallbacks turns the current <see cref="SimulatedVisitor"/> into one sample per stream.
     /// </summary>
     internal sealed class SimulatedDevice
     {
@@ -40,8 +39,6 @@ namespace Tobii.StreamEngine
         internal tobii_enabled_eye_t EnabledEye = tobii_enabled_eye_t.TOBII_ENABLED_EYE_BOTH;
         internal string Name = "Simulated tracker";
         bool connected = true;
-        bool onProcessor;
-        int framesProcessed;
 
         static IntPtr NewHandle() => new IntPtr(Interlocked.Add(ref lastHandle, 0x10));
 
@@ -62,13 +59,13 @@ namespace Tobii.StreamEngine
         internal static List<string> ListedUrls() => SimulatedVisitor.DeviceListed ? new List<string> { Url } : new List<string>();
 
         internal static tobii_error_t Create(IntPtr api, string url, string[] licenseKeys,
-            List<tobii_license_validation_result_t> validationResults, out IntPtr device, bool onProcessor = false)
+            List<tobii_license_validation_result_t> validationResults, out IntPtr device)
         {
             device = IntPtr.Zero;
             lock (Gate)
             {
-                if (!Apis.TryGetValue(api, out var log) || url == null && !onProcessor) return tobii_error_t.TOBII_ERROR_INVALID_PARAMETER;
-                if (!onProcessor && (url != Url || !SimulatedVisitor.DeviceListed))
+                if (!Apis.TryGetValue(api, out var log) || url == null) return tobii_error_t.TOBII_ERROR_INVALID_PARAMETER;
+                if (url != Url || !SimulatedVisitor.DeviceListed)
                 {
                     Log(log, tobii_log_level_t.TOBII_LOG_LEVEL_ERROR, "Failed to connect to " + url);
                     return tobii_error_t.TOBII_ERROR_CONNECTION_FAILED;
@@ -81,7 +78,7 @@ namespace Tobii.StreamEngine
                     Log(log, tobii_log_level_t.TOBII_LOG_LEVEL_WARN, "License key not valid for this device model");
                 }
                 device = NewHandle();
-                Devices[device] = new SimulatedDevice { onProcessor = onProcessor };
+                Devices[device] = new SimulatedDevice();
                 return tobii_error_t.TOBII_ERROR_NO_ERROR;
             }
         }
@@ -124,31 +121,21 @@ namespace Tobii.StreamEngine
             lock (this) return connected ? tobii_error_t.TOBII_ERROR_NO_ERROR : tobii_error_t.TOBII_ERROR_CONNECTION_FAILED;
         }
 
-        /// <summary>A frame of the webcam, on a device on a processor: counted for the next ProcessCallbacks.</summary>
-        internal tobii_error_t ProcessFrame(tobii_image_frame_t frame)
-        {
-            if (!onProcessor || frame.data == IntPtr.Zero || frame.width <= 0 || frame.height <= 0) return tobii_error_t.TOBII_ERROR_INVALID_PARAMETER;
-            lock (this) framesProcessed++;
-            return tobii_error_t.TOBII_ERROR_NO_ERROR;
-        }
-
-        /// <summary>Calls each subscribed callback with the visitor's current state: once, or once per frame processed.</summary>
+        /// <summary>Calls each subscribed callback once with the visitor's current state.</summary>
         internal tobii_error_t ProcessCallbacks()
         {
             (Delegate callback, IntPtr userData)[] subscribed;
             tobii_display_area_t area;
             tobii_enabled_eye_t enabledEye;
-            int samples = 1;
             lock (this)
             {
-                if (!SimulatedVisitor.DeviceListed && !onProcessor) connected = false;
+                if (!SimulatedVisitor.DeviceListed) connected = false;
                 if (!connected) return tobii_error_t.TOBII_ERROR_CONNECTION_FAILED;
                 subscribed = subscriptions.Values.ToArray();
                 area = DisplayArea;
                 enabledEye = EnabledEye;
-                if (onProcessor) (samples, framesProcessed) = (framesProcessed, 0);
             }
-            for (int i = 0; i < samples && subscribed.Length > 0; i++) Deliver(subscribed, area, enabledEye);
+            if (subscribed.Length > 0) Deliver(subscribed, area, enabledEye);
             return tobii_error_t.TOBII_ERROR_NO_ERROR;
         }
 

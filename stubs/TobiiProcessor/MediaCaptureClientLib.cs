@@ -17,8 +17,7 @@ namespace Tobii.MediaCaptureClientLib
 
     public static class MediaCaptureClient
     {
-        /// <summary>The one webcam, as WebCamTexture.devices lists it too.</summary>
-        public const string SimulatedWebcamName = "Simulated webcam";
+        const string SimulatedWebcamName = "Simulated webcam";
 
         const byte Grey = 128;
         static readonly Dictionary<IntPtr, (Thread thread, ManualResetEventSlim stop, IntPtr buffer)> captures = new Dictionary<IntPtr, (Thread, ManualResetEventSlim, IntPtr)>();

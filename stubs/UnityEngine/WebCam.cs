@@ -1,14 +1,10 @@
-// Stand-in for UnityEngine.WebCamDevice and WebCamTexture: the one webcam of this machine is the
-// media capture library's simulated webcam; a webcam texture keeps its playing state only.
-using Tobii.MediaCaptureClientLib;
-
+// Stand-in for UnityEngine.WebCamDevice and WebCamTexture: this machine has no webcam, so the
+// device list is empty and a webcam texture never starts playing.
 namespace UnityEngine
 {
     public struct WebCamDevice
     {
         string deviceName;
-
-        internal WebCamDevice(string name) { deviceName = name; }
 
         public string name => deviceName;
     }
@@ -20,11 +16,19 @@ namespace UnityEngine
         public override int width => 16;
         public override int height => 16;
 
-        public static WebCamDevice[] devices => new[] { new WebCamDevice(MediaCaptureClient.SimulatedWebcamName) };
+        public static WebCamDevice[] devices => new WebCamDevice[0];
 
         public bool isPlaying { get; private set; }
 
-        public void Play() => isPlaying = true;
+        public void Play()
+        {
+            if (devices.Length == 0)
+            {
+                Debug.LogError("WebCamTexture: could not start the webcam, no webcam device was found.");
+                return;
+            }
+            isPlaying = true;
+        }
 
         public void Stop() => isPlaying = false;
     }
