@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using TMPro;
 using Tobii.StreamEngine;
 using TobiiLicenseManagement;
@@ -60,17 +62,63 @@ public class TrackerTests
         Assert.Equal(0.75f, device.GazePoint.Point.y, 3);
     }
 
+    static void WriteAsset(string home, string file, string json) => File.WriteAllText(Path.Combine(home, "StreamingAssets", file), json);
+
+    const string ForceNexusConfig = "{\"SceneOrder\":[\"Config Scene\"],\"ConfigConfiguration\":{\"ForceNexus\":true}}";
+
+    /// <summary>Runs the steps with the list of the messages logged so far.</summary>
+    static void WithLog(System.Action<List<string>> steps)
+    {
+        var log = new List<string>();
+        Application.LogCallback keep = (message, trace, type) => { lock (log) log.Add(message); };
+        Application.logMessageReceived += keep;
+        try { steps(log); }
+        finally { Application.logMessageReceived -= keep; }
+    }
+
+    static bool Logged(List<string> log, string text) { lock (log) return log.Exists(l => l.Contains(text)); }
+
     [Fact]
-    public void WithoutADeviceTheNoSensorPopupShows()
+    public void WithForceNexusTheWebcamIsChosenAndCapturedAndTheDeviceStopsAtItsMissingLicence() => WithLog(log =>
+    {
+        Harness.Start(home => WriteAsset(home, "config.json", ForceNexusConfig));
+        StreamEngineDevice device = StreamEngineDevice.Instance;
+        // The webcam's frames come at 30 a second, real time.
+        Harness.Until(() => { Thread.Sleep(5); return device.FrameRatesString.StartsWith("Frames arriving: ") && !device.FrameRatesString.StartsWith("Frames arriving: 0"); });
+
+        Assert.Equal(1, device.dropDownWebcamList.value);
+        Assert.True(Logged(log, "Failed to create device context TOBII_ERROR_CONNECTION_FAILED url RGB"));
+        Assert.False(device.IsConnected);
+        Assert.False(Logged(log, "startup.done"));
+    });
+
+    [Fact]
+    public void WithoutADeviceTheWebcamPathIsTaken() => WithLog(log =>
     {
         Harness.Start(_ => SimulatedVisitor.DeviceListed = false);
-        Harness.Run(2f);
+        Harness.Until(() => Logged(log, "url RGB"));
 
+        Assert.Equal(1, StreamEngineDevice.Instance.dropDownWebcamList.value);
+        Assert.Null(StreamEngineDevice.Instance.GetComponentInChildren<DefaultWarningPopupHandler>());
+    });
+
+    [Fact]
+    public void AForcedCameraIndexOutOfRangeWarnsAndTakesTheFirstCamera() => WithLog(log =>
+    {
+        Harness.Start(home =>
+        {
+            WriteAsset(home, "config.json", ForceNexusConfig);
+            WriteAsset(home, "DeviceOverrides.json", "{\"camera\":{\"camera_index\":{\"enabled\":true,\"index\":5}}}");
+        });
         StreamEngineDevice device = StreamEngineDevice.Instance;
-        Assert.False(device.IsConnected);
-        Assert.NotNull(device.GetComponentInChildren<DefaultWarningPopupHandler>());
-        Assert.Contains(device.GetComponentsInChildren<TMP_Text>(), t => t.text == "No Compatible Device Found!");
-    }
+        // Once the webcam is listed, a second camera beside it.
+        Harness.Frames(1);
+        device.dropDownWebcamList.options.Add(new TMP_Dropdown.OptionData("Second webcam"));
+        Harness.Until(() => Logged(log, "url RGB"));
+
+        Assert.True(Logged(log, "Forced camera index 5 is out of range. Available cameras: 2."));
+        Assert.Equal(1, device.dropDownWebcamList.value);
+    });
 
     [Fact]
     public void WithoutALicenceTheDeviceConnectsAndTheDetailsWindowShowsNothingFound()
