@@ -55,14 +55,14 @@ public static class Program
     }
 
     /// <summary>
-    /// Sets the folders (StreamingAssets and PersistentData in the home folder; Resources and the
-    /// scene list beside the player), the product name and scene list, and loads the first scene.
+    /// Sets the folders (StreamingAssets in the home folder, PersistentData beside it as HOME.PersistentData;
+    /// Resources and the scene list beside the player), the product name and scene list, and loads the first scene.
     /// </summary>
     public static void Setup(string home, string[] args)
     {
         string player = AppContext.BaseDirectory;
         Application.streamingAssetsPath = Path.Combine(home, "StreamingAssets");
-        Application.persistentDataPath = Path.Combine(home, "PersistentData");
+        Application.persistentDataPath = Path.TrimEndingDirectorySeparator(Path.GetFullPath(home)) + ".PersistentData";
         Application.dataPath = home;
         Resources.path = Path.Combine(player, "Resources");
         int product = Array.IndexOf(args, "--product");

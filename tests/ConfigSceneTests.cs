@@ -106,28 +106,6 @@ public class ConfigSceneTests
     }
 
     [Fact]
-    public void PublishZipsTheApplicationFolder()
-    {
-        Start("{\"SceneOrder\":[\"Config Scene\",\"Intro\"]}");
-        string app = Directory.CreateDirectory(Path.Combine(Harness.Home, "app")).FullName;
-        File.WriteAllText(Path.Combine(app, "demo.txt"), "demo");
-        string cwd = Directory.GetCurrentDirectory();
-        Directory.SetCurrentDirectory(app);
-        try
-        {
-            Harness.Input("send ConfigurationUI Publish");
-            Harness.Input("pick " + Path.Combine(Harness.Home, "demo.zip"));
-        }
-        finally
-        {
-            Directory.SetCurrentDirectory(cwd);
-        }
-        using (ZipArchive zip = ZipFile.OpenRead(Path.Combine(Harness.Home, "demo.zip")))
-            Assert.Equal(new[] { "demo.txt" }, zip.Entries.Select(e => e.FullName));
-        Assert.Equal(new[] { "Intro" }, Saved().SceneOrder);
-    }
-
-    [Fact]
     public void APanelShowsTheConfigAndItsHandlersAndFolderDialogSaveIt()
     {
         Harness.Start(home =>
@@ -161,12 +139,17 @@ public class ConfigSceneTests
     }
 
     [Fact]
-    public void PublishZipsTheHomeFolder()
+    public void PublishZipsTheHomeFolderAtTheDialogsOwnFolder()
     {
         Start("{\"SceneOrder\":[\"Config Scene\",\"Intro\"]}");
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "statistics.log"), "earlier run");
         Harness.Input("send ConfigurationUI Publish");
-        Harness.Input("pick " + Harness.Home + ".zip");
-        using (ZipArchive zip = ZipFile.OpenRead(Harness.Home + ".zip"))
+        Harness.Input("pick demo.zip");
+        using (ZipArchive zip = ZipFile.OpenRead(Path.Combine(Application.persistentDataPath, "demo.zip")))
+        {
             Assert.Contains("StreamingAssets/config.json", zip.Entries.Select(e => e.FullName));
+            Assert.DoesNotContain(zip.Entries, e => e.Name == "statistics.log");
+        }
+        Assert.Equal(new[] { "Intro" }, Saved().SceneOrder);
     }
 }

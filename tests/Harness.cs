@@ -13,7 +13,7 @@ public static class Harness
 {
     public const float Frame = 1f / 60f;
 
-    /// <summary>The player's home folder of this run (StreamingAssets, PersistentData).</summary>
+    /// <summary>The player's home folder of this run (StreamingAssets; PersistentData lies beside it).</summary>
     public static string Home { get; private set; }
 
     public static string StreamingAssets => Application.streamingAssetsPath;
