@@ -135,4 +135,13 @@ public class SignalToolsTests
         });
         Assert.Equal(corners.bottom_left_mm_xyz.ToUnityVector3(), new Vector3(onTracker.bottom_left_mm_xyz.x, onTracker.bottom_left_mm_xyz.y, onTracker.bottom_left_mm_xyz.z));
     }
+
+    [Fact]
+    public void AnOverrideFileWithoutCornersStillStartsWithItsCameraAndZeroCorners()
+    {
+        Open("{\"camera_fov\":60}");
+        DisplayAndCameraConfigOverride read = StreamEngineDevice.Instance.displayAndCameraConfigOverride;
+        Assert.Equal(60f, read.camera_fov);
+        Assert.Equal(Vector3.zero, read.bottom_left_mm_xyz.ToUnityVector3());
+    }
 }

@@ -36,8 +36,7 @@ namespace UnityEngine
 
         static bool IsSerializableData(Type t) =>
             t.IsDefined(typeof(SerializableAttribute), false) && !t.IsPrimitive && !t.IsEnum && t != typeof(string)
-            && !typeof(Object).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface
-            && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+            && !typeof(Object).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface;
 
         /// <summary>Gives null strings, lists, arrays and serializable classes their empty value.</summary>
         internal static void InitializeFields(object target, bool _) => Initialize(target, 0);
@@ -59,7 +58,7 @@ namespace UnityEngine
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
                 else if (t.IsClass && IsSerializableData(t) && (!t.IsGenericType || t.Namespace?.StartsWith("System") != true) && depth < 7)   // Unity serializes generic classes (UnityEvent<T>), not .NET collections
                 {
-                    object created = Activator.CreateInstance(t, true);
+                    object created = JsonUtility.CreateInstance(t);
                     f.SetValue(target, created);
                     Initialize(created, depth + 1);
                 }
@@ -98,7 +97,7 @@ namespace UnityEngine
             Type t = value.GetType();
             if (t.IsClass && IsSerializableData(t) && depth < 7)
             {
-                object clone = Activator.CreateInstance(t, true);
+                object clone = JsonUtility.CreateInstance(t);
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                     f.SetValue(clone, Copy(f.GetValue(value), map, depth + 1));
                 return clone;
