@@ -183,13 +183,19 @@ public class AnalyticsTests
     }
 
     [Fact]
-    public void ReadingAssessmentSelectsTheSideCardLookedAt()
+    public void ReadingAssessmentSlidesTheSideCardLookedAtToTheCentreAndLoopsAtTheWrapCopy()
     {
         StartScene("Reading Assessment", "Page1 GazePlot.mp4", "Page1 HeatMap.mp4", "Page2 GazePlot.mp4", "Page2 HeatMap.mp4");
         Harness.Run(1f);
-        // The four cards (two pages and their wrap copies) sit 400 px apart, the first page's card at -200 px
-        // (the scroll view's stand-in keeps its content in place).
-        Look(0.6f, 0.5f, 1f);
-        Assert.Equal(2f / 3f, Harness.Find<ScrollRect>().horizontalNormalizedPosition, 2);
+        var cards = Object.FindObjectsOfType<GazeAwareCarouselPrefab>().OrderBy(c => c.index).ToArray();
+        // Four cards (two pages and their wrap copies) 400 px apart; the first page's card (1) is in the centre.
+        Assert.Equal(0f, cards[1].transform.position.x, 1);
+        Look(0.72f, 0.5f, 0.5f);
+        Assert.Equal(2f / 3f, Harness.Find<ScrollRect>().horizontalNormalizedPosition, 1);
+        Assert.InRange(cards[2].transform.position.x, -2f, 2f);
+        // Now the wrap copy (3) is looked at: the carousel goes back to the first page.
+        Look(0.72f, 0.5f, 1f);
+        Assert.Equal(1f / 3f, Harness.Find<ScrollRect>().horizontalNormalizedPosition, 2);
+        Assert.Equal(0f, cards[1].transform.position.x, 1);
     }
 }

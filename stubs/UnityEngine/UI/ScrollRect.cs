@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.UI.ScrollRect: content, viewport, scroll axes and the normalized scroll
-// position kept as a value (no layout is computed), in step with the scrollbars both ways; onValueChanged
-// is raised when the position changes. Nothing is drawn.
+// position kept as a value, in step with the scrollbars both ways; setting it moves the content so that
+// 0 shows its start and 1 its end in the viewport (the scroll view itself when there is none), and
+// onValueChanged is raised when the position changes. Nothing is drawn.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -57,6 +58,18 @@ namespace UnityEngine.UI
 
         protected virtual void SetNormalizedPosition(float value, int axis)
         {
+            if (m_Content != null)
+            {
+                // The content's edges in the viewport's space; the part hidden outside it scrolls.
+                RectTransform view = m_Viewport != null ? m_Viewport : (RectTransform)transform;
+                var corners = new Vector3[4];
+                m_Content.GetWorldCorners(corners);
+                float min = view.InverseTransformPoint(corners[0])[axis];
+                float hidden = view.InverseTransformPoint(corners[2])[axis] - min - view.rect.size[axis];
+                Vector2 position = m_Content.anchoredPosition;
+                position[axis] += view.rect.min[axis] - value * hidden - min;
+                m_Content.anchoredPosition = position;
+            }
             if (m_NormalizedPosition[axis] == value) return;
             m_NormalizedPosition[axis] = value;
             Scrollbar bar = axis == 0 ? m_HorizontalScrollbar : m_VerticalScrollbar;
