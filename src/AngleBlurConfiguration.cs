@@ -58,6 +58,7 @@ public class AngleBlurConfigurationUI : MonoBehaviour
     
     public void OnImageFolderPathChanged(string path)
     {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         // Any path that does not contain the StreamingAssets path shows the error and is dropped.
         // For example, /game/StreamingAssets/Blur/Set1 is stored as Blur/Set1.
         _errorMsg.enabled = !path.Contains(Application.streamingAssetsPath);

@@ -87,6 +87,7 @@ public class ArtificialIntelligenceConfigurationUI : MonoBehaviour
 
     public void OnImageFolderPathChanged(string path)
     {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         // A path outside StreamingAssets only shows the error. For example,
         // /game/StreamingAssets/AI/Faces is stored as AI/Faces.
         _errorMsg.enabled = !path.Contains(Application.streamingAssetsPath);

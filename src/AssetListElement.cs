@@ -30,6 +30,7 @@ public class AssetListElement : ListElement
 
     private void OnFileLoaded(string path)
     {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         // Files outside StreamingAssets are ignored with no message.
         if (!path.Contains(Application.streamingAssetsPath)) return;
         Initialize(Title, Path.GetFileName(path)); // show the file name instead of the path

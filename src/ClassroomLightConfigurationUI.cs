@@ -66,6 +66,7 @@ public class ClassroomLightConfigurationUI : MonoBehaviour
     /// <param name="path">The new configured path to use to select images from. Relative to StreamingAssets</param>
     public void OnImageFolderPathChanged(string path)
     {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         _errorMsg.enabled = !path.Contains(Application.streamingAssetsPath);
         if (!path.Contains(Application.streamingAssetsPath))
         {

@@ -57,6 +57,7 @@ public class ExtendedViewConfigurationUI : MonoBehaviour
 
     public void OnImageFolderPathChanged(string path)
     {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         _errorMsg.enabled = !path.Contains(Application.streamingAssetsPath);
 
         if (!path.Contains(Application.streamingAssetsPath))

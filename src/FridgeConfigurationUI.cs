@@ -53,6 +53,7 @@ public class FridgeConfigurationUI : MonoBehaviour
 
     public void OnImageFolderPathChanged(string path)
     {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         _errorMsg.enabled = !path.Contains(Application.streamingAssetsPath);
 
         if (!path.Contains(Application.streamingAssetsPath))

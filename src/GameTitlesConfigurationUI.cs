@@ -83,6 +83,7 @@ public class GameTitlesConfigurationUI : MonoBehaviour
     /// <param name="path">Path.</param>
     public void OnImageFolderPathChanged(string path)
     {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         _errorMsg.enabled = !path.Contains(Application.streamingAssetsPath);
 
         if (!path.Contains(Application.streamingAssetsPath))

@@ -82,6 +82,7 @@ public class GazeAnalyticsConfigurationUI : MonoBehaviour
 
     public void OnImageFolderPathChanged(string path)
     {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         _errorMsg.enabled = !(path.Contains(Application.streamingAssetsPath));
 
         if(!path.Contains(Application.streamingAssetsPath))

@@ -108,6 +108,7 @@ public class HeadConfigurationUI : MonoBehaviour
     /// <param name="path">Path.</param>
     public void OnImageFolderPathChanged(string path)
     {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         _errorMsg.enabled = !path.Contains(Application.streamingAssetsPath);
 
         if (!path.Contains(Application.streamingAssetsPath))

@@ -77,6 +77,7 @@ public class HeadZoomConfigurationUI : MonoBehaviour
     /// <param name="path">Path.</param>
     public void OnImagePathChanged(string path)
     {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         _errorMsg.enabled = !path.Contains(Application.streamingAssetsPath);
 
         if (!path.Contains(Application.streamingAssetsPath))

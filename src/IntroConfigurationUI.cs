@@ -106,6 +106,7 @@ public class IntroConfigurationUI : MonoBehaviour
     /// <param name="path">Path.</param>
     public void OnImageFolderPathChanged(string path)
     {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         _errorMsg.enabled = !path.Contains(Application.streamingAssetsPath);
         path = path.Replace($"{Application.streamingAssetsPath}/", "");
         path = path.Replace($"{Application.streamingAssetsPath}\\", "");

@@ -121,6 +121,7 @@ public class LookAwayConfigurationUI : MonoBehaviour
     /// <param name="path">Path.</param>
     public void OnVideoPathChanged(string path)
     {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         _errorMsg.enabled = !path.Contains(Application.streamingAssetsPath);
        
         if (!path.Contains(Application.streamingAssetsPath))

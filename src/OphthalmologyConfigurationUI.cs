@@ -56,6 +56,7 @@ public class OphthalmologyConfigurationUI : MonoBehaviour
     }
 
     public void OnImageFolderPathChanged(string path) {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         // Paths outside streaming assets show the error text and are not saved. Both separator
         // styles are stripped, so a folder named Videos directly under streaming assets is saved
         // as Videos on any platform.

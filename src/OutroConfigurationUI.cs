@@ -91,6 +91,7 @@ public class OutroConfigurationUI : MonoBehaviour
 
     public void OnImageFolderPathChanged(string path)
     {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         _errorMsg.enabled = !path.Contains(Application.streamingAssetsPath);
         path = path.Replace(Application.streamingAssetsPath + "/", "");
         path = path.Replace(Application.streamingAssetsPath + "\\", "");

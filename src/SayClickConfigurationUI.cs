@@ -56,6 +56,7 @@ public class SayClickConfigurationUI : MonoBehaviour
 
     public void OnImageFolderPathChanged(string path)
     {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         // The error label shows exactly when the path lacks the streaming assets root, and such a
         // path is never saved.
         _errorMsg.enabled = !path.Contains(Application.streamingAssetsPath);

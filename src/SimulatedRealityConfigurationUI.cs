@@ -61,6 +61,7 @@ public class SimulatedRealityConfigurationUI : MonoBehaviour
 
     public void OnImageFolderPathChanged(string path)
     {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         // A path that does not contain the streaming assets folder shows the error text and
         // returns without saving, so the config keeps its previous folder.
         _errorMsg.enabled = !path.Contains(Application.streamingAssetsPath);

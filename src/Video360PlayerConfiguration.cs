@@ -65,6 +65,7 @@ public class Video360PlayerConfigurationUI : MonoBehaviour
     
     public void OnVideoPathChanged(string path)
     {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         // A path outside StreamingAssets only shows the error and is not saved. For example,
         // /game/StreamingAssets/Videos/a.mp4 is stored as Videos/a.mp4.
         _errorMsg.enabled = !path.Contains(Application.streamingAssetsPath);

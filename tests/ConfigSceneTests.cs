@@ -139,6 +139,26 @@ public class ConfigSceneTests
     }
 
     [Fact]
+    public void AFolderPickedInTheWindowsFormIsSavedRelativeToStreamingAssets()
+    {
+        Start("{\"SceneOrder\":[\"Config Scene\"]}");
+        string configFile = ConfigFile;
+        Application.streamingAssetsPath = "C:/App/StreamingAssets"; // as Unity gives it on Windows; the browser answers C:\App\...
+        string[] scenes = { "Computer Aided Design", "Ophthalmology", "Screen Distance Blur", "Shared Gaze", "Simulated Reality" };
+        foreach (string scene in scenes)
+        {
+            Harness.Input("send \"" + scene + " Panel\" Open");
+            SceneConfigPanel panel = Object.FindObjectsOfType<SceneConfigPanel>(true).First(p => p.name == scene + " Panel");
+            Child<InputField>(panel, "_imageFolderPathInput").text = @"C:\App\StreamingAssets\Pics\Set1";
+            Assert.False(Child<Text>(panel, "_errorMsg").enabled);
+        }
+        Configuration saved = JsonUtility.FromJson<Configuration>(File.ReadAllText(configFile));
+        Assert.All(new[] { saved.ComputerAidedDesignConfiguration.ImageFolderPath, saved.OphthalmologyConfiguration.ImageFolderPath,
+            saved.ScreenDistanceBlurConfiguration.ImageFolderPath, saved.SharedGazeConfiguration.ImageFolderPath,
+            saved.SimulatedRealityConfiguration.ImageFolderPath }, path => Assert.Equal(@"Pics\Set1", path));
+    }
+
+    [Fact]
     public void PublishZipsTheHomeFolderAtTheDialogsOwnFolder()
     {
         Start("{\"SceneOrder\":[\"Config Scene\",\"Intro\"]}");
