@@ -57,6 +57,8 @@ public class AccuracyAndPrecisionConfigurationUI : MonoBehaviour
         }
         _informationTitle.text = config.InformationScreenTitle;
         _informationText.text = config.InformationScreenText;
+        _durationSlider.value = config.InformationScreenDuration;
+        _durationValue.text = config.InformationScreenDuration.ToString() + "s";
         // Toggle.isOn raises onValueChanged when the state differs, so wired handlers fire and
         // save during Start.
         _useResponsiveGazePointToggle.isOn = config.UseResponsiveGazePoint;

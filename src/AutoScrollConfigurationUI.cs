@@ -37,7 +37,7 @@ public class AutoScrollConfigurationUI : MonoBehaviour
         _circadianFilterTimeOfDaySlider.value = conf.CircadianFilterTimeOfDay;
         if (conf.UseSystemTimeOfDay)
         {
-            _circadianFilterTimeOfDaySlider.value = 0.5f;
+            _circadianFilterTimeOfDaySlider.SetValueWithoutNotify(0.5f);
             _circadianFilterTimeOfDayValue.text = "System Time";
         }
         else

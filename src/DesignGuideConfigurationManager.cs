@@ -43,6 +43,8 @@ public class DesignGuideConfigurationUI : MonoBehaviour
         }
         _informationTitle.text = config.InformationScreenTitle;
         _informationText.text = config.InformationScreenText;
+        _durationSlider.value = config.InformationScreenDuration;
+        _durationValue.text = config.InformationScreenDuration.ToString() + "s";
         _useAdvancedModeToggle.isOn = config.UseAdvancedMode;
         _useResponsiveGazePointToggle.isOn = config.UseResponsiveGazePoint;
         _showVirtualDisplayBoundsToggle.isOn = config.ShowVirtualDisplayBounds;

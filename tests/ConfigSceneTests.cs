@@ -139,6 +139,28 @@ public class ConfigSceneTests
     }
 
     [Fact]
+    public void PanelsShowTheStoredDurationAndKeepTheStoredTimeOfDay()
+    {
+        Start("{\"SceneOrder\":[\"Config Scene\"],\"AccuracyAndPrecisionConfiguration\":{\"InformationScreenDuration\":5},\"DesignGuideConfiguration\":"
+              + "{\"InformationScreenDuration\":6},\"AutoScrollConfiguration\":{\"UseCircadianFilter\":true,\"UseSystemTimeOfDay\":true,\"CircadianFilterTimeOfDay\":0.25}}");
+        foreach ((MonoBehaviour panel, float seconds) in new (MonoBehaviour, float)[] { (Harness.Find<AccuracyAndPrecisionConfigurationUI>(), 5f), (Harness.Find<DesignGuideConfigurationUI>(), 6f) })
+        {
+            Child<Slider>(panel, "_durationSlider").maxValue = 30f; // the range the scene gives the slider
+            panel.GetComponent<SceneConfigPanel>().Open();
+            Harness.Frames(1);
+            Assert.Equal(seconds, Child<Slider>(panel, "_durationSlider").value);
+            Assert.Equal(seconds + "s", Child<Text>(panel, "_durationValue").text);
+        }
+
+        // The time of day slider reports its changes to the panel, as in the scene.
+        AutoScrollConfigurationUI autoScroll = Harness.Find<AutoScrollConfigurationUI>();
+        Child<Slider>(autoScroll, "_circadianFilterTimeOfDaySlider").onValueChanged.AddListener(autoScroll.OnCircadianFilterTimeOfDaySliderChanged);
+        Harness.Input("send \"Auto Scroll Panel\" Open");
+        Assert.Equal("System Time", Child<Text>(autoScroll, "_circadianFilterTimeOfDayValue").text);
+        Assert.Equal(0.25f, Saved().AutoScrollConfiguration.CircadianFilterTimeOfDay);
+    }
+
+    [Fact]
     public void AFolderPickedInTheWindowsFormIsSavedRelativeToStreamingAssets()
     {
         Start("{\"SceneOrder\":[\"Config Scene\"]}");
