@@ -94,7 +94,7 @@ public class DoubleSliderInputTextHandler : MonoBehaviour, IPointerEnterHandler,
         {
             inputField2.text = exponentisedValueStr;
         }
-        slider1.value = Mathf.Pow(Single.Parse(exponentisedValueStr), 1f / exponent);
+        if (float.TryParse(exponentisedValueStr, out var value)) slider1.value = Mathf.Pow(value, 1f / exponent);
     }
 
     public void OnInputField2ContentEndEdit(string exponentisedValueStr)
@@ -103,7 +103,7 @@ public class DoubleSliderInputTextHandler : MonoBehaviour, IPointerEnterHandler,
         {
             inputField1.text = exponentisedValueStr;
         }
-        slider2.value = Mathf.Pow(Single.Parse(exponentisedValueStr), 1f / exponent);
+        if (float.TryParse(exponentisedValueStr, out var value)) slider2.value = Mathf.Pow(value, 1f / exponent);
     }
 
     public void OnLockClicked()

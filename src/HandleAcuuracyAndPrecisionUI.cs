@@ -123,7 +123,10 @@ public class HandleAcuuracyAndPrecisionUI : MonoBehaviour
             plates[_targetPlateNo].GetComponent<PlateHandler>().OnSliderColliderYScaleChanged(sliderGazeTargetYScale.value);
         }
 
-        plates[0].transform.position = new Vector3(PlayerPrefs.GetFloat("AccuracyAndPrecisionGridDragOffsetX"), PlayerPrefs.GetFloat("AccuracyAndPrecisionGridDragOffsetY"), plates[0].transform.position.z);
+        if (Singleton<ConfigurationManager>.Instance.LoadedConfig.AccuracyAndPrecisionConfiguration.PersistentSceneSettings && PlayerPrefs.HasKey("AccuracyAndPrecisionGridDragOffsetX"))
+        {
+            plates[0].transform.position = new Vector3(PlayerPrefs.GetFloat("AccuracyAndPrecisionGridDragOffsetX"), PlayerPrefs.GetFloat("AccuracyAndPrecisionGridDragOffsetY"), plates[0].transform.position.z);
+        }
     }
 
     void Update()

@@ -110,10 +110,13 @@ public class HandleDesignGuideUI : MonoBehaviour
 			plates[_targetPlateNo].GetComponent<PlateHandler>().OnSliderColliderYScaleChanged(sliderGazeTargetYScale.value);
 		}
 
-		plates[0].transform.position = new Vector3(
+		if (config.PersistentSceneSettings && PlayerPrefs.HasKey("DesignGuideGridDragOffsetX"))
+		{
+			plates[0].transform.position = new Vector3(
 			PlayerPrefs.GetFloat("DesignGuideGridDragOffsetX"),
 			PlayerPrefs.GetFloat("DesignGuideGridDragOffsetY"),
 			plates[0].transform.position.z);
+		}
 
 		advancedToolBarToggleGameObject.SetActive(config.UseAdvancedMode);
     }

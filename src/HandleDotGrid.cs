@@ -83,7 +83,7 @@ public class HandleDotGrid : MonoBehaviour
         // two rows and shifts down by gridWidth/4, half the dot spacing.
         if (gridSide == 4 && sceneCount <= 12)
         {
-            gridShift = gridWidth / 8;
+            gridShift = gridWidth / 6;
         }
         if (gridSide == 3 && sceneCount <= 6)
         {

@@ -71,6 +71,7 @@ public class LookAwayConfigurationUI : MonoBehaviour
     /// <param name="path">Path.</param>
     private void Setup(string path)
     {
+        userDefined = false;
         if (path != @"LookAway\DrillWatermelon.mp4")
         {
             userDefined = true;
@@ -180,7 +181,7 @@ public class LookAwayConfigurationUI : MonoBehaviour
         }
 
         var center = Singleton<ConfigurationManager>.Instance.LoadedConfig.LookAwayConfiguration.GazeColliderBounds.center;
-        var val = float.Parse(s);
+        if (!float.TryParse(s, out var val)) return;
         center.x = val;
         Singleton<ConfigurationManager>.Instance.LoadedConfig.LookAwayConfiguration.GazeColliderBounds.center = center;
         Singleton<ConfigurationManager>.Instance.Save();
@@ -198,7 +199,7 @@ public class LookAwayConfigurationUI : MonoBehaviour
         }
 
         var center = Singleton<ConfigurationManager>.Instance.LoadedConfig.LookAwayConfiguration.GazeColliderBounds.center;
-        var val = float.Parse(s);
+        if (!float.TryParse(s, out var val)) return;
         center.y = val;
         Singleton<ConfigurationManager>.Instance.LoadedConfig.LookAwayConfiguration.GazeColliderBounds.center = center;
         Singleton<ConfigurationManager>.Instance.Save();
@@ -216,7 +217,7 @@ public class LookAwayConfigurationUI : MonoBehaviour
         }
 
         var size = Singleton<ConfigurationManager>.Instance.LoadedConfig.LookAwayConfiguration.GazeColliderBounds.size;
-        var val = float.Parse(s);
+        if (!float.TryParse(s, out var val)) return;
         size.x = val;
         Singleton<ConfigurationManager>.Instance.LoadedConfig.LookAwayConfiguration.GazeColliderBounds.size = size;
         Singleton<ConfigurationManager>.Instance.Save();
@@ -234,7 +235,7 @@ public class LookAwayConfigurationUI : MonoBehaviour
         }
 
         var size = Singleton<ConfigurationManager>.Instance.LoadedConfig.LookAwayConfiguration.GazeColliderBounds.size;
-        var val = float.Parse(s);
+        if (!float.TryParse(s, out var val)) return;
         size.y = val;
         Singleton<ConfigurationManager>.Instance.LoadedConfig.LookAwayConfiguration.GazeColliderBounds.size = size;
         Singleton<ConfigurationManager>.Instance.Save();
