@@ -37,7 +37,7 @@ public class AutoScrollConfigurationUI : MonoBehaviour
         _circadianFilterTimeOfDaySlider.value = conf.CircadianFilterTimeOfDay;
         if (conf.UseSystemTimeOfDay)
         {
-            _circadianFilterTimeOfDaySlider.value = 0.5f;
+            _circadianFilterTimeOfDaySlider.SetValueWithoutNotify(0.5f);
             _circadianFilterTimeOfDayValue.text = "System Time";
         }
         else
@@ -86,6 +86,7 @@ public class AutoScrollConfigurationUI : MonoBehaviour
     /// <param name="path">The new configured path to use to select images from. Relative to StreamingAssets</param>
     public void OnImageFolderPathChanged(string path)
     {
+        path = path.Replace(Application.streamingAssetsPath.Replace('/', '\\'), Application.streamingAssetsPath);
         _errorMsg.enabled = !path.Contains(Application.streamingAssetsPath);
         if (!path.Contains(Application.streamingAssetsPath))
         {
