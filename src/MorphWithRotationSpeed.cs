@@ -11,7 +11,7 @@ public class MorphWithRotationSpeed : MonoBehaviour
     private AnimationCurve animationCurve;
 
     SkinnedMeshRenderer skinnedMeshRenderer;
-    Quaternion previousRotation = new Quaternion();
+    Quaternion previousRotation = Quaternion.identity;
     private float rotationSpeed;
 
     [SerializeField]
@@ -32,6 +32,8 @@ public class MorphWithRotationSpeed : MonoBehaviour
         float tempVal;
 
         deltaRotation.ToAngleAxis(out tempVal, out Vector3 th);
+        // q and -q are the same rotation: an angle past 180 is the short turn the other way.
+        if (tempVal > 180f) tempVal = 360f - tempVal;
 
         // This gives degrees per second: turning 10 degrees in a 1/60 s frame gives 600, which is
         // 0.3 of the default maxSpeed before the curve and the x100 weight are applied.

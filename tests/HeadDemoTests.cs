@@ -379,6 +379,22 @@ public class HeadDemoTests
     }
 
     [Fact]
+    public void AvatarFaceMorphsASmallTurnAcrossZeroAsASmallSpeed()
+    {
+        Load("Avatar");
+        Harness.Run(3f);
+        var morph = Harness.Find<MorphWithRotationSpeed>();
+        typeof(MorphWithRotationSpeed).GetField("animationCurve", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(morph, AnimationCurve.EaseInOut(0f, 0f, 1f, 1f));
+        morph.transform.localEulerAngles = new Vector3(0f, 359.5f, 0f);
+        Harness.Frames(1);
+        morph.transform.localEulerAngles = new Vector3(0f, 0.5f, 0f);
+        Harness.Frames(1);
+        // One degree in a frame is 60 degrees a second, 0.03 of maxSpeed.
+        Assert.InRange(morph.GetComponent<SkinnedMeshRenderer>().GetBlendShapeWeight(0), 0f, 1f);
+    }
+
+    [Fact]
     public void TheDesignModelTurnsWithTheHead()
     {
         Load("Computer Aided Design");
