@@ -171,7 +171,7 @@ public class SimpleTGIExtendedView : MonoBehaviour
 
         transform.localPosition = new Vector3(localTransform.Position.X / 1000 * _HeadPositionSensitivity, localTransform.Position.Y / 1000 * _HeadPositionSensitivity, tempPosZ); 
 
-        if (isCamera)
+        if (isCamera && _usedCamera != null)
         {
             
             float zMovement = tempPosZ - tempZ;

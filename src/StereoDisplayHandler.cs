@@ -58,7 +58,7 @@ public class StereoDisplayHandler : MonoBehaviour
     void Update()
     {
         // Switch models if requested
-        if (Input.GetKeyDown(KeyCode.Space))
+        if (_config != null && Input.GetKeyDown(KeyCode.Space))
         {
             _config.ShowModel1 = !_config.ShowModel1;
             _config.ShowModel2 = !_config.ShowModel2;
