@@ -9,7 +9,7 @@ public class OneEuroFilter
     private Vector3 xPrev;
     private Vector3 dxPrev;
     private bool initialized;
-    private float lastTimestamp;
+    private double lastTimestamp;
 
     public OneEuroFilter(float freq = 60.0f, float minCutoff = 1f, float beta = 0f, float dCutoff = 1f)
     {
@@ -36,7 +36,7 @@ public class OneEuroFilter
         return (alpha * value + (1f - alpha) * prev);
     }
 
-    public Vector3 Step(Vector3 value, float timestamp)
+    public Vector3 Step(Vector3 value, double timestamp)
     {
         if (!initialized)
         {
@@ -47,7 +47,7 @@ public class OneEuroFilter
             return value;
         }
 
-        float elapsed = timestamp - lastTimestamp;
+        float elapsed = (float)(timestamp - lastTimestamp);
         if (elapsed <= 0) return xPrev;
 
         float alphaD = Alpha(DCutOff);

@@ -35,7 +35,7 @@ public class SignalsSceneHandler : MonoBehaviour
     public float gazePointTransformDistance = 10.0f;
     public float rotationSmoothing = 0.1f;
 
-    private float lastTime;
+    private double lastTime;
     StreamEngineDevice _device;
 
     private Vector3 headRot;
@@ -167,7 +167,7 @@ public class SignalsSceneHandler : MonoBehaviour
         // Dividing by 1,000,000 turns a microsecond timestamp into seconds. A point is charted
         // only when more than 1/30 s has passed since the last one: after a point at 0.000 s, a
         // sample at 0.030 s is skipped and one at 0.040 s is charted.
-        float time = gOrigin.Timestamp / 1000000.0f;
+        double time = gOrigin.Timestamp / 1000000.0;
 
         if (lastTime + 0.033333335f < time) {
             lastTime = time;

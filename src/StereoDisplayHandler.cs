@@ -111,7 +111,7 @@ public class StereoDisplayHandler : MonoBehaviour
 
         if (useOneEuroFilter)
         {
-            newHeadPos = headPosFilter.Step(newHeadPos, tobiiHeadPose.Timestamp / 1e6f);
+            newHeadPos = headPosFilter.Step(newHeadPos, tobiiHeadPose.Timestamp / 1e6);
         }
 
         smoothedHeadPos = Vector3.SmoothDamp(

@@ -330,6 +330,34 @@ public class HeadDemoTests
     }
 
     [Fact]
+    public void StereoDisplaysOneEuroFilterTakesTheTimeStepOfALongRunningTrackerClock()
+    {
+        Load("Stereo Display");
+        var stereo = Harness.Find<StereoDisplayHandler>();
+        stereo.useOneEuroFilter = true;
+        Harness.Input("away");
+        // Two samples 1/60 s apart from a tracker clock at 10^12 microseconds (11.6 days).
+        foreach (var (x, t) in new[] { (0f, 1_000_000_000_000L), (-100f, 1_000_000_016_667L) })
+        {
+            stereo.OnHeadPoseEvent(new Tobii_HeadPose { IsValid = true, Position = new Vector3(x, 0f, 600f), Timestamp = t });
+            Harness.Run(1f);
+        }
+        Assert.InRange(Named("cameraL").position.x + 0.0325f, -0.05f, -0.02f);
+    }
+
+    [Fact]
+    public void SignalsChartsEachGazeOriginSampleOfALongRunningTrackerClock()
+    {
+        Load("Signals");
+        var signals = Harness.Find<SignalsSceneHandler>();
+        var chart = Named("graphChart1").GetComponent<ChartAndGraph.GraphChart>();
+        int before = chart.DataSource.GetPointCount("Yaw");
+        for (long k = 0; k < 5; k++)
+            signals.OnGazeOriginEvent(new Tobii_GazeOrigin { Timestamp = 1_000_000_000_000L + k * 40_000, LeftValid = true, RightValid = true });
+        Assert.Equal(before + 5, chart.DataSource.GetPointCount("Yaw"));
+    }
+
+    [Fact]
     public void BeforeTheTrackerConnectsTheCoffeeMachineViewAndTheStereoDisplaysSpaceThrowNothing()
     {
         var thrown = new System.Collections.Generic.List<string>();
