@@ -105,8 +105,8 @@ public class HeadHandler : MonoBehaviour
 		newHead.localPosition = xyzPos;
 
 		//move dummy along xy given tobii data
-		XyzPosition.localPosition = new Vector3(xyzPos.x * XyFactor.x + rotationOffset.x * rotationalOffsetFactor,
-			xyzPos.y * XyFactor.y + (deviceName == "NEXUS" ? headYOffsetNexus : headYOffset) + rotationOffset.y * rotationalOffsetFactor,
-			xyzPos.z + rotationOffset.z * rotationalOffsetFactor);
+		XyzPosition.localPosition = new Vector3(xyzPos.x * XyFactor.x,
+			xyzPos.y * XyFactor.y + (deviceName == "NEXUS" ? headYOffsetNexus : headYOffset),
+			xyzPos.z);
 	}
 }

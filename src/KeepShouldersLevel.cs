@@ -26,8 +26,6 @@ public class KeepShouldersLevel : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        transform.eulerAngles = new Vector3(saveShoulderRotation.x, saveShoulderRotation.y, saveShoulderRotation.z);
-
         Quaternion parentParentHeadRotation = parentParentHeadTransform.rotation;
         // If the head has turned 40 degrees from its start orientation, the slerp at 0.5 yields 20
         // degrees, which is applied on top of the neck's saved start rotation.
@@ -35,6 +33,7 @@ public class KeepShouldersLevel : MonoBehaviour
         Quaternion partialRotation = Quaternion.Slerp(Quaternion.identity, relativeRotation, 0.5f);
         Quaternion newRotation = Quaternion.Euler(saveNeckRotation) * partialRotation;
         parentNeckTransform.rotation = newRotation;
+        transform.eulerAngles = new Vector3(saveShoulderRotation.x, saveShoulderRotation.y, saveShoulderRotation.z);
 
     }
 }

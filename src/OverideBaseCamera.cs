@@ -54,8 +54,8 @@ public class OverideBaseCamera : MonoBehaviour
             }
             if (_overlayCams.Length > 0)
             {
-                _overlayCams[0].GetComponent<AudioListener>().enabled = _saveMainAudioListenerState;
-                UnityEngine.Camera.main.GetComponent<AudioListener>().enabled = _saveOverlayAudioListenerState;
+                _overlayCams[0].GetComponent<AudioListener>().enabled = _saveOverlayAudioListenerState;
+                UnityEngine.Camera.main.GetComponent<AudioListener>().enabled = _saveMainAudioListenerState;
             }
         }
     }
