@@ -7,6 +7,8 @@ public class GameTitle : MonoBehaviour
 {
     void destroyMe()
     {
+        // GameTitleHandler gave this quad its own copies of the materials; they go with it.
+        foreach (Material m in GetComponent<Renderer>().materials) Destroy(m);
         Destroy(this.transform.parent.gameObject);
     }
 }

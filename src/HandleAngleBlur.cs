@@ -17,7 +17,7 @@ public class HandleAngleBlur : MonoBehaviour
 
     void Start ()
     {
-        mat = Instantiate (viewRenderer.material);
+        mat = viewRenderer.material;
         viewRenderer.material = mat;
 
         streamEngineDevice = StreamEngineDevice.Instance;
@@ -64,6 +64,7 @@ public class HandleAngleBlur : MonoBehaviour
 
     void OnDestroy ()
     {
+        Destroy (mat);
     }
 
     public static float RemapClamped (float aValue, float aIn1, float aIn2, float aOut1, float aOut2)

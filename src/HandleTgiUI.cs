@@ -60,10 +60,10 @@ public class HandleTgiUI : MonoBehaviour
 
     public void OnEyeHeadRatioInputFieldChanged(string val)
     {
-        if (inputFieldEyeHeadRatio.isFocused)
+        if (inputFieldEyeHeadRatio.isFocused && float.TryParse(val, out var v))
         {
-            sliderEyeHeadRatio.value = float.Parse(val);
-            simpleTGIExtendedView._EyeHeadTrackingRatio = float.Parse(val);
+            sliderEyeHeadRatio.value = v;
+            simpleTGIExtendedView._EyeHeadTrackingRatio = v;
             simpleTGIExtendedView.UpdateSettings();
         }
     }
@@ -80,10 +80,10 @@ public class HandleTgiUI : MonoBehaviour
 
     public void OnCameraBoostFactorInputFieldChanged(string val)
     {
-        if (inputFieldCameraBoostFactor.isFocused)
+        if (inputFieldCameraBoostFactor.isFocused && float.TryParse(val, out var v))
         {
-            sliderCameraBoostFactor.value = float.Parse(val);
-            simpleTGIExtendedView._CameraBoostFactor = float.Parse(val);
+            sliderCameraBoostFactor.value = v;
+            simpleTGIExtendedView._CameraBoostFactor = v;
             simpleTGIExtendedView.UpdateSettings();
         }
     }
@@ -100,10 +100,10 @@ public class HandleTgiUI : MonoBehaviour
 
     public void OnCCameraBoostGazeDeadZoneInputFieldChanged(string val)
     {
-        if (inputFieldCameraBoostGazeDeadZone.isFocused)
+        if (inputFieldCameraBoostGazeDeadZone.isFocused && float.TryParse(val, out var v))
         {
-            sliderCameraBoostGazeDeadZone.value = float.Parse(val);
-            simpleTGIExtendedView._CameraBoostGazeDeadZone = float.Parse(val);
+            sliderCameraBoostGazeDeadZone.value = v;
+            simpleTGIExtendedView._CameraBoostGazeDeadZone = v;
             simpleTGIExtendedView.UpdateSettings();
         }
     }
@@ -119,10 +119,10 @@ public class HandleTgiUI : MonoBehaviour
     }
     public void OnGazeResponsivenessInputFieldChanged(string val)
     {
-        if (inputFieldGazeResponsiveness.isFocused)
+        if (inputFieldGazeResponsiveness.isFocused && float.TryParse(val, out var v))
         {
-            sliderGazeResponsiveness.value = float.Parse(val);
-            simpleTGIExtendedView._GazeResponsiveness = float.Parse(val);
+            sliderGazeResponsiveness.value = v;
+            simpleTGIExtendedView._GazeResponsiveness = v;
             simpleTGIExtendedView.UpdateSettings();
         }
     }
@@ -139,10 +139,10 @@ public class HandleTgiUI : MonoBehaviour
 
     public void OnHeadSensitivityYawInputFieldChanged(string val)
     {
-        if (inputFieldHeadSensitivityYaw.isFocused)
+        if (inputFieldHeadSensitivityYaw.isFocused && float.TryParse(val, out var v))
         {
-            sliderHeadSensitivityYaw.value = float.Parse(val);
-            simpleTGIExtendedView._HeadSensitivityYaw = float.Parse(val);
+            sliderHeadSensitivityYaw.value = v;
+            simpleTGIExtendedView._HeadSensitivityYaw = v;
             simpleTGIExtendedView.UpdateSettings();
         }
     }
@@ -159,10 +159,10 @@ public class HandleTgiUI : MonoBehaviour
 
     public void OnHeadSensitivityPitchInputFieldChanged(string val)
     {
-        if (inputFieldHeadSensitivityPitch.isFocused)
+        if (inputFieldHeadSensitivityPitch.isFocused && float.TryParse(val, out var v))
         {
-            sliderHeadSensitivityPitch.value = float.Parse(val);
-            simpleTGIExtendedView._HeadSensitivityPitch = float.Parse(val);
+            sliderHeadSensitivityPitch.value = v;
+            simpleTGIExtendedView._HeadSensitivityPitch = v;
             simpleTGIExtendedView.UpdateSettings();
         }
     }
@@ -179,10 +179,10 @@ public class HandleTgiUI : MonoBehaviour
 
     public void OnHeadSensitivityRollInputFieldChanged(string val)
     {
-        if (inputFieldHeadSensitivityRoll.isFocused)
+        if (inputFieldHeadSensitivityRoll.isFocused && float.TryParse(val, out var v))
         {
-            sliderHeadSensitivityRoll.value = float.Parse(val);
-            simpleTGIExtendedView._HeadSensitivityRoll = float.Parse(val);
+            sliderHeadSensitivityRoll.value = v;
+            simpleTGIExtendedView._HeadSensitivityRoll = v;
             simpleTGIExtendedView.UpdateSettings();
         }
     }
@@ -199,10 +199,10 @@ public class HandleTgiUI : MonoBehaviour
 
     public void OnHeadPositionSensitivityInputFieldChanged(string val)
     {
-        if (inputFieldHeadPositionSensitivity.isFocused)
+        if (inputFieldHeadPositionSensitivity.isFocused && float.TryParse(val, out var v))
         {
-            sliderHeadPositionSensitivity.value = float.Parse(val);
-            simpleTGIExtendedView._HeadSensitivityPos = float.Parse(val);
+            sliderHeadPositionSensitivity.value = v;
+            simpleTGIExtendedView._HeadSensitivityPos = v;
             simpleTGIExtendedView.UpdateSettings();
         }
     }
