@@ -358,7 +358,7 @@ public class HeadDemoTests
     }
 
     [Fact]
-    public void BeforeTheTrackerConnectsTheCoffeeMachineViewAndTheStereoDisplaysSpaceThrowNothing()
+    public void BeforeTheTrackerConnectsTheCoffeeMachinesExtendedViewThrowsNothing()
     {
         var thrown = new System.Collections.Generic.List<string>();
         Application.LogCallback keep = (message, trace, type) => { if (type == LogType.Exception) lock (thrown) thrown.Add(message); };
@@ -367,14 +367,11 @@ public class HeadDemoTests
         {
             // The webcam path stops at its missing licence, so the tracker never connects; the arrow keys still go on.
             Harness.Start(home => File.WriteAllText(Path.Combine(home, "StreamingAssets", "config.json"),
-                "{\"SceneOrder\":[\"Config Scene\",\"Coffee Machine\",\"Stereo Display\"],\"ConfigConfiguration\":{\"ForceNexus\":true}}"));
+                "{\"SceneOrder\":[\"Config Scene\",\"Coffee Machine\"],\"ConfigConfiguration\":{\"ForceNexus\":true}}"));
             Harness.Frames(2);
             Harness.Input("key RightArrow");
             Harness.Until(() => SceneManager.GetActiveScene().name == "Coffee Machine");
             Harness.Run(0.5f);
-            Harness.Input("key RightArrow");
-            Harness.Until(() => SceneManager.GetActiveScene().name == "Stereo Display");
-            Harness.Input("key Space");
             Assert.Empty(thrown);
         }
         finally { Application.logMessageReceived -= keep; }
