@@ -58,7 +58,7 @@ public class StereoDisplayHandler : MonoBehaviour
     void Update()
     {
         // Switch models if requested
-        if (Input.GetKeyDown(KeyCode.Space))
+        if (_config != null && Input.GetKeyDown(KeyCode.Space))
         {
             _config.ShowModel1 = !_config.ShowModel1;
             _config.ShowModel2 = !_config.ShowModel2;
@@ -111,7 +111,7 @@ public class StereoDisplayHandler : MonoBehaviour
 
         if (useOneEuroFilter)
         {
-            newHeadPos = headPosFilter.Step(newHeadPos, tobiiHeadPose.Timestamp / 1e6f);
+            newHeadPos = headPosFilter.Step(newHeadPos, tobiiHeadPose.Timestamp / 1e6);
         }
 
         smoothedHeadPos = Vector3.SmoothDamp(

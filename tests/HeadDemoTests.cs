@@ -330,6 +330,54 @@ public class HeadDemoTests
     }
 
     [Fact]
+    public void StereoDisplaysOneEuroFilterTakesTheTimeStepOfALongRunningTrackerClock()
+    {
+        Load("Stereo Display");
+        var stereo = Harness.Find<StereoDisplayHandler>();
+        stereo.useOneEuroFilter = true;
+        Harness.Input("away");
+        // Two samples 1/60 s apart from a tracker clock at 10^12 microseconds (11.6 days).
+        foreach (var (x, t) in new[] { (0f, 1_000_000_000_000L), (-100f, 1_000_000_016_667L) })
+        {
+            stereo.OnHeadPoseEvent(new Tobii_HeadPose { IsValid = true, Position = new Vector3(x, 0f, 600f), Timestamp = t });
+            Harness.Run(1f);
+        }
+        Assert.InRange(Named("cameraL").position.x + 0.0325f, -0.05f, -0.02f);
+    }
+
+    [Fact]
+    public void SignalsChartsEachGazeOriginSampleOfALongRunningTrackerClock()
+    {
+        Load("Signals");
+        var signals = Harness.Find<SignalsSceneHandler>();
+        var chart = Named("graphChart1").GetComponent<ChartAndGraph.GraphChart>();
+        int before = chart.DataSource.GetPointCount("Yaw");
+        for (long k = 0; k < 5; k++)
+            signals.OnGazeOriginEvent(new Tobii_GazeOrigin { Timestamp = 1_000_000_000_000L + k * 40_000, LeftValid = true, RightValid = true });
+        Assert.Equal(before + 5, chart.DataSource.GetPointCount("Yaw"));
+    }
+
+    [Fact]
+    public void BeforeTheTrackerConnectsTheCoffeeMachinesExtendedViewThrowsNothing()
+    {
+        var thrown = new System.Collections.Generic.List<string>();
+        Application.LogCallback keep = (message, trace, type) => { if (type == LogType.Exception) lock (thrown) thrown.Add(message); };
+        Application.logMessageReceived += keep;
+        try
+        {
+            // The webcam path stops at its missing licence, so the tracker never connects; the arrow keys still go on.
+            Harness.Start(home => File.WriteAllText(Path.Combine(home, "StreamingAssets", "config.json"),
+                "{\"SceneOrder\":[\"Config Scene\",\"Coffee Machine\"],\"ConfigConfiguration\":{\"ForceNexus\":true}}"));
+            Harness.Frames(2);
+            Harness.Input("key RightArrow");
+            Harness.Until(() => SceneManager.GetActiveScene().name == "Coffee Machine");
+            Harness.Run(0.5f);
+            Assert.Empty(thrown);
+        }
+        finally { Application.logMessageReceived -= keep; }
+    }
+
+    [Fact]
     public void SignalsShowsHeadEyesAndGazeWithChartsThatCtrlAToggles()
     {
         Load("Signals", ",\"SignalsConfiguration\":{\"ShowGazePoint\":true}");
@@ -376,6 +424,22 @@ public class HeadDemoTests
         Assert.Equal(0.5f * Mathf.Rad2Deg / 2f, Mathf.DeltaAngle(0f, Named("Neck").eulerAngles.z), 0);
         Assert.Equal(0f, Mathf.DeltaAngle(0f, Named("Shoulders").eulerAngles.z), 1);
         Assert.Equal(-0.5f * Mathf.Rad2Deg / 1.5f, Mathf.DeltaAngle(0f, Named("HeadBone").localEulerAngles.y), 0);
+    }
+
+    [Fact]
+    public void AvatarFaceMorphsASmallTurnAcrossZeroAsASmallSpeed()
+    {
+        Load("Avatar");
+        Harness.Run(3f);
+        var morph = Harness.Find<MorphWithRotationSpeed>();
+        typeof(MorphWithRotationSpeed).GetField("animationCurve", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(morph, AnimationCurve.EaseInOut(0f, 0f, 1f, 1f));
+        morph.transform.localEulerAngles = new Vector3(0f, 359.5f, 0f);
+        Harness.Frames(1);
+        morph.transform.localEulerAngles = new Vector3(0f, 0.5f, 0f);
+        Harness.Frames(1);
+        // One degree in a frame is 60 degrees a second, 0.03 of maxSpeed.
+        Assert.InRange(morph.GetComponent<SkinnedMeshRenderer>().GetBlendShapeWeight(0), 0f, 1f);
     }
 
     [Fact]
