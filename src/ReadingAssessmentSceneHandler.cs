@@ -43,7 +43,7 @@ public class ReadingAssessmentSceneHandler : MonoBehaviour
         int i = 0;
         while(i < mp4Files.Count())
         {
-            if(mp4Files.ElementAt(i).Contains("GazePlot")) {
+            if(mp4Files.ElementAt(i).Contains("GazePlot") && i + 1 < mp4Files.Count()) {
                 SpriteList temp = new SpriteList();
                 // The proficient lists are left empty, so the carousel turns off the slider for
                 // these pages. The sprite lists stay null, so each page plays as video.
@@ -59,9 +59,11 @@ public class ReadingAssessmentSceneHandler : MonoBehaviour
             i++;
         }
         // Wrap padding: real pages A, B, C become C, A, B, C, A, so the first and last entries
-        // mirror the opposite real page.
-        pages.Insert(0, pages[pages.Count - 1]);
-        pages.Add(pages[1]);
+        // mirror the opposite real page. Without pages the carousel stays empty.
+        if (pages.Count > 0) {
+            pages.Insert(0, pages[pages.Count - 1]);
+            pages.Add(pages[1]);
+        }
 
         horizontalCarouselHandler.pages = pages;
         horizontalCarouselHandler.init();

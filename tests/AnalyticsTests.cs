@@ -128,7 +128,7 @@ public class AnalyticsTests
     }
 
     [Fact]
-    public void ReadingAssessmentWithoutVideosStopsInStartAndBuildsNoPages()
+    public void ReadingAssessmentWithoutVideosBuildsNoPagesWithoutAnError()
     {
         string error = null;
         Application.LogCallback log = (message, trace, type) => error ??= type == LogType.Exception ? message : null;
@@ -137,8 +137,18 @@ public class AnalyticsTests
         Harness.Run(0.5f);
         Application.logMessageReceived -= log;
 
-        Assert.Contains("ArgumentOutOfRangeException", error);
+        Assert.Null(error);
         Assert.Equal(0, GameObject.Find("contentRect").transform.childCount);
+    }
+
+    [Fact]
+    public void ReadingAssessmentLeavesOutAGazePlotWithoutItsHeatMapAtTheEnd()
+    {
+        StartScene("Reading Assessment", "Page1 GazePlot.mp4", "Page1 HeatMap.mp4", "Page2 GazePlot.mp4");
+        HorizontalCarouselHandler carousel = Harness.Find<HorizontalCarouselHandler>();
+
+        Assert.Equal(new[] { "Page1", "Page1", "Page1" }, carousel.pages.Select(p => Path.GetFileName(p.gazePlotVideoClipPath).Split(' ')[0]));
+        Assert.Equal(3, GameObject.Find("contentRect").transform.childCount);
     }
 
     [Fact]
