@@ -47,11 +47,11 @@ public class PageFlipHandler : MonoBehaviour
         }
         
         if(targetFrame >= iFrameNo) {
-            iFrameNo += frameSync;
+            iFrameNo = Mathf.Min(iFrameNo + frameSync, targetFrame);
             if(iFrameNo >= targetFrame)
                 framerate = 0;
         } else {
-            iFrameNo -= frameSync;
+            iFrameNo = Mathf.Max(iFrameNo - frameSync, targetFrame);
             if(iFrameNo < targetFrame)
                 framerate = 0;
         }

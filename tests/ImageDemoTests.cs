@@ -231,6 +231,21 @@ public class ImageDemoTests
     }
 
     [Fact]
+    public void PageFlipThroughSlowFramesStopsOnTheLastAndTheFirstPage()
+    {
+        StartIn("Page Flip");
+        PageFlipHandler book = Harness.Find<PageFlipHandler>();
+
+        // Frames of 7/60 s step the sequence 7 pictures at a time, past 180 and below 0.
+        for (int i = 0; i < 4; i++) book.TurnPage(true);
+        for (int i = 0; i < 30; i++) EngineLoop.RunFrame(7f / 60f);
+        Assert.Same(book.imageSequence[180], book.GetComponent<Image>().sprite);
+        for (int i = 0; i < 4; i++) book.TurnPage(false);
+        for (int i = 0; i < 30; i++) EngineLoop.RunFrame(7f / 60f);
+        Assert.Same(book.imageSequence[0], book.GetComponent<Image>().sprite);
+    }
+
+    [Fact]
     public void LookAwayPlaysTheVideoWhileTheGazeIsInItsTriggerZone()
     {
         StartIn("Look Away", ",\"LookAwayConfiguration\":{\"VideoPath\":\"LookAway/clip.mp4\",\"GazeColliderBounds\":"
