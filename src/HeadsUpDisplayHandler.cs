@@ -46,6 +46,7 @@ public class HeadsUpDisplayHandler : MonoBehaviour, IGazeFocusable
         float targetGlow = _isGazedAtAll ? glowFactor : 1.0f;
         currentGlowFactor = Mathf.SmoothDamp(currentGlowFactor, targetGlow, ref refGlow, smoothing);
         material.color = new Color(_saveColor.r * currentGlowFactor, _saveColor.g * currentGlowFactor, _saveColor.b * currentGlowFactor, _saveColor.a);
+        if (dashBoardOutline.material != material) Destroy(dashBoardOutline.material);
         dashBoardOutline.material = new Material(material);
 
         if (_isGazedAtAll)

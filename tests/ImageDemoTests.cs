@@ -106,6 +106,19 @@ public class ImageDemoTests
     }
 
     [Fact]
+    public void TheHeadUpDisplaysOutlineKeepsOneMaterialCopy()
+    {
+        StartIn("Video Thumbnails", ",\"VideoThumbnailsConfiguration\":{\"ImageFolderPath\":\"Videos\"}",
+            assets => Directory.CreateDirectory(Path.Combine(assets, "Videos")));
+        Image outline = Named<Image>("dashBoardOutline");
+        Harness.Frames(1);
+        Material before = outline.material;
+        Harness.Frames(2);
+        Assert.True(before == null);
+        Assert.True(outline.material != null);
+    }
+
+    [Fact]
     public void SidePanelOpensOnDwellAndItsLightingButtonSetsTheLight()
     {
         StartIn("Video Thumbnails", ",\"VideoThumbnailsConfiguration\":{\"ImageFolderPath\":\"Videos\"}",
