@@ -378,8 +378,9 @@ public class ArtificialIntelligenceHandler : MonoBehaviour
             contextNo = lastAzureRegionButtonIndexLookedAt;
         
         // E.g. a gaze on region 2 followed by "what is it" sends the quoted text of caption 2,
-        // then ". what is it".
-        sentenceToSend = latestAnalysis.denseCaptionsResult.values[contextNo].text;
+        // then ". what is it"; a picture without captions sends an empty quote.
+        if (contextNo < latestAnalysis.denseCaptionsResult.values.Count)
+            sentenceToSend = latestAnalysis.denseCaptionsResult.values[contextNo].text;
         
         // Highlights the overlay whose stored index matches; the highlights are cleared when
         // playback stops.

@@ -135,10 +135,12 @@ public class ImageAnalyser : MonoBehaviour
                 Singleton<GeneralErrorHandler>.Instance.Error(   "Azure Cognitive Services. UploadImageForAnalysis: Image analysis request failed. Error: " + request.error, 
                     response == "" ? "Check internet connection. Or URL: " + cognitiveServicesEndpoint : response);
                 
-                imageAnalysis = JsonUtility.FromJson<ImageAnalysis>(response); //parse the response from json to the ImageAnalysis class
+                // The error body is no analysis: the picture gets a result without captions.
+                imageAnalysis = new ImageAnalysis { denseCaptionsResult = new DenseCaptionsResult { values = new List<Value>() } };
             }
+            request.Dispose();
             
-            // Raised in both branches, so listeners get the last parsed result either way.
+            // Raised in both branches, so listeners get this picture's result either way.
             analysisComplete.Invoke(imageAnalysis); //call the analysisComplete event with the image analysis result
         };
     }

@@ -83,6 +83,26 @@ public class VoiceTests
     }
 
     [Fact]
+    public void AnUnreachableVisionServiceShowsItsError_ThePictureListensWithoutRegions_TheQuestionIsSentWithoutACaption()
+    {
+        Start("Artificial Intelligence", keys: false);
+        ArtificialIntelligenceHandler handler = Harness.Find<ArtificialIntelligenceHandler>();
+        // The endpoint's host as shipped, not this machine: the request fails with an empty body.
+        handler.imageAnalyser.cognitiveServicesEndpoint = "https://vision-resource.example/computervision/imageanalysis:analyze?features=denseCaptions";
+        foreach (string field in new[] { "azureComputerVisionKeyInputField", "azureSpeechKeyInputField", "chatGPTKeyInputField" })
+            Harness.Input("send " + field + " SetTextWithoutNotify key");
+        Harness.Input("send ArtificialIntelligenceHandler OnKeysCloseButtonPressed");
+        WaitUntilListening();
+        Assert.StartsWith("Check internet connection.", ErrorResolution);
+        Assert.True(handler.nextImageButton.enabled);
+        Assert.Empty(Object.FindObjectsOfType<AzureGazeButton>());
+
+        Harness.Input("say what is this");
+        Harness.Frames(1);
+        Assert.Equal("Text sent to ChatGPT:\n\"\". what is this", Sent);
+    }
+
+    [Fact]
     public void KeysEnteredWithoutTheChatKeyLetThePictureBeAnalysed_TheChatErrorShowsTheGeneralErrorPopup()
     {
         Start("Artificial Intelligence", keys: false);
