@@ -85,6 +85,8 @@ public class MagnifyingGlassFast : MonoBehaviour
         // To do the correct magnification to ensure the object we have to scale by cm
         float sphereWidthInCM = ((sphereWidthInPx / UnityEngine.Screen.width) * displayWidthInCentimeters);
 
+        // The configured size, whether or not the scene handler has set it yet.
+        magnifyingGlassSizeInCM = ConfigurationManager.Instance.LoadedConfig.MagnifyingGlassConfiguration.MagnifyingGlassSize;
         transform.localScale = (transform.localScale / sphereWidthInCM) * magnifyingGlassSizeInCM;
 
 

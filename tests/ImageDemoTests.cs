@@ -299,6 +299,24 @@ public class ImageDemoTests
     }
 
     [Fact]
+    public void TheMagnifyingGlassStartedBeforeItsSceneHandlerTakesTheConfiguredSize()
+    {
+        // The scene handler is held back a frame, so the glass starts first (Unity does not order their Starts).
+        UnityEngine.Events.UnityAction<Scene, LoadSceneMode> hold = (scene, mode) =>
+        {
+            if (scene.name == "Magnifying Glass") Harness.Find<MagnifyingGlassSceneHandler>().enabled = false;
+        };
+        SceneManager.sceneLoaded += hold;
+        try { StartIn("Magnifying Glass", ",\"MagnifyingGlassConfiguration\":{\"ImageFolderPath\":\"Pictures\",\"MagnifyingGlassSize\":7}", assets => Pictures(assets, 1)); }
+        finally { SceneManager.sceneLoaded -= hold; }
+        Harness.Frames(1);
+        Harness.Find<MagnifyingGlassSceneHandler>().enabled = true;
+        Harness.Frames(2);
+        // Half the scale of the default 14 cm.
+        Assert.Equal(0.0672f, Harness.Find<MagnifyingGlassFast>().transform.localScale.x, 4);
+    }
+
+    [Fact]
     public void OphthalmologyShowsItsRingsOneAtATimeWhileTheFixationHolds()
     {
         StartIn("Ophthalmology", ",\"OphthalmologyConfiguration\":{\"FixationTime\":1,\"Sensitivity\":100}");
