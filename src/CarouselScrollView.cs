@@ -21,6 +21,7 @@ public class CarouselScrollView : FancyScrollView<ScrollCell, CarouselScrollCont
 
     public void ScrollToNext(bool loop = true)
     {
+        if (cellData.Count == 0) return;
         int selectedIndex = Context.SelectedIndex + 1;
         if (loop)
         {

@@ -50,4 +50,10 @@ public class EyeOpenessImageSequenceHandler : MonoBehaviour
             targetEyeOpenness = 1f - (eyeOpenness.right_eye_openness / 13f);
         }      
     }
+
+    private void OnDestroy()
+    {
+        if (streamEngineDevice != null)
+            streamEngineDevice.OnTobiiEyeOpenness.RemoveListener(OnEyeOpenness);
+    }
 }

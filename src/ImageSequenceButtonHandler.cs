@@ -165,8 +165,6 @@ public class ImageSequenceButtonHandler : MonoBehaviour, IGazeFocusable
                     dwellImage.gameObject.SetActive(false);
                     if (voiceClickedTimer > 0)
                     {
-                        voiceClickedTimer -= Time.deltaTime;
-
                         bDwellOn = true;
 
                     }

@@ -128,6 +128,12 @@ public class MagnifyingGlassFast : MonoBehaviour
         return (float)Screen.width * additionalScaleFactor;
     }
 
+    void OnDestroy()
+    {
+        if (_device != null)
+            _device.OnTobiiGazePoint.RemoveListener(OnGazeData);
+    }
+
     void Update()
     {
         if (Input.GetKeyDown(KeyCode.O))

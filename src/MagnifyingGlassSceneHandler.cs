@@ -89,18 +89,18 @@ public class MagnifyingGlassSceneHandler : MonoBehaviour
 
     public void OnBetaInputFieldChanged(string str)
     {
-        magnifyingGlassFast.beta = float.Parse(str);
+        if (float.TryParse(str, out var v)) magnifyingGlassFast.beta = v;
     }
     public void OnMinCutOffInputFieldChanged(string str)
     {
-        magnifyingGlassFast.minCutoff = float.Parse(str);
+        if (float.TryParse(str, out var v)) magnifyingGlassFast.minCutoff = v;
     }
     public void OnDCutOffInputFieldChanged(string str)
     {
-        magnifyingGlassFast.derivateCutoff = float.Parse(str);
+        if (float.TryParse(str, out var v)) magnifyingGlassFast.derivateCutoff = v;
     }
     public void OnAccelerationInputFieldChanged(string str)
     {
-        magnifyingGlassFast._delta = float.Parse(str);
+        if (float.TryParse(str, out var v)) magnifyingGlassFast._delta = v;
     }
 }

@@ -88,6 +88,7 @@ public class TextToSpeech : MonoBehaviour
                         var endTime = System.DateTime.Now;
                         var latency = endTime.Subtract(startTime).TotalMilliseconds;
                         newMessage = string.Format("Speech synthesis succeeded!\nLatency: {0} ms.", latency);
+                        lock (threadLocker) message = newMessage;
                         isFirstAudioChunk = false;
                     }
 
@@ -150,6 +151,8 @@ public class TextToSpeech : MonoBehaviour
 
     public void RegisterVoice(string strVoice)
     {
+        if (synthesizer != null)
+            synthesizer.Dispose();
         speechConfig = SpeechConfig.FromSubscription(SubscriptionKey, Region);
         speechConfig.SpeechSynthesisVoiceName = strVoice;
         speechConfig.SetSpeechSynthesisOutputFormat(SpeechSynthesisOutputFormat.Raw24Khz16BitMonoPcm);

@@ -35,6 +35,7 @@ public class OnlyOneEdgeModifier : ProceduralImageModifier
         set
         {
             side = value;
+            _Graphic.SetVerticesDirty();
         }
     }
 
