@@ -106,6 +106,19 @@ public class ImageDemoTests
     }
 
     [Fact]
+    public void TheHeadUpDisplaysOutlineKeepsOneMaterialCopy()
+    {
+        StartIn("Video Thumbnails", ",\"VideoThumbnailsConfiguration\":{\"ImageFolderPath\":\"Videos\"}",
+            assets => Directory.CreateDirectory(Path.Combine(assets, "Videos")));
+        Image outline = Named<Image>("dashBoardOutline");
+        Harness.Frames(1);
+        Material before = outline.material;
+        Harness.Frames(2);
+        Assert.True(before == null);
+        Assert.True(outline.material != null);
+    }
+
+    [Fact]
     public void SidePanelOpensOnDwellAndItsLightingButtonSetsTheLight()
     {
         StartIn("Video Thumbnails", ",\"VideoThumbnailsConfiguration\":{\"ImageFolderPath\":\"Videos\"}",
@@ -231,6 +244,21 @@ public class ImageDemoTests
     }
 
     [Fact]
+    public void PageFlipThroughSlowFramesStopsOnTheLastAndTheFirstPage()
+    {
+        StartIn("Page Flip");
+        PageFlipHandler book = Harness.Find<PageFlipHandler>();
+
+        // Frames of 7/60 s step the sequence 7 pictures at a time, past 180 and below 0.
+        for (int i = 0; i < 4; i++) book.TurnPage(true);
+        for (int i = 0; i < 30; i++) EngineLoop.RunFrame(7f / 60f);
+        Assert.Same(book.imageSequence[180], book.GetComponent<Image>().sprite);
+        for (int i = 0; i < 4; i++) book.TurnPage(false);
+        for (int i = 0; i < 30; i++) EngineLoop.RunFrame(7f / 60f);
+        Assert.Same(book.imageSequence[0], book.GetComponent<Image>().sprite);
+    }
+
+    [Fact]
     public void LookAwayPlaysTheVideoWhileTheGazeIsInItsTriggerZone()
     {
         StartIn("Look Away", ",\"LookAwayConfiguration\":{\"VideoPath\":\"LookAway/clip.mp4\",\"GazeColliderBounds\":"
@@ -268,6 +296,24 @@ public class ImageDemoTests
         Assert.True(Named<RectTransform>("sliderCanvas").gameObject.activeSelf);
         Harness.Input("key Space");
         Assert.False(lens.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheMagnifyingGlassStartedBeforeItsSceneHandlerTakesTheConfiguredSize()
+    {
+        // The scene handler is held back a frame, so the glass starts first (Unity does not order their Starts).
+        UnityEngine.Events.UnityAction<Scene, LoadSceneMode> hold = (scene, mode) =>
+        {
+            if (scene.name == "Magnifying Glass") Harness.Find<MagnifyingGlassSceneHandler>().enabled = false;
+        };
+        SceneManager.sceneLoaded += hold;
+        try { StartIn("Magnifying Glass", ",\"MagnifyingGlassConfiguration\":{\"ImageFolderPath\":\"Pictures\",\"MagnifyingGlassSize\":7}", assets => Pictures(assets, 1)); }
+        finally { SceneManager.sceneLoaded -= hold; }
+        Harness.Frames(1);
+        Harness.Find<MagnifyingGlassSceneHandler>().enabled = true;
+        Harness.Frames(2);
+        // Half the scale of the default 14 cm.
+        Assert.Equal(0.0672f, Harness.Find<MagnifyingGlassFast>().transform.localScale.x, 4);
     }
 
     [Fact]
