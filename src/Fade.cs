@@ -22,6 +22,13 @@ public class Fade : MonoBehaviour
     private void Start()
     {
         image = GetComponent<Image>();
+        // An own copy, so the shared (default) material of the other images keeps its alpha.
+        image.material = new Material(image.material);
+    }
+
+    private void OnDestroy()
+    {
+        if (image != null) Destroy(image.material);
     }
 
     private void Update()

@@ -4,8 +4,8 @@
  * configured scene; from then on _currentSceneIndex is the single position in SceneOrder that
  * ChangeScene, PreviousScene and ChangeSceneByName move and that GetCurrentSceneName reads. Update
  * turns key presses into delayed scene changes, bubble and theme toggles, the configuration
- * shortcut and quitting. After every navigation and every finished scene load,
- * HandleNaviPaneAndGazeBubbleVisibility shows or hides the navigation pane and marks whether the
+ * shortcut and quitting. After every navigation and every finished scene load but the configuration
+ * shortcut's, HandleNaviPaneAndGazeBubbleVisibility shows or hides the navigation pane and marks whether the
  * scene draws its own gaze bubble, and statistics are recorded throughout.
  */
 using System;
@@ -359,7 +359,9 @@ public class SceneHandler : Singleton<SceneHandler>
     /// </summary>
     private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
-        HandleNaviPaneAndGazeBubbleVisibility();
+        // The configuration shortcut keeps the pane hidden; _currentSceneIndex still names the scene left.
+        if (!configSceneIsOpen)
+            HandleNaviPaneAndGazeBubbleVisibility();
         //record change scene event
         StatisticsRecorder.Record("changing.scene", scene.name);
         OnNewSceneLoaded.Invoke();

@@ -54,7 +54,8 @@ public abstract class Singleton<T> : MonoBehaviour
     {
         // returns the current instance if it already exists
         // in the scene and destroys any other similar instances
-        if (instance == null)
+        // The getter may already hold this object when another script read Instance before this Awake.
+        if (instance == null || instance == this as T)
         {
             instance = this as T;
             // This sets up persistence between scenes

@@ -39,7 +39,7 @@ public class UIDragHandler : MonoBehaviour
 
         Vector3 position;
         RectTransformUtility.ScreenPointToWorldPointInRectangle ((RectTransform) canvas.transform, pointerData.position, pointerData.pressEventCamera, out position);
-        saveOffset = new Vector3 (transform.position.x - position.x, transform.position.y - position.y, transform.position.z);
+        saveOffset = new Vector3 (transform.position.x - position.x, transform.position.y - position.y, transform.position.z - position.z);
 
     }
 

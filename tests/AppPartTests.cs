@@ -2,7 +2,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class AppPartTests
@@ -177,6 +179,7 @@ public class AppPartTests
             Harness.Until(() => Active == "Therapeutics StaticStimuli");
             Key("LeftControl+K");
             Assert.Equal("Config Scene", Active);
+            Assert.False(PaneShown);
             Assert.All(Object.FindObjectsOfType<Canvas>(), c => Assert.True(c.enabled, c.name));
             Assert.Equal(1, startups);
 
@@ -304,5 +307,56 @@ public class AppPartTests
         string log = File.ReadAllText(Path.Combine(Application.persistentDataPath, "statistics.log"));
         Assert.Contains("override.camerafov", log);
         Assert.Contains("override.cameraaspectratio", log);
+    }
+
+    /// <summary>Reads the error handler's instance in its Awake, before the handler's own Awake on the same object.</summary>
+    class ReadsTheErrorHandlerFirst : MonoBehaviour
+    {
+        void Awake() => _ = GeneralErrorHandler.Instance;
+    }
+
+    [Fact]
+    public void ASingletonReadBeforeItsAwakeKeepsItsObject()
+    {
+        StartWith("[\"Config Scene\"]");
+        var go = new GameObject("errors");
+        go.SetActive(false);
+        go.AddComponent<ReadsTheErrorHandlerFirst>();
+        GeneralErrorHandler handler = go.AddComponent<GeneralErrorHandler>();
+        go.SetActive(true);
+        Harness.Frames(1);
+
+        Assert.True(handler != null);
+        Assert.Same(handler, GeneralErrorHandler.Instance);
+    }
+
+    [Fact]
+    public void AFadingImageLeavesTheOtherImagesAsTheyAre()
+    {
+        StartWith("[\"Config Scene\"]");
+        new GameObject("faded", typeof(RectTransform), typeof(Image), typeof(Fade));
+        Image other = new GameObject("other", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
+        Harness.Frames(3);
+
+        Assert.Equal(1f, other.material.color.a);
+    }
+
+    [Fact]
+    public void DraggingOnACanvasAwayFromTheCameraKeepsTheObjectOnTheCanvasPlane()
+    {
+        StartWith("[\"Config Scene\"]");
+        var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
+        canvas.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
+        canvas.transform.position = new Vector3(0f, 0f, 10f);
+        var dragged = new GameObject("dragged", typeof(RectTransform)).AddComponent<UIDragHandler>();
+        dragged.transform.SetParent(canvas.transform, false);
+        dragged.canvas = canvas.GetComponent<Canvas>();
+
+        var pointer = new PointerEventData(null) { position = new Vector2(960f, 540f), pressEventCamera = Camera.main };
+        dragged.PointerDown(pointer);
+        pointer.position = new Vector2(1000f, 540f);
+        dragged.DragHandler(pointer);
+
+        Assert.Equal(10f, dragged.transform.position.z, 3);
     }
 }
