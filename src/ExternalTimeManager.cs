@@ -84,6 +84,12 @@ public class ExternalTimeManager : MonoBehaviour
             return;
         }
 
+        // A repeated timestamp brings no new interval
+        if (timestamp == lastExternalTimestamp)
+        {
+            return;
+        }
+
         // Update internal tracking of timestamps
         previousExternalTimestamp = lastExternalTimestamp;
         lastExternalTimestamp = timestamp;
@@ -111,7 +117,7 @@ public class ExternalTimeManager : MonoBehaviour
         // Estimate current time by interpolating between last timestamp and estimated next one
         currentTime = lastExternalTimestamp + (lerpFactor * timestampIntervalEstimate);
 
-        double lerpFactoLastFrame = lerpFactor - (Time.deltaTime / timestampIntervalEstimate);
+        double lerpFactoLastFrame = Mathf.Clamp01((float)((timeSinceLastExternalUpdate - Time.deltaTime) / timestampIntervalEstimate));
         double currentTimeLastFrame = lastExternalTimestamp + (lerpFactoLastFrame * timestampIntervalEstimate);
         externalDeltaTime = (float)(currentTime - currentTimeLastFrame);
     }

@@ -912,15 +912,18 @@ public class StreamEngineDevice : Singleton<StreamEngineDevice>
 
         for (int i = 0; i < connectedDevices.Count; i++)
         {
-            ConnectToStreamEngineDeviceUrl = connectedDevices[i];
+            // Probed by its own url: the url to connect to stays as preset (or empty for the best choice).
+            string url = connectedDevices[i];
             _streamEngineContext = null;
 
-            if (!TryConnectToTracker(ref _streamEngineContext, ConnectToStreamEngineDeviceUrl, new Stopwatch()))
+            if (!TryConnectToTracker(ref _streamEngineContext, url, new Stopwatch()))
             {
                 Debug.LogError(
                     $@"Failed to connect to tracker {_streamEngineContext}... Don't know how to recover");
                 Cleanup();
-                return;
+                // One type per listed device, so the dropdown and the best choice keep their indices.
+                deviceTypeStrings.Add("Unknown");
+                continue;
             }
 
             _gazePointCallback = OnGazePoint;

@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using TMPro;
+using Tobii;
 using Tobii.StreamEngine;
 using TobiiLicenseManagement;
 using UnityEngine;
@@ -181,5 +183,65 @@ public class TrackerTests
             spread = Mathf.Max(spread, Mathf.Abs(device.ResponsiveGazePoint.Point.y - 0.5f));
         }
         Assert.True(spread > 0.01f);
+    }
+
+    [Fact]
+    public void ATrackerThatFailsWhileItsTypeIsProbedIsStillListedAndConnected()
+    {
+        // The tracker is gone while it is probed and back when it is connected.
+        Application.LogCallback unplug = (message, trace, type) =>
+        {
+            if (message.StartsWith("Connected device: ")) SimulatedVisitor.DeviceListed = false;
+            if (message.StartsWith("Failed to connect to tracker")) SimulatedVisitor.DeviceListed = true;
+        };
+        Application.logMessageReceived += unplug;
+        try
+        {
+            StreamEngineDevice device = Connect();
+            Assert.Single(device.dropDownList.options);
+        }
+        finally
+        {
+            Application.logMessageReceived -= unplug;
+        }
+    }
+
+    [Fact]
+    public void ARepeatedTimestampKeepsTheTobiiDeltaTime()
+    {
+        Connect();
+        var time = new GameObject("time").AddComponent<ExternalTimeManager>();
+        time.ReceiveExternalTimestamp(1000);
+        time.ReceiveExternalTimestamp(1000);
+        Harness.Frames(1);
+
+        Assert.Equal(Harness.Frame, time.GetTobiiDeltaTime(), 4);
+    }
+
+    [Fact]
+    public void AReferenceBoolIsNotEqualToNull()
+    {
+        var value = new ReferenceBool(true);
+        Assert.False(value == null);
+        Assert.True(value != null);
+    }
+
+    [Fact]
+    public void ABlinkKeepsTheFocusOfTheStreamsGazeRay()
+    {
+        Connect();
+        Harness.Find<G2OMHandler>().enabled = false;
+        var target = new GameObject("target", typeof(BoxCollider), typeof(GazeFocusable));
+        target.transform.position = new Vector3(0f, 0f, 10f);
+        target.GetComponent<BoxCollider>().size = new Vector3(5f, 5f, 1f);
+        var streams = new GameObject("streams", typeof(StreamGazePoint));
+        G2OHandling handling = streams.AddComponent<G2OHandling>();
+        typeof(G2OHandling).GetField("streamGazePoint", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(handling, streams.GetComponent<StreamGazePoint>());
+
+        Harness.Frames(3);
+        Assert.True(target.GetComponent<GazeFocusable>().HasFocus);
+        SimulatedVisitor.LeftEyeOpenness = SimulatedVisitor.RightEyeOpenness = 0f;
+        Harness.Frames(3);
+        Assert.True(target.GetComponent<GazeFocusable>().HasFocus);
     }
 }

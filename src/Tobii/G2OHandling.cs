@@ -22,6 +22,8 @@ namespace Tobii
         private void Update()
         {
             var gp = streamGazePoint.Data;
+            // An invalid sample (a blink, lost tracking) keeps the focus as it is.
+            if (!gp.IsValid) return;
             Vector2 p = new Vector2(gp.Vector[0], gp.Vector[1]);
 
             if (Physics.Raycast(Camera.main.ScreenPointToRay(p), out RaycastHit hit, maxDistance))

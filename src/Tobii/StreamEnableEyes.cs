@@ -33,22 +33,23 @@ namespace Tobii
 
         public static bool operator ==(ReferenceBool rb1, ReferenceBool rb2)
         {
+            if (rb1 is null || rb2 is null) return rb1 is null && rb2 is null;
             return rb1.Value == rb2.Value;
         }
 
         public static bool operator !=(ReferenceBool rb1, ReferenceBool rb2)
         {
-            return !(rb1.Value == rb2.Value);
+            return !(rb1 == rb2);
         }
 
         public override bool Equals(object other)
         {
-            return Value == ((ReferenceBool)other).Value;
+            return other is ReferenceBool rb && Value == rb.Value;
         }
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Value.GetHashCode();
         }
     }
 

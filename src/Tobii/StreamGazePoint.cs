@@ -43,6 +43,10 @@ namespace Tobii
         private tobii_gaze_point_callback_t _gazePointCallback;
         private tobii_gaze_callback_t _gazeCallback;
         private bool isNexus = false;
+        /// <summary>
+        /// The device this component's subscription was made on; zero while it holds none.
+        /// </summary>
+        private IntPtr _subscribedDevice = IntPtr.Zero;
 
         IEnumerator Start()
         {
@@ -68,6 +72,16 @@ namespace Tobii
         {
         }
 
+        /// <summary>
+        /// Removes the subscription made below, so native code no longer calls this component's delegates.
+        /// </summary>
+        void OnDestroy()
+        {
+            if (_subscribedDevice == IntPtr.Zero) return;
+            if (isNexus) Interop.tobii_gaze_unsubscribe(_subscribedDevice);
+            else Interop.tobii_gaze_point_unsubscribe(_subscribedDevice);
+        }
+
         IEnumerator SubscribeToGazePoint(StreamEngineDevice device)
         {
             yield return new WaitUntil(() => device.IsConnected);
@@ -90,6 +104,7 @@ namespace Tobii
                 Debug.LogError(string.Format("Failed to subscribe to {0}. Error {1}", Type, status));
                 yield break;
             } Debug.Log("Subscribed to tobii_gaze_point_callback_t");
+            _subscribedDevice = device.Device;
         }
 
         /// <summary>
