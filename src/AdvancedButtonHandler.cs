@@ -202,6 +202,7 @@ public class AdvancedButtonHandler : MonoBehaviour, IAdvancedGazeFocusable
         {
             _originalGraphicsScale = buttonGraphics.localScale;
             _targetGraphicsScale = _originalGraphicsScale;
+            _originalRotation = buttonGraphics.localRotation;
         }
         else
         {

@@ -114,7 +114,7 @@ public class G2OHandler : MonoBehaviour
         {
             if (lastObjectGazedAt != null)
             {
-                lastObjectGazedAt.HasRay(false, tobiiGazePoint.Timestamp);
+                lastObjectGazedAt.HasRay(false, tobiiGazePoint.Timestamp / 1000f);
             }
             lastObjectGazedAt = null;
             return;
@@ -122,6 +122,8 @@ public class G2OHandler : MonoBehaviour
 
         RaycastHit hit = new RaycastHit();
         int hitCount = Physics.RaycastNonAlloc(ray, hits, maxRayCastDistance);
+        // Unity leaves the order of the hits undefined: nearest first.
+        System.Array.Sort(hits, 0, hitCount, System.Collections.Generic.Comparer<RaycastHit>.Create((a, b) => a.distance.CompareTo(b.distance)));
 
         if (hitCount > 0)
         {
@@ -130,7 +132,7 @@ public class G2OHandler : MonoBehaviour
 
         for (var i = 0; i < hitCount; i++)
         {
-            if (hits[i].transform.GetComponent<IAdvancedGazeFocusable>() == lastObjectGazedAt)
+            if (lastObjectGazedAt != null && hits[i].transform.GetComponent<IAdvancedGazeFocusable>() == lastObjectGazedAt)
             {
                 hit = hits[i];
                 break;

@@ -32,8 +32,8 @@ public class GazeAwareSceneMenuElement : MonoBehaviour, IGazeFocusable
         canvasGroup = GetComponent<CanvasGroup>();
         savedAlpha = canvasGroup.alpha;
 
-        // Until the first focus change, the alpha eases toward the inspector's targetAlpha rather
-        // than the saved alpha.
+        // Until the first focus change, the alpha rests at the saved alpha.
+        targetAlpha = savedAlpha;
         targetScale = savedScale;
     }
 

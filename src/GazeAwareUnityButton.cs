@@ -93,8 +93,8 @@ public class GazeAwareUnityButton : MonoBehaviour, IGazeFocusable
     // Update is called once per frame
     void Update()
     {
-        // A Space press while focused waits 0.3 s before clicking.
-        if (HasFocus && Input.GetKeyDown(KeyCode.Space))
+        // A Space press while focused waits 0.3 s before clicking; none while a click is pending.
+        if (HasFocus && !commit && Input.GetKeyDown(KeyCode.Space))
         {
             commit = true;
             Invoke("ButtonRaise", 0.3f);

@@ -236,4 +236,65 @@ public class VisitTests
         Harness.Run(0.5f);
         Assert.True(Harness.Find<ImageSequenceButtonHandler>().dwellImage.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void AnUnfocusedButtonKeepsItsGraphicsRotation()
+    {
+        Start("\"Accuracy And Precision\"", "");
+        Gaze(0.1f, 0.1f);
+        UntilScene("Accuracy And Precision");
+        Harness.Run(0.5f);
+
+        Assert.Equal(Quaternion.identity, Private<RectTransform>(CentreButton(), "buttonGraphics").localRotation);
+    }
+
+    [Fact]
+    public void TheGazeFocusesTheNearestButtonAndLooksPastABackdrop()
+    {
+        Start("\"Accuracy And Precision\"", "");
+        Gaze(0.1f, 0.1f);
+        UntilScene("Accuracy And Precision");
+        Harness.Run(0.5f);
+        AdvancedButtonHandler centre = CentreButton();
+        var backdrop = new GameObject("backdrop", typeof(BoxCollider));
+        backdrop.transform.position = new Vector3(0f, 0f, 12f);
+        backdrop.GetComponent<BoxCollider>().size = new Vector3(3f, 3f, 1f);
+
+        Gaze(0.5f, 0.5f);
+        Harness.Run(0.2f);
+        Assert.True(centre.HasFocus());
+
+        // A copy of the button one unit nearer, found after it by the ray.
+        Gaze(0.1f, 0.1f);
+        Harness.Run(0.5f);
+        AdvancedButtonHandler front = UnityEngine.Object.Instantiate(centre.gameObject, centre.transform.parent).GetComponent<AdvancedButtonHandler>();
+        front.transform.position = new Vector3(0f, 0f, 9f);
+        Gaze(0.5f, 0.5f);
+        Harness.Run(0.2f);
+        Assert.True(front.HasFocus());
+        Assert.False(centre.HasFocus());
+    }
+
+    [Fact]
+    public void TwoQuickSpacePressesOnAFocusedGazeButtonClickItOnce()
+    {
+        Start("\"Config Scene\"", "");
+        Harness.Until(() => StreamEngineDevice.Instance.IsConnected);
+        var go = new GameObject("button", typeof(RectTransform), typeof(UnityEngine.UI.Button));
+        foreach (string label in new[] { "Label", "PressSpace", "dwellImage" })
+            new GameObject(label, typeof(RectTransform), label == "dwellImage" ? typeof(UnityEngine.UI.Image) : typeof(UnityEngine.UI.Text)).transform.SetParent(go.transform);
+        GazeAwareUnityButton button = go.AddComponent<GazeAwareUnityButton>();
+        button.button = go.GetComponent<UnityEngine.UI.Button>();
+        button.dwellImage = go.GetComponentInChildren<UnityEngine.UI.Image>();
+        button.dwell = false;
+        int clicks = 0;
+        button.button.onClick.AddListener(() => clicks++);
+        Harness.Frames(1);
+
+        button.GazeFocusChanged(true);
+        Harness.Input("key Space");
+        Harness.Input("key Space");
+        Harness.Run(0.5f);
+        Assert.Equal(1, clicks);
+    }
 }
