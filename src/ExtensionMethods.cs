@@ -10,7 +10,7 @@ public static class ExtensionMethods
 
     public static bool CloseTo(this float value, float otherValue)
     {
-        return Mathf.Abs(value - otherValue) < Mathf.Epsilon;
+        return Mathf.Approximately(value, otherValue);
     }
 
     public static GameObject FindInChildren(GameObject gameObject, string name)

@@ -49,6 +49,8 @@ public class OneEuroFilter
 
         float elapsed = timestamp - lastTimestamp;
         if (elapsed <= 0) return xPrev;
+        // The smoothing follows the measured rate, not the one given at construction.
+        freq = 1f / elapsed;
 
         float alphaD = Alpha(DCutOff);
 
