@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's colliders and Physics queries: rays against box colliders in world
-// space (the collider's box in its object's local space), nearest hit first. No physics solver.
+// space (the collider's box in its object's local space), nearest hit first; RaycastNonAlloc, whose
+// order Unity leaves undefined, in the order the colliders are found. No physics solver.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -94,7 +95,7 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = -5;
 
-        static List<RaycastHit> All(Ray ray, float maxDistance, int layerMask)
+        static List<RaycastHit> All(Ray ray, float maxDistance, int layerMask, bool nearestFirst = true)
         {
             var hits = new List<RaycastHit>();
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
@@ -102,7 +103,7 @@ namespace UnityEngine
                 if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 if (c.Raycast(ray, out RaycastHit hit, maxDistance)) hits.Add(hit);
             }
-            return hits.OrderBy(h => h.distance).ToList();
+            return nearestFirst ? hits.OrderBy(h => h.distance).ToList() : hits;
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -120,7 +121,7 @@ namespace UnityEngine
 
         public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            List<RaycastHit> hits = All(ray, maxDistance, layerMask);
+            List<RaycastHit> hits = All(ray, maxDistance, layerMask, false);
             int n = Mathf.Min(hits.Count, results.Length);
             for (int i = 0; i < n; i++) results[i] = hits[i];
             return n;
