@@ -141,8 +141,9 @@ namespace Tobii.StreamEngine
 
         static void Deliver((Delegate callback, IntPtr userData)[] subscribed, tobii_display_area_t area, tobii_enabled_eye_t enabledEye)
         {
-            // The samples run on the engine's clock (real time in the player, faster in the tests).
-            long t = (long)(UnityEngine.Time.realtimeSinceStartup * 1_000_000.0);
+            // The samples run on the engine's clock (real time in the player, faster in the tests),
+            // counted on from the system clock at the engine's start.
+            long t = SimulatedVisitor.SystemClockAtStartUs + (long)(UnityEngine.Time.realtimeSinceStartup * 1_000_000.0);
             bool present = SimulatedVisitor.Present;
             var gaze = new TobiiVector2 { x = SimulatedVisitor.GazeX, y = SimulatedVisitor.GazeY };
             var gazeMm = PointOnDisplay(area, gaze.x, gaze.y);

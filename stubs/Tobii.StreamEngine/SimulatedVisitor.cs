@@ -32,6 +32,10 @@ namespace Tobii.StreamEngine
         /// <summary>Pupil diameter of both eyes in the gaze data stream, mm.</summary>
         public static float PupilDiameter = 3.5f;
 
+        /// <summary>The tracker's system clock when the engine started, µs: a real device stamps its samples
+        /// with the machine's clock, which runs from before the application starts.</summary>
+        public static long SystemClockAtStartUs = 0;
+
         public static void Reset()
         {
             DeviceListed = true;
@@ -41,6 +45,7 @@ namespace Tobii.StreamEngine
             Present = true;
             LeftEyeOpenness = 1f; RightEyeOpenness = 1f;
             PupilDiameter = 3.5f;
+            SystemClockAtStartUs = 0;
         }
     }
 }
