@@ -163,6 +163,7 @@ public class IVTHandler : UnityEngine.MonoBehaviour
     /// to the frame time or the sample period.
     /// </summary>
     private long lastValidTimestampUs = 0; // last timestamp with at least one eye having valid data
+    private long filterTimeOriginUs = 0; // first timestamp passed to the One Euro filters, 0 until then
 
     // One Euro Filter instances (for filtering left and right gaze separately)
     private OneEuroFilter gazeFilterLeft;
@@ -600,9 +601,11 @@ public class IVTHandler : UnityEngine.MonoBehaviour
             switch (smoothingType)
             {
                 case SmoothingType.OneEuro:
-                    // Microseconds to seconds, passed to the filter as the sample time: 2 500 000
-                    // µs becomes 2.5 s.
-                    float timestampSec = timestampUs / 1000000f;
+                    // Microseconds since the first filtered sample to seconds, passed to the filter
+                    // as the sample time: 2 500 000 µs later becomes 2.5 s. Counted from that sample
+                    // so the float resolves the sample spacing even when the system clock is large.
+                    if (filterTimeOriginUs == 0) filterTimeOriginUs = timestampUs;
+                    float timestampSec = (timestampUs - filterTimeOriginUs) / 1000000f;
                                     
                     // Only a currently valid eye is stepped; a held point was already filtered
                     // when it was stored, so it passes through without being filtered a second
@@ -854,8 +857,8 @@ public class IVTHandler : UnityEngine.MonoBehaviour
             gazePlotMarkerFiltered.GetComponent<RectTransform>().anchoredPosition = localFiltered;
         }
 
-        // Same conversion for the unfiltered marker (raw Tobii gaze).
-        if (RectTransformUtility.ScreenPointToLocalPointInRectangle(
+        // Same conversion for the unfiltered marker (raw Tobii gaze), which is optional too.
+        if (gazePlotMarkerUnfiltered != null && RectTransformUtility.ScreenPointToLocalPointInRectangle(
             canvasRect, screenPointUnfiltered, cam, out Vector2 localUnfiltered))
         {
             gazePlotMarkerUnfiltered.GetComponent<RectTransform>().anchoredPosition = localUnfiltered;
@@ -875,36 +878,38 @@ public class IVTHandler : UnityEngine.MonoBehaviour
         switch (currentMovementType)
         {
             case EyeMovementType.Fixation:
-                gazePlotMarkerFiltered.color = image.color = fixationColor;
+                image.color = fixationColor;
                 if (stateText != null)
                     stateText.text = "Fixation";
                 break;
             case EyeMovementType.Saccade:
-                gazePlotMarkerFiltered.color = image.color = saccadeColor;
+                image.color = saccadeColor;
                 if (stateText != null)
                     stateText.text = "Saccade";
                 break;
             case EyeMovementType.NotFound:
-                gazePlotMarkerFiltered.color = image.color = defaultColor;
+                image.color = defaultColor;
                 if (stateText != null)
                     stateText.text = "NotFound";
                 break;
             case EyeMovementType.Invalid:
-                gazePlotMarkerFiltered.color = image.color = defaultColor;
+                image.color = defaultColor;
                 if (stateText != null)
                     stateText.text = "Invalid";
                 break;
             case EyeMovementType.NotInitialized:
-                gazePlotMarkerFiltered.color = image.color = defaultColor;
+                image.color = defaultColor;
                 if (stateText != null)
                     stateText.text = "NotInitialized";
                 break;
             default:
-                gazePlotMarkerFiltered.color = image.color = defaultColor;
+                image.color = defaultColor;
                 if (stateText != null)
                     stateText.text = "Unknown";
                 break;
         }
+        if (gazePlotMarkerFiltered != null)
+            gazePlotMarkerFiltered.color = image.color;
     }
 
     /// <summary>

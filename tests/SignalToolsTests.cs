@@ -16,10 +16,11 @@ public class SignalToolsTests
     const string OverrideFile = "display_and_camera_config_override.json";
 
     /// <summary>Starts the player on the Design Guide; an override text is written to the display and camera override file first.</summary>
-    static void Open(string overrideText = null)
+    static void Open(string overrideText = null, long trackerClockAtStartUs = 0)
     {
         Harness.Start(home =>
         {
+            SimulatedVisitor.SystemClockAtStartUs = trackerClockAtStartUs;
             File.WriteAllText(Path.Combine(home, "StreamingAssets", "config.json"), "{\"SceneOrder\":[\"Design Guide\"]}");
             if (overrideText != null) File.WriteAllText(Path.Combine(home, "StreamingAssets", OverrideFile), overrideText);
         });
@@ -64,6 +65,36 @@ public class SignalToolsTests
         {
             Application.logMessageReceived -= keep;
         }
+    }
+
+    static void Unassign(IVTHandler ivt, string field) =>
+        typeof(IVTHandler).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(ivt, null);
+
+    [Fact]
+    public void IvtViewRunsWithEitherGazeMarkerLeftUnassigned()
+    {
+        Open();
+        IVTHandler ivt = Harness.Find<IVTHandler>();
+        Unassign(ivt, "gazePlotMarkerUnfiltered");
+        SimulatedVisitor.GazeX = 0.75f;
+        SimulatedVisitor.GazeY = 0.9f;
+        Harness.Run(1f);
+        // (0.75, 0.9) is (1440, 108) on the screen, (480, -432) from the canvas centre.
+        Assert.True(Vector2.Distance(new Vector2(480f, -432f), Named<RectTransform>("gazePlotMarkerFiltered").anchoredPosition) < 5f);
+
+        Unassign(ivt, "gazePlotMarkerFiltered");
+        Harness.Input("send IVTHandler ReinitializeIVT");
+        Assert.Equal("Unknown", Named<TMP_Text>("stateText").text);
+    }
+
+    [Fact]
+    public void IvtFilteredMarkerFollowsTheGazeOnAMachineRunningForAWeek()
+    {
+        Open(trackerClockAtStartUs: 7L * 24 * 3600 * 1_000_000);
+        SimulatedVisitor.GazeX = 0.25f;
+        SimulatedVisitor.GazeY = 0.1f;
+        Harness.Run(1f);
+        Assert.True(Vector2.Distance(new Vector2(-480f, 432f), Named<RectTransform>("gazePlotMarkerFiltered").anchoredPosition) < 5f);
     }
 
     [Fact]
