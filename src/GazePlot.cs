@@ -118,7 +118,8 @@ public class GazePlot : Map
             }
             else
             {
-                fixationFrames.Add(durationFixation);
+                // a new spot ends the fixation before it; a spot left at once is no fixation
+                if (durationFixation > 0) fixationFrames.Add(durationFixation);
                 durationFixation = 0;
             }
 
@@ -148,6 +149,8 @@ public class GazePlot : Map
 
             lastPos = currentPos;
         }
+        // the last fixation is still going on
+        if (durationFixation > 0) fixationFrames.Add(durationFixation);
 
         // Get the overall average
         durationFixation = 0;

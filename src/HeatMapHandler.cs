@@ -107,10 +107,13 @@ public class HeatMapHandler : MonoBehaviour
                 if (gpIndex < gazePoints.Count)
                 {
                     long timeDiff = gazePoints[gpIndex].Timestamp - gazePoints[0].Timestamp;
-                    if (timer * 10e5 > timeDiff)
+                    // apply every gazepoint that the timer has passed - the gaze rate can exceed the frame rate
+                    while (timer * 10e5 > timeDiff)
                     {
                         // apply only bAdd action
                         heatMap.AddHeat(true, gazePoints[gpIndex++], 0);
+                        if (gpIndex == gazePoints.Count) break;
+                        timeDiff = gazePoints[gpIndex].Timestamp - gazePoints[0].Timestamp;
                     }
                     // update the slider independently - don't invoke the callback - onvaluechange
                     slider.SetValueWithoutNotify(timer);
@@ -242,6 +245,8 @@ public class HeatMapHandler : MonoBehaviour
     public void OnPause()
     {
         bPlaying = !bPlaying;
+        // the index is reset while paused - resume after the gazepoints the timer has already applied
+        if (bPlaying) gpIndex = gazePoints.Count(gp => timer * 10e5 > gp.Timestamp - gazePoints[0].Timestamp);
     }
 
     public void OnRewind()

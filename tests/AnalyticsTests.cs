@@ -83,6 +83,71 @@ public class AnalyticsTests
     }
 
     [Fact]
+    public void FixationDurationAveragesBothFixationsTheLastStillGoingOn()
+    {
+        StartScene("One Line");
+        Look(0.25f, 0.25f, 1f);
+        Look(0.75f, 0.25f, 1f);
+
+        // 30 gaze points a second: each fixation lasts 29 steps of 33 ms.
+        Assert.Equal("2", Panel("text_Fixations"));
+        Assert.InRange(int.Parse(Panel("text_FixationDuration")), 900, 1000);
+    }
+
+    /// <summary>The heat map player (HeatMapHandler, in no scene of the build) on the Gaze Analytics
+    /// overlay's heat map, the overlay's own recorder stopped; it records 0.5 s at A and 0.5 s at B and
+    /// stops, which draws them. Returns the heat then at A and B; the map is cleared.</summary>
+    static (HeatMapHandler, float, float) HeatMapPlayerRecordingAThenB()
+    {
+        StartScene("Gaze Analytics");
+        Harness.Input("key LeftControl+Alpha5");
+        var go = new GameObject("heatMapPlayer", typeof(RectTransform), typeof(Slider), typeof(Button), typeof(TextMeshProUGUI));
+        HeatMapHandler player = go.AddComponent<HeatMapHandler>();
+        player.heatMap = Harness.Find<HeatMap>();
+        player.slider = go.GetComponent<Slider>();
+        player.recordButton = go.GetComponent<Button>();
+        player.sliderEndTime = go.GetComponent<TextMeshProUGUI>();
+        player.bufferOnSliderBG = go.GetComponent<RectTransform>();
+        player.recordingSliderMaterial = new Material((Shader)null);
+        Harness.Frames(1);
+
+        player.OnRecord();
+        Look(0.25f, 0.25f, 0.5f);
+        Look(0.75f, 0.75f, 0.5f);
+        player.OnStop();
+        float a = Heat(0.25f, 0.25f), b = Heat(0.75f, 0.75f);
+        Assert.True(a > 0f && b > 0f);
+        player.OnClear();
+        player.OnPlay();
+        player.OnRewind();
+        return (player, a, b);
+    }
+
+    [Fact]
+    public void HeatMapPlaybackAtAFrameRateBelowTheGazeRateDrawsEveryPoint()
+    {
+        var (_, a, _) = HeatMapPlayerRecordingAThenB();
+        for (int i = 0; i < 25; i++) EngineLoop.RunFrame(0.05f);
+
+        Assert.Equal(a, Heat(0.25f, 0.25f));
+        Assert.True(Heat(0.75f, 0.75f) > 0f);
+    }
+
+    [Fact]
+    public void HeatMapPlaybackPausedAndResumedDrawsEachPointOnce()
+    {
+        var (player, a, _) = HeatMapPlayerRecordingAThenB();
+        Harness.Run(0.25f);
+        player.OnPause();
+        Harness.Run(0.25f);
+        Assert.True(Heat(0.25f, 0.25f) < a);
+        player.OnPause();
+        Harness.Run(1f);
+
+        Assert.Equal(a, Heat(0.25f, 0.25f));
+    }
+
+    [Fact]
     public void StopKeepsTheRecordingScrubbingBackClearsItPlaybackRedrawsItInOrder()
     {
         StartScene("Gaze Analytics");
