@@ -33,6 +33,8 @@ public class GazeAwareCarouselPrefab : MonoBehaviour, IGazeFocusable
 
     void Update()
     {
+        // a caller may disable the item while it has focus
+        _hasFocus = _hasFocus && isEnabled;
         transform.localScale = Vector3.SmoothDamp(transform.localScale, _hasFocus ? coreScale * scaleFactor : coreScale, ref refScale, scaleTime);
 
         if(_hasFocus)

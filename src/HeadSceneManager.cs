@@ -3,8 +3,8 @@
  * analytics overlay. Start waits for the tracker to connect, reads the head configuration, saves
  * the gaze bubble state and builds the overlay. LateUpdate turns each pose into target angles and
  * a target position, smooths both, and writes them to the bones and the position transform.
- * OnDestroy restores the saved bubble state, and OnGazeReveal switches between the bubble and the
- * analytics views.
+ * OnDestroy restores the saved bubble state if Start got to save it, and OnGazeReveal switches
+ * between the bubble and the analytics views.
  */
 using System.Collections;
 using UnityEngine;
@@ -29,7 +29,7 @@ public class HeadSceneManager : MonoBehaviour
     /// 0.5 s whenever the pose is lost, so the head eases in after tracking returns.
     /// </summary>
     float smoothingRotTimer = 0.5f;
-    bool saveGazeBubbleOnOffState;
+    bool? saveGazeBubbleOnOffState; // null until Start has read it after the tracker connected
 
     public Transform XyzPosition;
     public float XyzPositionSmoothing = 0.1f;
@@ -218,8 +218,8 @@ public class HeadSceneManager : MonoBehaviour
 
     private void OnDestroy()
     {
-        if (Singleton<SceneHandler>.Instance != null && Singleton<SceneHandler>.IsInitialized)
-            Singleton<SceneHandler>.Instance.ShowGazeBubble(saveGazeBubbleOnOffState);
+        if (saveGazeBubbleOnOffState.HasValue && Singleton<SceneHandler>.Instance != null && Singleton<SceneHandler>.IsInitialized)
+            Singleton<SceneHandler>.Instance.ShowGazeBubble(saveGazeBubbleOnOffState.Value);
     }
 
     public void OnGazeReveal(string strMap)

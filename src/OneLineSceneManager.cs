@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public class OneLineSceneManager : MonoBehaviour
 {
-    private bool saveGazeBubbleOnOffState = false;
+    private bool? saveGazeBubbleOnOffState = null; // null until Start has read it after the tracker connected
 
     [SerializeField]
     private GameObject analyticsOverlayPrefab = null;
@@ -81,9 +81,9 @@ public class OneLineSceneManager : MonoBehaviour
 
     void OnDestroy()
     {
-        if (SceneHandler.IsInitialized)
+        if (SceneHandler.IsInitialized && saveGazeBubbleOnOffState.HasValue)
         {
-            SceneHandler.Instance.ShowGazeBubble(saveGazeBubbleOnOffState);
+            SceneHandler.Instance.ShowGazeBubble(saveGazeBubbleOnOffState.Value);
         }
     }
     public void OnGazeReveal(string strMap)

@@ -7,6 +7,7 @@ public class PlotLine : MonoBehaviour
     [SerializeField]
     private Image lineImage;
     Vector2[] points = new Vector2[2];
+    Material lineMaterial;
     public RectTransform plotCanvasRectTransform;
 
     public void SetPoints(Vector2[] points)
@@ -28,7 +29,13 @@ public class PlotLine : MonoBehaviour
         // color code the line according to the direction
         Material newMat = new Material(lineImage.material);
         newMat.color = points[0].x - points[1].x < 0 ? Color.red : Color.green;
-        lineImage.material = newMat;
+        lineImage.material = lineMaterial = newMat;
+    }
+
+    void OnDestroy()
+    {
+        // the material made for this line goes with it
+        Destroy(lineMaterial);
     }
 
     public void Increment(bool up)

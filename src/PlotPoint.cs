@@ -45,7 +45,8 @@ public class PlotPoint : MonoBehaviour
             }
             cnt--;
             count.text = showFixationCount ? cnt.ToString() : "";
-            if (cnt < 99)
+            // The growth is skipped from 99 on, so the shrink is too.
+            if (cnt < 98)
             {
                 spotImageRing.rectTransform.sizeDelta = new Vector2(spotImageRing.rectTransform.sizeDelta.x - growRate, spotImageRing.rectTransform.sizeDelta.y - growRate);
                 spotImageFill.rectTransform.sizeDelta = new Vector2(spotImageFill.rectTransform.sizeDelta.x - growRate, spotImageFill.rectTransform.sizeDelta.y - growRate);
