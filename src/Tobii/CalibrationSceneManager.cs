@@ -103,8 +103,8 @@ namespace Tobii
         private bool isCalibrating = false;
 
         /// <summary>
-        /// Captured in Start before Calibrate hides the bubbles, and written back in OnDestroy so
-        /// the user's bubble visibility survives the scene.
+        /// Captured in Start before Calibrate hides the bubbles, and written back in OnDestroy (once
+        /// captured) so the user's bubble visibility survives the scene.
         /// </summary>
         private bool bSaveGazeBubbleState;
         private bool bSaveSystemGazeBubbleState;
@@ -473,8 +473,12 @@ namespace Tobii
             Cursor.visible = true;
             isCalibrating = false;
 
-            Singleton<SceneHandler>.Instance.ShowGazeBubble(bSaveGazeBubbleState);
-            Singleton<SceneHandler>.Instance.ShowSystemGazeBubble(bSaveSystemGazeBubbleState);
+            // The bubble states are saved only once Start has passed the connection wait.
+            if (calibrationManager != null)
+            {
+                Singleton<SceneHandler>.Instance.ShowGazeBubble(bSaveGazeBubbleState);
+                Singleton<SceneHandler>.Instance.ShowSystemGazeBubble(bSaveSystemGazeBubbleState);
+            }
         }
     } // class CalibrationSceneManager
 
