@@ -163,7 +163,6 @@ public class IVTHandler : UnityEngine.MonoBehaviour
     /// to the frame time or the sample period.
     /// </summary>
     private long lastValidTimestampUs = 0; // last timestamp with at least one eye having valid data
-    private long filterTimeOriginUs = 0; // first timestamp passed to the One Euro filters, 0 until then
 
     // One Euro Filter instances (for filtering left and right gaze separately)
     private OneEuroFilter gazeFilterLeft;
@@ -601,11 +600,9 @@ public class IVTHandler : UnityEngine.MonoBehaviour
             switch (smoothingType)
             {
                 case SmoothingType.OneEuro:
-                    // Microseconds since the first filtered sample to seconds, passed to the filter
-                    // as the sample time: 2 500 000 µs later becomes 2.5 s. Counted from that sample
-                    // so the float resolves the sample spacing even when the system clock is large.
-                    if (filterTimeOriginUs == 0) filterTimeOriginUs = timestampUs;
-                    float timestampSec = (timestampUs - filterTimeOriginUs) / 1000000f;
+                    // Microseconds to seconds, passed to the filter as the sample time: 2 500 000
+                    // µs becomes 2.5 s.
+                    double timestampSec = timestampUs / 1000000.0;
                                     
                     // Only a currently valid eye is stepped; a held point was already filtered
                     // when it was stored, so it passes through without being filtered a second

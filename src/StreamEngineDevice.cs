@@ -1116,22 +1116,22 @@ public class StreamEngineDevice : Singleton<StreamEngineDevice>
         {
             Timestamp = _tobiiGazePoint.Timestamp,
             IsValid = _tobiiGazePoint.IsValid,
-            Point = _filterPoint.Step(_tobiiGazePoint.Point, _tobiiGazePoint.Timestamp / 1000000f)
+            Point = _filterPoint.Step(_tobiiGazePoint.Point, _tobiiGazePoint.Timestamp / 1000000.0)
         };
 
         _filteredHeadPose = new Tobii_HeadPose
         {
             Timestamp = _tobiiHeadPose.Timestamp,
             IsValid = _tobiiHeadPose.IsValid,
-            Position = _filterHeadPos.Step(_tobiiHeadPose.Position, _tobiiHeadPose.Timestamp / 1000000f),
-            Rotation = _filterHeadRot.Step(_tobiiHeadPose.Rotation, _tobiiHeadPose.Timestamp / 1000000f)
+            Position = _filterHeadPos.Step(_tobiiHeadPose.Position, _tobiiHeadPose.Timestamp / 1000000.0),
+            Rotation = _filterHeadRot.Step(_tobiiHeadPose.Rotation, _tobiiHeadPose.Timestamp / 1000000.0)
         };
 
         _filteredGazeOrigin = new Tobii_GazeOrigin
         {
             Timestamp = _tobiiGazeOrigin.Timestamp,
-            Left = _filterGazeOriginLeftPos.Step(_tobiiGazeOrigin.Left, _tobiiGazeOrigin.Timestamp / 1000000f),
-            Right = _filterGazeOriginRightPos.Step(_tobiiGazeOrigin.Right, _tobiiGazeOrigin.Timestamp / 1000000f),
+            Left = _filterGazeOriginLeftPos.Step(_tobiiGazeOrigin.Left, _tobiiGazeOrigin.Timestamp / 1000000.0),
+            Right = _filterGazeOriginRightPos.Step(_tobiiGazeOrigin.Right, _tobiiGazeOrigin.Timestamp / 1000000.0),
             LeftValid = _tobiiGazeOrigin.LeftValid,
             RightValid = _tobiiGazeOrigin.RightValid
         };

@@ -94,7 +94,16 @@ public class SignalToolsTests
         SimulatedVisitor.GazeX = 0.25f;
         SimulatedVisitor.GazeY = 0.1f;
         Harness.Run(1f);
-        Assert.True(Vector2.Distance(new Vector2(-480f, 432f), Named<RectTransform>("gazePlotMarkerFiltered").anchoredPosition) < 5f);
+        RectTransform marker = Named<RectTransform>("gazePlotMarkerFiltered");
+        Assert.True(Vector2.Distance(new Vector2(-480f, 432f), marker.anchoredPosition) < 5f);
+        // A gaze moving on every sample moves the marker on every sample.
+        for (int i = 0; i < 4; i++)
+        {
+            Vector2 at = marker.anchoredPosition;
+            SimulatedVisitor.GazeX += 0.02f;
+            Harness.Frames(1);
+            Assert.NotEqual(at, marker.anchoredPosition);
+        }
     }
 
     [Fact]
