@@ -70,4 +70,12 @@ public class HeadPoseHandler : MonoBehaviour
 	{
 		hPose = headPose;
 	}
+
+	private void OnDestroy()
+	{
+		if (_streamEngineDevice != null)
+		{
+			_streamEngineDevice.OnTobiiHeadPose.RemoveListener(OnHeadPose);
+		}
+	}
 }

@@ -344,4 +344,12 @@ public class HeatMapHandler : MonoBehaviour
           gazePoints.Add(gazePoint);
         }
     }
+
+    private void OnDestroy()
+    {
+        if (streamEngineDevice != null)
+        {
+            streamEngineDevice.OnTobiiGazePoint.RemoveListener(OnGazePoint);
+        }
+    }
 }

@@ -222,4 +222,14 @@ public class SignalsSceneHandler : MonoBehaviour
     public void OnBlueSliderChanged(float value) {
         image.material.SetFloat("_BlueCoefficient", value);
     }
+
+    private void OnDestroy()
+    {
+        if (_device != null)
+        {
+            _device.OnTobiiGazeOrigin.RemoveListener(OnGazeOriginEvent);
+            _device.OnTobiiGazePoint.RemoveListener(OnGazeEvent);
+            _device.OnTobiiHeadPose.RemoveListener(OnHeadPoseEvent);
+        }
+    }
 }

@@ -138,6 +138,15 @@ public class StereoDisplayHandler : MonoBehaviour
         cameraL.backgroundColor = light ?  Color.white : Color.black;
         cameraR.backgroundColor = light ?  Color.white : Color.black;
     }
+
+    private void OnDestroy()
+    {
+        if (streamEngineDevice != null)
+        {
+            streamEngineDevice.OnTobiiHeadPose.RemoveListener(OnHeadPoseEvent);
+            streamEngineDevice.OnTobiiGazeOrigin.RemoveListener(OnGazeOriginAsHeadPoseEvent);
+        }
+    }
 }
 
 public struct Tobii_GazeOrigin
