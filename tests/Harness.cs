@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using Tobii.StreamEngine;
 using UnityEngine;
 using Xunit;
@@ -21,6 +22,7 @@ public static class Harness
     /// <summary>Resets the engine and the simulated visitor, lets prepare() fill the new folder, then starts the player.</summary>
     public static void Start(Action<string> prepare = null, string product = "Eye Tracking Demos", params string[] args)
     {
+        AwaitDisplaySettingsTask();
         EngineLoop.Reset();
         SimulatedVisitor.Reset();
         ResetQuitFlags();
@@ -59,6 +61,16 @@ public static class Harness
     }
 
     public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>(true);
+
+    /// <summary>Waits for the task on which the tracker applies (and may save) its display settings: it runs
+    /// beside the frames and reads the configuration, so it must not outlive its run into the next one.</summary>
+    public static void AwaitDisplaySettingsTask()
+    {
+        StreamEngineDevice device = UnityEngine.Object.FindObjectOfType<StreamEngineDevice>(true);
+        if (device == null) return;
+        var task = (Task)typeof(StreamEngineDevice).GetField("setDisplaySettingTask", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(device);
+        if (task != null) Task.WhenAny(task).Wait();
+    }
 
     static void ResetQuitFlags()
     {

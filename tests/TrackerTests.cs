@@ -144,6 +144,7 @@ public class TrackerTests
             "{\"SceneOrder\":[\"Config Scene\"],\"DisplaySetupConfiguration\":{\"SaveDSDataToJSON\":true}}"));
         string file = Path.Combine(Harness.StreamingAssets, "DisplaySettings.json");
         Harness.Until(() => File.Exists(file));
+        Harness.AwaitDisplaySettingsTask();
 
         File.WriteAllText(file, "{\"top_left_mm_xyz\":{\"x\":-250,\"y\":300,\"z\":10},\"top_right_mm_xyz\":{\"x\":250,\"y\":300,\"z\":10},\"bottom_left_mm_xyz\":{\"x\":-250,\"y\":20,\"z\":0}}");
         device.SetDisplaySettingsFromJSON(new Tobii.ReferenceBool(false), file);
