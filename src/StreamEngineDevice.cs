@@ -465,7 +465,7 @@ public class StreamEngineDevice : Singleton<StreamEngineDevice>
             }
             if (deviceOverridesData.camera.aspect_ratio.enabled)
             {
-                expectedNexusCameraAspectRatio = ((float)(deviceOverridesData.camera.aspect_ratio.width) / deviceOverridesData.camera.aspect_ratio.height);
+                expectedNexusCameraAspectRatio = (deviceOverridesData.camera.aspect_ratio.width / deviceOverridesData.camera.aspect_ratio.height);
                 Debug.Log("Nexus camera aspect ratio overwritten as found in " + filePath + ": " + expectedNexusCameraAspectRatio);
                 StatisticsRecorder.Record("override.cameraaspectratio", filePath);
             }
@@ -2621,15 +2621,15 @@ public class StreamEngineDevice : Singleton<StreamEngineDevice>
 
                 GameObject tl = new GameObject("TopLeft");
                 tl.transform.parent = tempRoot.transform;
-                tl.transform.localPosition = new Vector3(screenAreaInCm.x / 100 / 2f, (float)screenAreaInCm.y / 100, 0f);
+                tl.transform.localPosition = new Vector3(screenAreaInCm.x / 100 / 2f, screenAreaInCm.y / 100, 0f);
 
                 GameObject tr = new GameObject("TopRight");
                 tr.transform.parent = tempRoot.transform;
-                tr.transform.localPosition = new Vector3(-screenAreaInCm.x / 100 / 2f, (float)screenAreaInCm.y / 100, 0f);
+                tr.transform.localPosition = new Vector3(-screenAreaInCm.x / 100 / 2f, screenAreaInCm.y / 100, 0f);
 
                 GameObject bl = new GameObject("BottomLeft");
                 bl.transform.parent = tempRoot.transform;
-                bl.transform.localPosition = new Vector3((float)screenAreaInCm.x / 100f / 2f, 0f, 0f);
+                bl.transform.localPosition = new Vector3(screenAreaInCm.x / 100f / 2f, 0f, 0f);
 
                 tl.transform.parent = sensorOrigin.transform;
                 tr.transform.parent = sensorOrigin.transform;
