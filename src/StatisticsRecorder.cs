@@ -66,16 +66,16 @@ public class UnityLogger:Tobii.Statistics.ILogger
 
     public void LogError(string message, Exception e = null)
     {
-        Debug.LogError((object) message);
+        Debug.LogError(message);
     }
 
     public void LogInfo(string message, Exception e = null)
     {
-        Debug.Log((object) message);
+        Debug.Log(message);
     }
 
     public void LogWarning(string message, Exception e = null)
     {
-        Debug.LogWarning((object) message);
+        Debug.LogWarning(message);
     }
 }
