@@ -75,8 +75,8 @@ public class AdvancedButtonHandler : MonoBehaviour, IAdvancedGazeFocusable
     /// Update fills this and the scale-down value with settings milliseconds divided by 1000, so
     /// they hold seconds and serve directly as collider animation durations.
     /// </summary>
-    private float _colliderScaleUpTimeInMs = 1f;
-    private float _colliderScaleDownTimeInMs = 1f;
+    private float _colliderScaleUpTimeInSeconds = 1f;
+    private float _colliderScaleDownTimeInSeconds = 1f;
     private float _wholeButtonScaleFactor = 1f;
     private float _colliderScaleAnimationTime = 0f;
     private float _colliderScaleAnimationDuration = 0.2f; // Time in seconds
@@ -308,9 +308,9 @@ public class AdvancedButtonHandler : MonoBehaviour, IAdvancedGazeFocusable
         _graphicsLookedAtScaleFactor = settings.visibleScaleFactorWhenLookedAt;
         _graphicsScaleFactor = settings.visibleScaleFactor;
         _colliderScaleFactor = settings.colliderScaleFactor;
-        // Milliseconds to seconds despite the field names; for example, 200 becomes 0.2.
-        _colliderScaleUpTimeInMs = settings.colliderScaleUpTimeInMs / 1000f;
-        _colliderScaleDownTimeInMs = settings.colliderScaleDownTimeInMs / 1000f;
+        // Milliseconds to seconds; for example, 200 becomes 0.2.
+        _colliderScaleUpTimeInSeconds = settings.colliderScaleUpTimeInMs / 1000f;
+        _colliderScaleDownTimeInSeconds = settings.colliderScaleDownTimeInMs / 1000f;
 
         // Update fillImage and collider visibility
         if (fillImage != null)
@@ -583,7 +583,7 @@ public class AdvancedButtonHandler : MonoBehaviour, IAdvancedGazeFocusable
             _isColliderScalingUp = _hasFocus;
             _colliderAnimationInProgress = true;
             // Seconds, from the values Update converted.
-            _colliderScaleAnimationDuration = (_isColliderScalingUp ? _colliderScaleUpTimeInMs : _colliderScaleDownTimeInMs);
+            _colliderScaleAnimationDuration = (_isColliderScalingUp ? _colliderScaleUpTimeInSeconds : _colliderScaleDownTimeInSeconds);
         }
 
         if (_colliderAnimationInProgress)
