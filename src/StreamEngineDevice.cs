@@ -2529,17 +2529,17 @@ public class StreamEngineDevice : Singleton<StreamEngineDevice>
             displayAreaInMeters = DisplaySizeInCM / 100;
         }
 
-        float screenWidthCM = displayAreaInMeters.x;
+        float screenWidthM = displayAreaInMeters.x;
 
-        if (screenWidthCM < 0.1f)
+        if (screenWidthM < 0.1f)
         {
-            screenWidthCM = (Display.displays[cam.targetDisplay].renderingWidth / (Screen.dpi / 2.54f) / 100);
+            screenWidthM = (Display.displays[cam.targetDisplay].renderingWidth / (Screen.dpi / 2.54f) / 100);
         }
 
-        float screenWidthM = screenWidthCM * 100;
+        float screenWidthCM = screenWidthM * 100;
 
         //calculate how wide the number in cm should be
-        float sizeInPixels = Display.displays[cam.targetDisplay].renderingWidth / screenWidthM * sizeInCM;
+        float sizeInPixels = Display.displays[cam.targetDisplay].renderingWidth / screenWidthCM * sizeInCM;
         Vector3 startPosition = cam.ScreenToWorldPoint(new Vector3(0, 0, distanceInMeters));
         Vector3 endPosition = cam.ScreenToWorldPoint(new Vector3(sizeInPixels, 0, distanceInMeters));
         return Vector3.Distance(startPosition, endPosition);
