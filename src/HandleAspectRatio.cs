@@ -39,10 +39,10 @@ public class HandleAspectRatio : MonoBehaviour {
 
         if (UseTrackersScreenSize)
         {
-            Vector2 trackerDPI = _streamEngineDevice.DisplaySizeInCM/100;
+            Vector2 trackerScreenSizeInMeters = _streamEngineDevice.DisplaySizeInCM/100;
 
-            width = trackerDPI.x;
-            height = trackerDPI.y;
+            width = trackerScreenSizeInMeters.x;
+            height = trackerScreenSizeInMeters.y;
         }
         else if (forceScreenSize == Vector2.zero)
         {
