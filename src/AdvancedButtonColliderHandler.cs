@@ -6,8 +6,8 @@ using UnityEngine;
 public class AdvancedButtonColliderHandler : MonoBehaviour, IAdvancedGazeFocusable
 {
     [SerializeField] private AdvancedButtonHandler buttonHandler;
-    public void HasRay(bool hasRay, float timestampInSeconds)
+    public void HasRay(bool hasRay, float timestampInMs)
     {
-        buttonHandler.HasRay(hasRay, timestampInSeconds);
+        buttonHandler.HasRay(hasRay, timestampInMs);
     }
 }

@@ -445,7 +445,7 @@ public class AdvancedButtonHandler : MonoBehaviour, IAdvancedGazeFocusable
     /// cancels it while the bucket is still full, so focus is kept and the fill shows full again at
     /// once.
     /// </summary>
-    public void HasRay(bool hasRay, float timestampInUs)
+    public void HasRay(bool hasRay, float timestampInMs)
     {
         _hasRay = hasRay;
 

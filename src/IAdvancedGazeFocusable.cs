@@ -3,5 +3,5 @@
 /// </summary>
 public interface IAdvancedGazeFocusable
 {
-    void HasRay(bool hasRay, float timestampInSeconds);
+    void HasRay(bool hasRay, float timestampInMs);
 }
