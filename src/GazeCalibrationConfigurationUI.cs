@@ -25,14 +25,14 @@ public class GazeCalibrationConfigurationUI : MonoBehaviour
     {
         // Reads from the already loaded configuration, so the configuration manager must exist and
         // have loaded before this Start runs.
-        GazeCalibrationConfiguration OnePointConfig = Singleton<ConfigurationManager>.Instance.LoadedConfig.GazeCalibrationConfiguration;
-        _informationTitle.text = OnePointConfig.InformationScreenTitle;
-        _informationText.text = OnePointConfig.InformationScreenText;
+        GazeCalibrationConfiguration config = Singleton<ConfigurationManager>.Instance.LoadedConfig.GazeCalibrationConfiguration;
+        _informationTitle.text = config.InformationScreenTitle;
+        _informationText.text = config.InformationScreenText;
         // Setting these widget values raises their change events. If the handlers below are wired
         // to these widgets, each one saves the unchanged value back once.
-        _dropdownStimuli.value = OnePointConfig.StimuliIndex;  
-        _autoStart.isOn = OnePointConfig.AutoStart;
-        _saveGCDataAsJSONToggle.isOn = OnePointConfig.SaveGCDataToJSON;
+        _dropdownStimuli.value = config.StimuliIndex;  
+        _autoStart.isOn = config.AutoStart;
+        _saveGCDataAsJSONToggle.isOn = config.SaveGCDataToJSON;
     }
 
     private void OnCancel()
