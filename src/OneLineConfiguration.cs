@@ -62,13 +62,13 @@ public class OneLineConfigurationUI : MonoBehaviour
         _recordBufferLengthSlider.value = (float)oneLineConfiguration.RecordBufferLengthInSeconds;
         _recordBufferLengthValue.text = oneLineConfiguration.RecordBufferLengthInSeconds.ToString() + "s";
 
-        _fixationRadiusInPixelsSlider.value = (float)oneLineConfiguration.FixationRadiusInPixels;
+        _fixationRadiusInPixelsSlider.value = oneLineConfiguration.FixationRadiusInPixels;
         _fixationRadiusInPixelsValue.text = oneLineConfiguration.FixationRadiusInPixels.ToString() + "px";
 
-        _gazePointRecordFrequencySlider.value = (float)oneLineConfiguration.GazePointRecordFrequency;
+        _gazePointRecordFrequencySlider.value = oneLineConfiguration.GazePointRecordFrequency;
         _gazePointRecordFrequencyValue.text = oneLineConfiguration.GazePointRecordFrequency.ToString() + "Hz";
 
-        _heatMapHeatSlider.value = (float)oneLineConfiguration.HeatMapHeat;
+        _heatMapHeatSlider.value = oneLineConfiguration.HeatMapHeat;
         _heatMapHeatValue.text = oneLineConfiguration.HeatMapHeat.ToString();
     }
     public void BrowseForImageFolder()
