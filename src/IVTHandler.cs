@@ -222,7 +222,7 @@ public class IVTHandler : UnityEngine.MonoBehaviour
     /// Ordered oldest to newest because ProcessGazeData appends in arrival order. The preallocated
     /// capacity equals GazeHistoryCap: 1200 samples / 90 Hz ≈ 13.3 s.
     /// </summary>
-    private readonly List<GazeSample> _gazeHistory = new List<GazeSample>(1200); // ~13 s at 90 Hz
+    private readonly List<GazeSample> _gazeHistory = new List<GazeSample>(GazeHistoryCap); // ~13 s at 90 Hz
     private const int GazeHistoryCap = 1200;
     /// <summary>
     /// Applied twice in TryGetGazeAt: to end the backward scan early and to reject the best sample
