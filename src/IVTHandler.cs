@@ -557,11 +557,11 @@ public class IVTHandler : UnityEngine.MonoBehaviour
     {
         // Extract raw gaze points — original tobii_gaze_data_t as it is
         Vector2 rawLeft = new Vector2(
-            (float)e.left.gaze_point_on_display_normalized_xy.x,
-            (float)e.left.gaze_point_on_display_normalized_xy.y);
+            e.left.gaze_point_on_display_normalized_xy.x,
+            e.left.gaze_point_on_display_normalized_xy.y);
         Vector2 rawRight = new Vector2(
-            (float)e.right.gaze_point_on_display_normalized_xy.x,
-            (float)e.right.gaze_point_on_display_normalized_xy.y);
+            e.right.gaze_point_on_display_normalized_xy.x,
+            e.right.gaze_point_on_display_normalized_xy.y);
 
         // Save separate validity (existing way)
         bool validLeft = e.left.gaze_point_validity == tobii_validity_t.TOBII_VALIDITY_VALID;
@@ -730,23 +730,23 @@ public class IVTHandler : UnityEngine.MonoBehaviour
             data.TimestampTrackerMicroSeconds = e.timestamp_tracker_us;
 
             // Left
-            data.Left.EyePositionInTrackBoxNormalizedXYZ = new Tobii.Ivt.import.Point3Df((float)e.left.eye_position_in_track_box_normalized_xyz.x, (float)e.left.eye_position_in_track_box_normalized_xyz.y, (float)e.left.eye_position_in_track_box_normalized_xyz.z);
+            data.Left.EyePositionInTrackBoxNormalizedXYZ = new Tobii.Ivt.import.Point3Df(e.left.eye_position_in_track_box_normalized_xyz.x, e.left.eye_position_in_track_box_normalized_xyz.y, e.left.eye_position_in_track_box_normalized_xyz.z);
             data.Left.EyePositionValidity = e.left.eye_position_validity == tobii_validity_t.TOBII_VALIDITY_VALID;
-            data.Left.GazeOriginFromEyeTrackerMmXYZ = new Tobii.Ivt.import.Point3Df((float)e.left.gaze_origin_from_eye_tracker_mm_xyz.x, (float)e.left.gaze_origin_from_eye_tracker_mm_xyz.y, (float)e.left.gaze_origin_from_eye_tracker_mm_xyz.z);
+            data.Left.GazeOriginFromEyeTrackerMmXYZ = new Tobii.Ivt.import.Point3Df(e.left.gaze_origin_from_eye_tracker_mm_xyz.x, e.left.gaze_origin_from_eye_tracker_mm_xyz.y, e.left.gaze_origin_from_eye_tracker_mm_xyz.z);
             data.Left.GazeOriginValidity = e.left.gaze_origin_validity == tobii_validity_t.TOBII_VALIDITY_VALID;
-            data.Left.GazePointFromEyeTrackerMmXYZ = new Tobii.Ivt.import.Point3Df((float)e.left.gaze_point_from_eye_tracker_mm_xyz.x, (float)e.left.gaze_point_from_eye_tracker_mm_xyz.y, (float)e.left.gaze_point_from_eye_tracker_mm_xyz.z);
-            data.Left.GazePointOnDisplayNormalizedXY = new Tobii.Ivt.import.Point2Df((float)e.left.gaze_point_on_display_normalized_xy.x, (float)e.left.gaze_point_on_display_normalized_xy.y);
+            data.Left.GazePointFromEyeTrackerMmXYZ = new Tobii.Ivt.import.Point3Df(e.left.gaze_point_from_eye_tracker_mm_xyz.x, e.left.gaze_point_from_eye_tracker_mm_xyz.y, e.left.gaze_point_from_eye_tracker_mm_xyz.z);
+            data.Left.GazePointOnDisplayNormalizedXY = new Tobii.Ivt.import.Point2Df(e.left.gaze_point_on_display_normalized_xy.x, e.left.gaze_point_on_display_normalized_xy.y);
             data.Left.GazePointValidity = e.left.gaze_point_validity == tobii_validity_t.TOBII_VALIDITY_VALID;
             data.Left.PupilDiameterMilliMeter = e.left.pupil_diameter_mm;
             data.Left.PupilValidity = e.left.pupil_validity == tobii_validity_t.TOBII_VALIDITY_VALID;
 
             // Right
-            data.Right.EyePositionInTrackBoxNormalizedXYZ = new Tobii.Ivt.import.Point3Df((float)e.right.eye_position_in_track_box_normalized_xyz.x, (float)e.right.eye_position_in_track_box_normalized_xyz.y, (float)e.right.eye_position_in_track_box_normalized_xyz.z);
+            data.Right.EyePositionInTrackBoxNormalizedXYZ = new Tobii.Ivt.import.Point3Df(e.right.eye_position_in_track_box_normalized_xyz.x, e.right.eye_position_in_track_box_normalized_xyz.y, e.right.eye_position_in_track_box_normalized_xyz.z);
             data.Right.EyePositionValidity = e.right.eye_position_validity == tobii_validity_t.TOBII_VALIDITY_VALID;
-            data.Right.GazeOriginFromEyeTrackerMmXYZ = new Tobii.Ivt.import.Point3Df((float)e.right.gaze_origin_from_eye_tracker_mm_xyz.x, (float)e.right.gaze_origin_from_eye_tracker_mm_xyz.y, (float)e.right.gaze_origin_from_eye_tracker_mm_xyz.z);
+            data.Right.GazeOriginFromEyeTrackerMmXYZ = new Tobii.Ivt.import.Point3Df(e.right.gaze_origin_from_eye_tracker_mm_xyz.x, e.right.gaze_origin_from_eye_tracker_mm_xyz.y, e.right.gaze_origin_from_eye_tracker_mm_xyz.z);
             data.Right.GazeOriginValidity = e.right.gaze_origin_validity == tobii_validity_t.TOBII_VALIDITY_VALID;
-            data.Right.GazePointFromEyeTrackerMmXYZ = new Tobii.Ivt.import.Point3Df((float)e.right.gaze_point_from_eye_tracker_mm_xyz.x, (float)e.right.gaze_point_from_eye_tracker_mm_xyz.y, (float)e.right.gaze_point_from_eye_tracker_mm_xyz.z);
-            data.Right.GazePointOnDisplayNormalizedXY = new Tobii.Ivt.import.Point2Df((float)e.right.gaze_point_on_display_normalized_xy.x, (float)e.right.gaze_point_on_display_normalized_xy.y);
+            data.Right.GazePointFromEyeTrackerMmXYZ = new Tobii.Ivt.import.Point3Df(e.right.gaze_point_from_eye_tracker_mm_xyz.x, e.right.gaze_point_from_eye_tracker_mm_xyz.y, e.right.gaze_point_from_eye_tracker_mm_xyz.z);
+            data.Right.GazePointOnDisplayNormalizedXY = new Tobii.Ivt.import.Point2Df(e.right.gaze_point_on_display_normalized_xy.x, e.right.gaze_point_on_display_normalized_xy.y);
             data.Right.GazePointValidity = e.right.gaze_point_validity == tobii_validity_t.TOBII_VALIDITY_VALID;
             data.Right.PupilDiameterMilliMeter = e.right.pupil_diameter_mm;
             data.Right.PupilValidity = e.right.pupil_validity == tobii_validity_t.TOBII_VALIDITY_VALID;
