@@ -85,7 +85,7 @@ public class HeadSceneManager : MonoBehaviour
         xyzV3 = xyzPos = XyzPosition.localPosition;
         headRot = V3degrees = restingRotation;
 
-        trackerSpecificGazeSignalQuality = ((StreamEngineDevice)_streamEngineDevice).TrackerSpecificRecommendedSmoothingRating.Map(0, 1, 0, 0.1f);
+        trackerSpecificGazeSignalQuality = _streamEngineDevice.TrackerSpecificRecommendedSmoothingRating.Map(0, 1, 0, 0.1f);
 
         saveGazeBubbleOnOffState = Singleton<SceneHandler>.Instance.GetGazeBubbleState();
 
