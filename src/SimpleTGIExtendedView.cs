@@ -71,9 +71,7 @@ public class SimpleTGIExtendedView : MonoBehaviour
         string deviceName = new string("");
         streamEngineDevice.GetTobiiDeviceName(out deviceName);
      
-        bool test = streamEngineDevice.GetTobiiDeviceName(out deviceName);
-
-        if (test)
+        if (streamEngineDevice.GetTobiiDeviceName(out deviceName))
         {
             isNexus = deviceName == "SENSE" || deviceName == "NEXUS";
         }
