@@ -29,15 +29,15 @@ public class MorphWithRotationSpeed : MonoBehaviour
         Quaternion deltaRotation = transform.rotation * Quaternion.Inverse(previousRotation);
         previousRotation = transform.rotation;
 
-        float tempVal;
+        float angle;
 
-        deltaRotation.ToAngleAxis(out tempVal, out Vector3 th);
+        deltaRotation.ToAngleAxis(out angle, out Vector3 axis);
         // q and -q are the same rotation: an angle past 180 is the short turn the other way.
-        if (tempVal > 180f) tempVal = 360f - tempVal;
+        if (angle > 180f) angle = 360f - angle;
 
         // This gives degrees per second: turning 10 degrees in a 1/60 s frame gives 600, which is
         // 0.3 of the default maxSpeed before the curve and the x100 weight are applied.
-        rotationSpeed = tempVal / Time.deltaTime;
+        rotationSpeed = angle / Time.deltaTime;
 
         skinnedMeshRenderer.SetBlendShapeWeight(0, 100 * animationCurve.Evaluate(rotationSpeed/maxSpeed));
     }
