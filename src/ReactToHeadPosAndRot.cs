@@ -32,23 +32,23 @@ public class ReactToHeadPosAndRot : MonoBehaviour
 
     void HandleHeadPose()
     {
-        var headPos = streamEngineDevice.GetComponent<StreamEngineDevice>().HeadPose;
+        var headPose = streamEngineDevice.GetComponent<StreamEngineDevice>().HeadPose;
 
-        if (!IsUserPresent() || !headPos.IsValid)
+        if (!IsUserPresent() || !headPose.IsValid)
         {
             return;
         }
 
-        var headRot = headPos.Rotation;
+        var headRot = headPose.Rotation;
         var headEuler = new Vector3(-headRot.x * Mathf.Rad2Deg, -headRot.y * Mathf.Rad2Deg, headRot.z * Mathf.Rad2Deg);
 
         var currentHeadQuaternion = Quaternion.Euler(new Vector3(headEuler.x * 1.4f + 25.0f, headEuler.y * 1.4f, headEuler.z * 1.3f));
 
-        var tempQuat = Mathf.Abs(currentHeadQuaternion.x) + Mathf.Abs(currentHeadQuaternion.y) + Mathf.Abs(currentHeadQuaternion.z);
+        var rotationAmount = Mathf.Abs(currentHeadQuaternion.x) + Mathf.Abs(currentHeadQuaternion.y) + Mathf.Abs(currentHeadQuaternion.z);
 
-        if (tempQuat > limitHeadRotation)
+        if (rotationAmount > limitHeadRotation)
         {
-            currentHeadQuaternion = new Quaternion(currentHeadQuaternion.x * limitHeadRotation / tempQuat, currentHeadQuaternion.y * limitHeadRotation / tempQuat, currentHeadQuaternion.z * limitHeadRotation / tempQuat, currentHeadQuaternion.w);
+            currentHeadQuaternion = new Quaternion(currentHeadQuaternion.x * limitHeadRotation / rotationAmount, currentHeadQuaternion.y * limitHeadRotation / rotationAmount, currentHeadQuaternion.z * limitHeadRotation / rotationAmount, currentHeadQuaternion.w);
         }
 
         headQuaternion = Quaternion.Slerp(headQuaternion, currentHeadQuaternion, Time.deltaTime * 10.1f);
