@@ -45,19 +45,19 @@ public class HeadPoseZoom : MonoBehaviour
     {
         Tobii_GazeOrigin gazeOrigin = _streamEngineDevice.GazeOrigin;
         Tobii_HeadPose headPose = _streamEngineDevice.HeadPose;
-        bool newValue = useGazeOrigin ? gazeOrigin.IsValid : headPose.IsValid;
+        bool isValid = useGazeOrigin ? gazeOrigin.IsValid : headPose.IsValid;
 
         _averageZ.ComputeAverage(useGazeOrigin ? gazeOrigin.Center.z : headPose.Position.z);
         // Leaning in past 650 raises the zoom. An average of 600 gives 0.2, and times 10 that is
         // 2. An average of 700 gives -2, which the clamp below turns into 1.
         float scale = (_averageZ.Average - _referenceZ) / _zScaleFactor * -1 + 0;
-        float scale2 = newValue ? scale * _zoomSpeed : _scale;
+        float targetScale = isValid ? scale * _zoomSpeed : _scale;
         AddPoint(ref _timestampedPoints, _streamEngineDevice.GazePoint, Time.time, _windowSize);
         // Invalid input leaves the target at the current zoom. Changes of 0.35 or less are
         // ignored, so jitter does not move the target.
-        if (Mathf.Abs(scale2 - _scale) > _zoomSensitivity)
+        if (Mathf.Abs(targetScale - _scale) > _zoomSensitivity)
         {
-            _scale = scale2;
+            _scale = targetScale;
             _scale = Mathf.Clamp(_scale, 1f, _zoomSpeed);
         }
 
@@ -89,9 +89,9 @@ public class HeadPoseZoom : MonoBehaviour
 
         // At zoom 1 the limit is 0, which pins the image in place. At zoom 10 it is 0.9, which
         // allows ±3420 in X and ±2430 in Y.
-        float num = (_scale - 1f) / _zoomSpeed;
-        _position.x = Mathf.Clamp(_position.x, (0 - num) * _imageBoundaryDistanceX, num * _imageBoundaryDistanceX);
-        _position.y = Mathf.Clamp(_position.y, (0 - num) * _imageBoundaryDistanceY, num * _imageBoundaryDistanceY);
+        float panLimit = (_scale - 1f) / _zoomSpeed;
+        _position.x = Mathf.Clamp(_position.x, (0 - panLimit) * _imageBoundaryDistanceX, panLimit * _imageBoundaryDistanceX);
+        _position.y = Mathf.Clamp(_position.y, (0 - panLimit) * _imageBoundaryDistanceY, panLimit * _imageBoundaryDistanceY);
     }
 
     private static void AddPoint(ref List<TimeStampedPoint> list, Tobii_GazePoint gazePoint, float time, float windowSize)
