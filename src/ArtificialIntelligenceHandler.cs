@@ -15,7 +15,6 @@ using UnityEngine.UI;
 using System.IO;
 using System.Linq;
 using ChatGPTWrapper;
-using System.Collections.Generic;
 using UnityEngine.Networking;
 using UnityEngine.Events;
 
